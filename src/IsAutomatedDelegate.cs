@@ -1,0 +1,13 @@
+namespace torneTec.PlatformAdapterObjects
+{
+    /// <summary>
+    /// A type definition for the delegate which encodes a void-> bool method with the IsAutomated
+    /// name.
+    /// <remarks>
+    /// This delegate type is used by the platform adapter objects to ask the experiment and
+    /// variable management if platform management is unvisible.
+    /// </remarks>
+    /// </summary>
+    /// <returns>True if platform management is invisible.</returns>
+    public delegate bool IsAutomatedDelegate();
+}
