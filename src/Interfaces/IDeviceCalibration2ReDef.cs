@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 
 using torneTec.Common.InterfaceDefinitions;
+using DeviceInterfacesEnums = torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
 
 namespace torneTec.PlatformAdapterObjects.Interfaces
 {

@@ -1,0 +1,13 @@
+// Stand-in for the host's object change notification (torneTec.PlatformObjects.Common).
+using System;
+
+namespace torneTec.PlatformObjects.Common
+{
+    public delegate void ObjectChangedEventHandler(object sender, EventArgs e);
+
+    /// <summary>Tells the property grid that an object's properties must be read again.</summary>
+    public interface INotifyObjectChanged
+    {
+        event ObjectChangedEventHandler ObjectChanged;
+    }
+}

@@ -1,0 +1,23 @@
+using torneTec.PlatformAdapterObjects;
+using Xunit;
+
+namespace PlatformAdapterObjects.Tests
+{
+    // J17: a platform product derives its extension from ExtensionBase and asks it which initial data files it takes.
+    public class InitialDataFileTests
+    {
+        private sealed class Extension : ExtensionBase
+        {
+        }
+
+        [Theory]
+        [InlineData("Image.HEX", true)]
+        [InlineData("data.s19", true)]
+        [InlineData("notes.txt", false)]
+        [InlineData("noextension", false)]
+        public void SupportsInitialDataFileByExtension_GoesByTheExtensionIgnoringCase(string file, bool supported)
+        {
+            Assert.Equal(supported, new Extension().SupportsInitialDataFileByExtension(file));
+        }
+    }
+}
