@@ -42,7 +42,6 @@ namespace torneTec.PlatformAdapterObjects
 {
     #region using
 
-    using global::PlatformManagement.PlatformAdapter;
     using torneTec.Common.BasicVarDesc;
     using torneTec.ControlDesk.Devices.VariableDescription;
     using Common.VariableFramework.VariableDescriptionModel;

@@ -1,6 +1,5 @@
 using torneTec.Common;
 using torneTec.Common.Automation;
-using torneTec.Common.Automation.STAInvoker;
 using torneTec.Common.Container.Foundation;
 using torneTec.Common.Container.Rta;
 using torneTec.Common.Foundation.BasicDataStructureInterfaces;

@@ -13,7 +13,6 @@ using torneTec.ControlDesk.Devices.NavigatorItem;
 using torneTec.ControlDesk.Devices.Raster;
 using torneTec.ControlDesk.Devices.VariableDescription;
 using torneTec.ControlDesk.ProductMode.ExperimentNX;
-using torneTec.DAQ.Device.Interfaces;
 using torneTec.DAQServices;
 using torneTec.DASH.DASHCalibrationService;
 using torneTec.Hil.RealTime;

@@ -39,7 +39,7 @@ namespace torneTec.PlatformAdapterObjects
       IDataLoggingConfiguration,
       IEnablePlatformProperty,
       IExperimentTree,
-      torneTec.InterfaceDefinitions.CDNGPlatformManagement.IExtensionInformation,
+      IExtensionInformation,
       IExtensionSubstituteAccess,
       IMeasurementEvents,
       IMultiprocessorPlatform,
@@ -236,7 +236,7 @@ namespace torneTec.PlatformAdapterObjects
                     // The extension state value is converted to text and parsed as a
                     // DS_ENUM_TREE_OVERLAY name, so a value that is not a member name throws from
                     // Enum.Parse.
-                    switch ((DS_ENUM_TREE_OVERLAY)Enum.Parse(typeof(DS_ENUM_TREE_OVERLAY), GetInformation(torneTec.InterfaceDefinitions.CDNGPlatformManagement.ExtensionInformation.States).ToString()))
+                    switch ((DS_ENUM_TREE_OVERLAY)Enum.Parse(typeof(DS_ENUM_TREE_OVERLAY), GetInformation(ExtensionInformation.States).ToString()))
                     {
                         case DS_ENUM_TREE_OVERLAY.DS_MEASURING:
                             val = "Measurement";

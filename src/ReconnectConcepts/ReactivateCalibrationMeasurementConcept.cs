@@ -1,4 +1,3 @@
-using torneTec.Common.Automation.STAInvoker;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
 using torneTec.Common.MessageHandler;

@@ -1,7 +1,7 @@
-// Stand-in for the host's object change notification (torneTec.PlatformObjects.Common).
+// Stand-in for the host's object change notification (torneTec.Visualization.PropertyGrid).
 using System;
 
-namespace torneTec.PlatformObjects.Common
+namespace torneTec.Visualization.PropertyGrid
 {
     public delegate void ObjectChangedEventHandler(object sender, EventArgs e);
 
