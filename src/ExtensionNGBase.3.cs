@@ -126,7 +126,7 @@ namespace torneTec.PlatformAdapterObjects
                     // measState is only treated as a running state when it is boxed as an int. Any
                     // other boxed type leaves the result at Stopped. A null measState would throw
                     // here before the stack is handled.
-                    if (typeof(int) == measState.GetType() && (int)measState == (int)ExtensionNGBase.MeasurementStateValues.dsMSRunning)
+                    if (typeof(int) == measState.GetType() && (int)measState == (int)MeasurementStateValues.dsMSRunning)
                         result = MeasurementState.Running;
 
                     // This runs after the state has been evaluated. A non-critical error in the

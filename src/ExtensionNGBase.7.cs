@@ -1,5 +1,6 @@
 using torneTec.Common;
 using torneTec.Common.Automation;
+using static torneTec.Common.Automation.STAInvoker;
 using torneTec.Common.Container.Foundation;
 using torneTec.Common.Container.Rta;
 using torneTec.Common.Foundation.BasicDataStructureInterfaces;

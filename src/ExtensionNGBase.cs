@@ -1065,7 +1065,7 @@ namespace torneTec.PlatformAdapterObjects
                     // empty string, so listeners get both forms.
                     if (VaribleDescriptionChanged != null)
                     {
-                        ExtensionNGBase.VaribleDescriptionChangedEventArgs args = new ExtensionNGBase.VaribleDescriptionChangedEventArgs(null);
+                        VaribleDescriptionChangedEventArgs args = new VaribleDescriptionChangedEventArgs(null);
                         VaribleDescriptionChanged(this, args);
 
                         args.Application = string.Empty;

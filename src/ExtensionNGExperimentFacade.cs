@@ -1840,7 +1840,7 @@ public class ExtensionNGExperimentFacade : _Device,
     {
         // Generic Properties
         AddProperty("IsDeviceInExperiment", 0);
-        SetPropertyAttribute("IsDeviceInExperiment", 8, default(DevicePropertySerializeFlag));
+        SetPropertyAttribute("IsDeviceInExperiment", 8, default(DSTEnumSerializeFlag));
 
         AddProperty("VariableDescription", string.Empty);
 
@@ -1853,10 +1853,10 @@ public class ExtensionNGExperimentFacade : _Device,
         SetPropertyAttribute("ObserveMeasurementsOnline", 10, DSTEnumNotifyFlag.DS_PROPERTY_CHANGE_NOTIFY);
 
         AddProperty("DevicePropertyPOMName", string.Empty);        
-        SetPropertyAttribute("DevicePropertyPOMName", 8, default(DevicePropertySerializeFlag));
+        SetPropertyAttribute("DevicePropertyPOMName", 8, default(DSTEnumSerializeFlag));
 
         AddProperty("DeviceApplicationConcept", DeviceCalibrationConcepts.IMAGE_BASEDCALIBRATION_CONCEPT);
-        SetPropertyAttribute("DeviceApplicationConcept", 8, default(DevicePropertySerializeFlag));
+        SetPropertyAttribute("DeviceApplicationConcept", 8, default(DSTEnumSerializeFlag));
 
         // Properties for CaluZones
         string key = string.Format("DeviceMemoryPage_%d").Replace("%d", "0");

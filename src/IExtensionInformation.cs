@@ -21,7 +21,23 @@ namespace torneTec.PlatformAdapterObjects
         /// <summary>
         /// Returns the name of the processor if a single extension is selected
         /// </summary>
-        ProcessorName
+        ProcessorName,
+        NodeIcon,
+        Discontinued,
+        IsDiscontinued,
+        Time,
+        RootModuleName,
+        CommandCenterExists,
+        PlatformState,
+        States,
+        MeasurementState,
+        EiIsvardescactive,
+        ActiveVarDescGUIDs,
+        ActiveApplicationIsLoaded,
+        ApplicationFileDialogFilter,
+        AssignedPlatformActiveApplication,
+        AssignedPlatformApplications,
+        SupportsAddApplication
     }
 
 

@@ -50,7 +50,7 @@ namespace torneTec.PlatformAdapterObjects.ReconnectConcepts
 
                     // reconnect for ensuring that the "connected" flags in the workflow do not delay the download
                     // this might throw exceptions, but we cannot handle them here, they must be handled further up
-                    Extension.SubstituteSingle.ComDevice.ReconnectUnplugged();
+                    ((IDeviceReconnect)Extension.SubstituteSingle.ComDevice).ReconnectUnplugged();
 
                     // handle application
                     if (HandleApplication(Extension.ApplicationPath))
@@ -76,7 +76,7 @@ namespace torneTec.PlatformAdapterObjects.ReconnectConcepts
                                 Extension.SubstituteSingle.StartVariableObserver();
 
                             //4. Absichern der Beschreibung- eventl. Reräumen 
-                            Extension.SubstituteSingle.ComDevice.ReconnectPlugged();
+                            ((IDeviceReconnect)Extension.SubstituteSingle.ComDevice).ReconnectPlugged();
 
                             //5. Wiederherstellung der einzelnen Aktivtäten wie Messung,...
                             if (bMeasuring)
@@ -133,7 +133,7 @@ namespace torneTec.PlatformAdapterObjects.ReconnectConcepts
             DownloadResult dr = DownloadResult.drError;
             if (Extension.AssignedPlatformInternal != null) {
                 IRealTimeApplication rta;
-                dr = Extension.AssignedPlatformInternal.LoadRealTimeApplication(Extension.ApplicationPathInternal, new AutomaticReconnectDownloadSteerer(Extension), out rta);
+                dr = ((BasePlatformNG)Extension.AssignedPlatformInternal).LoadRealTimeApplication(Extension.ApplicationPathInternal, new AutomaticReconnectDownloadSteerer(Extension), out rta);
             }
 
             switch (dr)
@@ -255,18 +255,18 @@ namespace torneTec.PlatformAdapterObjects.ReconnectConcepts
         {
             // this might throw exceptions, but we cannot handle them here,
             // they must be handled further up
-            Extension.SubstituteSingle.ComDevice.ReconnectPlugged();
+            ((IDeviceReconnect)Extension.SubstituteSingle.ComDevice).ReconnectPlugged();
         }
 
         private void ResumeCalibration()
         {
             object resumeCommand = Extension.GeneralSettings.ResumeOnlineCalibrationBehaviorAsPredefCalCommand;
-            Extension.SubstituteSingle.ComDevice.ResumeCalibration(resumeCommand);
+            ((IDeviceReconnect)Extension.SubstituteSingle.ComDevice).ResumeCalibration(resumeCommand);
         }
 
         private void ResumeMeasurement()
         {
-            Extension.SubstituteSingle.ComDevice.ResumeMeasurement();
+            ((IDeviceReconnect)Extension.SubstituteSingle.ComDevice).ResumeMeasurement();
         }
 
         /// <summary>
@@ -318,7 +318,7 @@ namespace torneTec.PlatformAdapterObjects.ReconnectConcepts
             // they must be handled further up
             if ((Extension.CalibrationState == PlatformCalibrationState.pcsOnline) ||
                 (Extension.MeasurementState == MeasurementState.msRunning))
-                Extension.SubstituteSingle.ComDevice.ReconnectUnplugged();
+                ((IDeviceReconnect)Extension.SubstituteSingle.ComDevice).ReconnectUnplugged();
         }
 
         #endregion

@@ -234,7 +234,7 @@ namespace torneTec.PlatformAdapterObjects.ReconnectConcepts
             if (this.Extension.AssignedPlatformInternal != null)
             {
                 IRealTimeApplication rta;
-                dr = Extension.AssignedPlatformInternal.LoadRealTimeApplication(Extension.ApplicationPathInternal,
+                dr = ((BasePlatformNG)Extension.AssignedPlatformInternal).LoadRealTimeApplication(Extension.ApplicationPathInternal,
                     new AutomaticReconnectDownloadSteerer(Extension), out rta);
             }
 

@@ -79,6 +79,9 @@ namespace torneTec.Common.BasicVarDesc
     public interface IVDVariableDescription
     {
         IVDRasterInfos RasterInfos { get; }
+        object/*.Item*/ DeviceInfos { get; }
+        object/*.MetaInformations*/ Information { get; }
+        object/*as Common.BasicVarDesc.IVDVariableDescriptionGroup*/ Parent { get; }
     }
 
     public interface IVDVariableDescriptions : IEnumerable
@@ -90,6 +93,7 @@ namespace torneTec.Common.BasicVarDesc
     public interface IVDVariableDescriptionGroup
     {
         IVDVariableDescriptions VariableDescriptions { get; }
+        object/*.Name*/ Information { get; }
     }
 
     public interface IVDVariable

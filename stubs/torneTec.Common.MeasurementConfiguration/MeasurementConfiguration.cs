@@ -1,5 +1,6 @@
 // Stand-in for the host's measurement configuration model (torneTec.Common.MeasurementConfiguration): rasters and signals.
 using System.Collections.Generic;
+using torneTec.Common.BasicVarDesc;
 
 namespace torneTec.Common.MeasurementConfiguration
 {
@@ -38,15 +39,26 @@ namespace torneTec.Common.MeasurementConfiguration
     public interface IPlatformConfig
     {
         string Name { get; }
+        bool SetRasterCapabilities(RasterCapabilities capabilities);
     }
 
     /// <summary>The measurement configuration of a multi-processor platform.</summary>
     public interface IMPPlatformConfig : IPlatformConfig
     {
+        bool SetRasterCapabilities(RasterCapabilities capabilities);
+        void AddRaster(string arg0, double arg1, object selected, VDRasterTypeConstants arg3, string[] arg4);
+        void AddSubPlatform(string arg0, string daqPlatformName);
+        void Remove();
+        void RemoveAllRasters();
+        void RemoveAllSubPlatformRasters(string arg0);
+        void RemoveSubPlatform(string arg0);
     }
 
     public interface IPlatformsConfig
     {
+        void AddMPPlatform(string PoExperimentName, RasterCapabilities RasterCapabilities);
+        void ConfigurationFinished(string PoExperimentName);
+        void ConfigurationStarting(string PoExperimentName);
     }
 
     /// <summary>The platforms of the measurement configuration, by name.</summary>

@@ -24,6 +24,8 @@ namespace torneTec.Common.Serialization
 
         /// <summary>Writes a value under a key of the open section. 0 on success.</summary>
         int WriteData(string key, object value);
+        /// <summary>The name of the open section.</summary>
+        string SectionName { get; }
     }
 
     /// <summary>The section stream; a COM stream holds variants, so an enum is kept as its number.</summary>
@@ -92,6 +94,8 @@ namespace torneTec.Common.Serialization
             current = child;
             return 0;
         }
+
+        public string SectionName => current.Name;
 
         public int CloseSection()
         {

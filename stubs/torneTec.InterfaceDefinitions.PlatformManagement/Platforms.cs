@@ -1,6 +1,8 @@
 // Stand-in for the host's platform types (torneTec.InterfaceDefinitions.PlatformManagement).
 using System;
 using System.Collections.Generic;
+using torneTec.InterfaceDefinitions.PlatformManagement.Internal;
+using torneTec.PlatformManagement.Foundation;
 
 namespace torneTec.InterfaceDefinitions.PlatformManagement
 {
@@ -55,5 +57,6 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
         string PoDisplayName { get; }
         string PoExperimentName { get; }
         object PoInternalInterfaces { get; }
+        PfmPlatformType ProvidedPlatformType { get; } /*impl PlatformBaseSubstitute*/
     }
 }

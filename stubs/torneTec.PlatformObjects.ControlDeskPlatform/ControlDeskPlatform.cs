@@ -7,7 +7,7 @@ using torneTec.PlatformManagement.PlatformObjects;
 
 namespace torneTec.PlatformObjects.ControlDeskPlatform
 {
-    public abstract class ControlDeskPlatform : BasePlatformNG, IDisposable
+    public abstract class ControlDeskPlatform : BasePlatform, IDisposable
     {
         private readonly Dictionary<PlatformProperty, object> properties = new Dictionary<PlatformProperty, object>();
 

@@ -6,5 +6,6 @@ namespace torneTec.PlatformObjects
         protected BasePlatformNGBase()
         {
         }
+        public object/*.GetContextMenu*/ XmlParser { get; }
     }
 }
