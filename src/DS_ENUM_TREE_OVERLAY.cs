@@ -20,5 +20,13 @@ namespace torneTec.PlatformAdapterObjects
         /// Indicates calibration state.
         /// </summary>
         DS_CALIBRATION = 2,
+
+        DS_NONE = 3,
+
+        DS_DISABLED = 4,
+
+        DS_IDENTIFIED = 5,
+
+        DS_READY = 6,
     }
 }

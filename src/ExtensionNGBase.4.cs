@@ -215,7 +215,7 @@ namespace torneTec.PlatformAdapterObjects
         {
             get
             {
-                var state = this.GetCalibrationState();
+                var state = (PlatformProposedCalibrationState)this.GetPlatformState(PlatformStates.PS_ProposedCalibration);
 
                 return state;
             }
@@ -353,7 +353,7 @@ namespace torneTec.PlatformAdapterObjects
 		{
 			get
 			{
-				return this.ProvidedPlatformType;
+				return (PlatformType)this.ProvidedPlatformType;
 			}
 		}
 

@@ -303,7 +303,7 @@ namespace torneTec.PlatformAdapterObjects
             string applicationPath = ApplicationImageHelper.GetExperimentFilePath(newApplicationNode);
             if (!ApplicationPathInternal.Equals(applicationPath, StringComparison.InvariantCultureIgnoreCase))
             {
-                SubstituteSingle = SubstituteFactory.CreatePlatformSubstitute(SubstituteType, this, PoExperimentName, PoDisplayName);
+                SubstituteSingle = SubstituteFactory.CreatePlatformSubstitute(SubstituteType, this, PoExperimentName, PoDisplayName, false);
                 SubstituteSingle.Parent = this;
 
                 SetMpProperty(SubstituteSingle, false);

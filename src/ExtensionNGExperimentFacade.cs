@@ -2213,7 +2213,7 @@ public class ExtensionNGExperimentFacade : _Device,
             // In the multiprocessor case, only children that carry a variable description are
             // notified. A later non-zero result overwrites an earlier one, so only the last
             // failure code survives.
-            IPlatformCollection children = ((IPlatformGroup)Parent).GetChildren();
+            IPlatformObject[] children = ((IPlatformGroup)Parent).GetChildren();
 
             foreach (IPlatformObject substitute in children)
             {
@@ -2311,7 +2311,7 @@ public class ExtensionNGExperimentFacade : _Device,
         }
         else
         {
-            IPlatformCollection children = ((IPlatformGroup)Parent).GetChildren();
+            IPlatformObject[] children = ((IPlatformGroup)Parent).GetChildren();
 
             foreach (IPlatformObject substitute in children)
             {
@@ -2358,7 +2358,7 @@ public class ExtensionNGExperimentFacade : _Device,
         }
         else
         {
-            IPlatformCollection children = ((IPlatformGroup)Parent).GetChildren();
+            IPlatformObject[] children = ((IPlatformGroup)Parent).GetChildren();
 
             foreach (IPlatformObject substitute in children)
             {
@@ -2390,7 +2390,7 @@ public class ExtensionNGExperimentFacade : _Device,
         {
             // Every substitute child receives the state, regardless of its variable description.
             // The return value is the result of the last child, not the first failure.
-            IPlatformCollection children = ((IPlatformGroup)Parent).GetChildren();
+            IPlatformObject[] children = ((IPlatformGroup)Parent).GetChildren();
 
             foreach (IPlatformObject substitute in children)
             {

@@ -1426,8 +1426,8 @@ namespace torneTec.PlatformAdapterObjects
         public (bool onRTA, string ID) GetConfigurationIDinRTA()
         {
             var returnValue = jsonConfigurator.FindConfigurationIDinRTA(ApplicationPath);
-            bool onRTA = returnValue.onRTA;
-            string ID = returnValue.ID;
+            bool onRTA = returnValue.apppart;
+            string ID = returnValue.appId;
             return (onRTA, ID);
         }
 

@@ -225,7 +225,7 @@ namespace torneTec.PlatformAdapterObjects
         [Browsable(false)]
         public PlatformType Type
         {
-            get { return AutomatedObject.PlatformType; }
+            get { return (PlatformType)AutomatedObject.PlatformType; }
         }
 
         [Browsable(false)]

@@ -54,7 +54,6 @@ namespace torneTec.Common.VariableFramework.RasterService.Interfaces { internal 
 namespace torneTec.Common.VariableFramework.RasterService.Interfaces.Consumer { internal static class __NamespaceAnchor { } }
 namespace torneTec.Common.VariableFramework.RasterService.Interfaces.Provider { internal static class __NamespaceAnchor { } }
 namespace torneTec.Common.VariableFramework.VariableDescriptionModel.SdfHandlingModel { internal static class __NamespaceAnchor { } }
-namespace torneTec.Common.VariableFramework.VariableDescriptionModel.VDVariableDescription { internal static class __NamespaceAnchor { } }
 namespace torneTec.ControlDesk.Condition { internal static class __NamespaceAnchor { } }
 namespace torneTec.ControlDesk.DataLogging.ControlDeskAdapterInterfaces { internal static class __NamespaceAnchor { } }
 namespace torneTec.ControlDesk.DataLogging.DataTypes { internal static class __NamespaceAnchor { } }

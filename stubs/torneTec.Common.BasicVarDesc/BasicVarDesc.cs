@@ -1,4 +1,5 @@
-// Stand-in for the host's variable description model (torneTec.Common.BasicVarDesc): descriptions, groups and rasters kept in memory.
+// Stand-in for the host's variable description model (torneTec.Common.BasicVarDesc): descriptions, groups of
+// descriptions (one part per processor), their rasters, meta information and device infos, kept in memory.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -63,6 +64,7 @@ namespace torneTec.Common.BasicVarDesc
 
         public int Count => rasters.Count;
 
+        /// <summary>A raster by position or, for a string, by name (null when there is none).</summary>
         public IVDRasterInfo Item(object index)
         {
             return index is string name ? rasters.FirstOrDefault(r => r.Name == name) : rasters[(int)index];
@@ -76,12 +78,76 @@ namespace torneTec.Common.BasicVarDesc
         public IEnumerator GetEnumerator() => rasters.GetEnumerator();
     }
 
+    public interface IVDMetaInformation
+    {
+        string Name { get; }
+        object Value { get; }
+    }
+
+    public class VDMetaInformationClass : IVDMetaInformation
+    {
+        public string Name { get; set; }
+        public object Value { get; set; }
+    }
+
+    /// <summary>The header of a description or group: its name, option and service flags and meta information.</summary>
+    public interface IVDInformation
+    {
+        string Name { get; }
+        uint OptionsBitfield { get; }
+        object ServiceFlagsBitfieldSafe { get; }
+        IEnumerable<IVDMetaInformation> MetaInformations { get; }
+    }
+
+    public class VDInformationClass : IVDInformation
+    {
+        public string Name { get; set; }
+        public uint OptionsBitfield { get; set; }
+        public object ServiceFlagsBitfieldSafe { get; set; }
+        public List<IVDMetaInformation> MetaInformationList { get; } = new List<IVDMetaInformation>();
+        public IEnumerable<IVDMetaInformation> MetaInformations => MetaInformationList;
+    }
+
+    /// <summary>What a device writes into a description it serves.</summary>
+    public interface IVDDeviceInfo
+    {
+        uint ServiceID { get; }
+    }
+
+    public class VDDeviceInfoClass : IVDDeviceInfo
+    {
+        public uint ServiceID { get; set; }
+    }
+
+    public interface IVDDeviceInfos : IEnumerable
+    {
+        int Count { get; }
+        IVDDeviceInfo Item(int index);
+    }
+
+    public class VDDeviceInfosClass : List<IVDDeviceInfo>, IVDDeviceInfos
+    {
+        public IVDDeviceInfo Item(int index) => this[index];
+    }
+
     public interface IVDVariableDescription
     {
+        IVDInformation Information { get; }
         IVDRasterInfos RasterInfos { get; }
-        object/*.Item*/ DeviceInfos { get; }
-        object/*.MetaInformations*/ Information { get; }
-        object/*as Common.BasicVarDesc.IVDVariableDescriptionGroup*/ Parent { get; }
+        IVDDeviceInfos DeviceInfos { get; }
+        /// <summary>The group this description is a part of; null for a single description.</summary>
+        object Parent { get; }
+    }
+
+    public class VariableDescriptionClass : IVDVariableDescription
+    {
+        public VDInformationClass InformationData { get; } = new VDInformationClass();
+        public IVDInformation Information => InformationData;
+        public RasterInfosClass Rasters { get; } = new RasterInfosClass();
+        public IVDRasterInfos RasterInfos => Rasters;
+        public VDDeviceInfosClass DeviceInfoList { get; } = new VDDeviceInfosClass();
+        public IVDDeviceInfos DeviceInfos => DeviceInfoList;
+        public object Parent { get; set; }
     }
 
     public interface IVDVariableDescriptions : IEnumerable
@@ -90,10 +156,34 @@ namespace torneTec.Common.BasicVarDesc
         IVDVariableDescription Item(object index);
     }
 
+    public class VariableDescriptionsClass : List<IVDVariableDescription>, IVDVariableDescriptions
+    {
+        /// <summary>A part by position or, for a string, by name (null when there is none).</summary>
+        public IVDVariableDescription Item(object index)
+        {
+            return index is string name ? this.FirstOrDefault(d => d.Information.Name == name) : this[(int)index];
+        }
+    }
+
     public interface IVDVariableDescriptionGroup
     {
+        IVDInformation Information { get; }
         IVDVariableDescriptions VariableDescriptions { get; }
-        object/*.Name*/ Information { get; }
+    }
+
+    public class VariableDescriptionGroupClass : IVDVariableDescriptionGroup
+    {
+        public VDInformationClass InformationData { get; } = new VDInformationClass();
+        public IVDInformation Information => InformationData;
+        public VariableDescriptionsClass Parts { get; } = new VariableDescriptionsClass();
+        public IVDVariableDescriptions VariableDescriptions => Parts;
+
+        /// <summary>Adds a part and makes this group its parent.</summary>
+        public void Add(VariableDescriptionClass part)
+        {
+            part.Parent = this;
+            Parts.Add(part);
+        }
     }
 
     public interface IVDVariable

@@ -84,9 +84,4 @@ using torneTec.Visualization.PropertyGrid;
 
 namespace torneTec.Common.CorePlatformManagement.Operations
 {
-    public enum IncompatibilityClasses
-    {
-        InvalidSubId
-    }
-
 }

@@ -84,10 +84,4 @@ using torneTec.Visualization.PropertyGrid;
 
 namespace torneTec.Common.DataTypes
 {
-    public enum ComponentID
-    {
-        DPU,
-        MPU
-    }
-
 }

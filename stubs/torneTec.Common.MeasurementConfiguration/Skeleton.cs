@@ -84,15 +84,4 @@ using torneTec.Visualization.PropertyGrid;
 
 namespace torneTec.Common.MeasurementConfiguration
 {
-    public enum RasterCapabilities
-    {
-        NoMeasurementSupport,
-        TriggerCapabilityDataAndTrigger,
-        TriggerCapabilityDataOnly,
-        RasterNotSelected,
-        None,
-        Default,
-        MeasureUsingHost
-    }
-
 }

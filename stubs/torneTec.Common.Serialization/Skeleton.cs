@@ -84,9 +84,4 @@ using torneTec.Visualization.PropertyGrid;
 
 namespace torneTec.Common.Serialization
 {
-    public enum StreamMode
-    {
-        StreamModeRead
-    }
-
 }

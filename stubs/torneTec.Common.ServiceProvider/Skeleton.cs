@@ -1,12 +1,14 @@
-// Stand-in for the host's service provider (torneTec.Common.ServiceProvider): services registered by type.
+// Stand-in for the host's service provider (torneTec.Common.ServiceProvider): one registry of services by type,
+// shared by every provider object, looked up by type or by the type's GUID.
 using System;
 using System.Collections.Generic;
+using torneTec.Common.ServiceProviderInterfaces;
 
 namespace torneTec.Common.ServiceProvider
 {
-    public class ServiceProvider : IServiceProvider
+    public class ServiceProvider : IServiceProvider, ISpServiceProvider
     {
-        private readonly Dictionary<Type, object> services = new Dictionary<Type, object>();
+        private static readonly Dictionary<Type, object> services = new Dictionary<Type, object>();
 
         public static ServiceProvider Instance { get; } = new ServiceProvider();
 
@@ -37,6 +39,12 @@ namespace torneTec.Common.ServiceProvider
         public void RegisterService<TService>(TService service)
         {
             services[typeof(TService)] = service;
+        }
+
+        /// <summary>Forgets every service; a new host session starts empty.</summary>
+        public static void Clear()
+        {
+            services.Clear();
         }
     }
 }

@@ -86,7 +86,7 @@ namespace torneTec.Common.ServiceProviderInterfaces
 {
     public interface ISpServiceProvider
     {
-        object GetService(Guid arg0);
+        object GetService(Guid serviceId);
     }
 
     public interface IComponentServices

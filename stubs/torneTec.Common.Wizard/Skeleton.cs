@@ -84,13 +84,6 @@ using torneTec.Visualization.PropertyGrid;
 
 namespace torneTec.Common.Wizard
 {
-    [Flags]
-    public enum SupportedPages
-    {
-        None = 0,
-        Common = 1
-    }
-
     /// <summary>Names the wizard pages the host shows for a platform class.</summary>
     [AttributeUsage(AttributeTargets.Class)]
     public class WizardPagesAttribute : Attribute

@@ -84,13 +84,4 @@ using torneTec.Visualization.PropertyGrid;
 
 namespace torneTec.ControlDeskSequenceController.Enums
 {
-    public enum SequenceTypes
-    {
-        CreateNewByExamples,
-        LoadExistingByExamples,
-        Reload,
-        ReloadWithNewDesktop,
-        ReloadVariableDescription
-    }
-
 }

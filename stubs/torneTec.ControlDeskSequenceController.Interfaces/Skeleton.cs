@@ -87,8 +87,16 @@ namespace torneTec.ControlDeskSequenceController.Interfaces
     public interface ICSCContext
     {
         bool ContinueSequence { get; set; }
-        object/*.AddMessage*/ Messages { get; }
-        object/*.SequenceType*/ Parent { get; }
+        ICSCMessages Messages { get; }
+        /// <summary>The context of the sequence this one runs in; null at the top.</summary>
+        ICSCContext Parent { get; }
+        SequenceTypes SequenceType { get; }
+    }
+
+    /// <summary>The results a sequence step reports back to the sequence controller.</summary>
+    public interface ICSCMessages
+    {
+        void AddMessage(int result);
     }
 
     public interface ISequenceController

@@ -118,14 +118,4 @@ namespace torneTec.InterfaceDefinitions.CDNGPlatformManagement
         void BringToFront();
     }
 
-    public enum PlatformSpecificFileDialogResultType
-    {
-        Confirmed
-    }
-
-    public enum PlatformSpecificFileType
-    {
-        Application
-    }
-
 }

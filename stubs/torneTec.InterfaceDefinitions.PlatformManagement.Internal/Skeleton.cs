@@ -114,10 +114,6 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement.Internal
         void UnregisterActivityHandler(ProgressSupportActivityHandler RegisteredHandler, ProgressSupportActivity ProgressSourceActivity);
     }
 
-    public enum ProgressSupportActivity
-    {
-    }
-
     public class ProgressSupportEventArgs : EventArgs
     {
         public int/*arg*/ ProgressPercent { get; }
@@ -132,17 +128,6 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement.Internal
         object Query(string name, object[] args);
     }
 
-    public enum DownloadResult
-    {
-        AlreadyLoaded,
-        Canceled,
-        drError,
-        Success,
-        drDownloaded,
-        drDownloadedAndChecksumsEqual,
-        drNoDownloadNecessary
-    }
-
     public interface IDownloadSteererFactory
     {
         object/*as IDownloadSteerer*/ NewAutomationDownloadSteerer(object arg0);
@@ -152,21 +137,6 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement.Internal
     public interface IProductSettingsProviderInternal
     {
         object/*?..ToString*/ ReadSetting(object arg0, object arg1, string arg2, Type arg3);
-    }
-
-    public enum LoadOption
-    {
-        Online,
-        ToNextStartup,
-        All,
-        DontLoadApplication,
-        Interactive
-    }
-
-    public enum DownloadProceeding
-    {
-        Cancel,
-        CompleteDownload
     }
 
 }

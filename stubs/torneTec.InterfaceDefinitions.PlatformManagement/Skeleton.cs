@@ -84,18 +84,6 @@ using torneTec.Visualization.PropertyGrid;
 
 namespace torneTec.InterfaceDefinitions.PlatformManagement
 {
-    public enum BoolState
-    {
-        Invalid,
-        pmBoolStateOff,
-        Valid,
-        pmBoolStateOn
-    }
-
-    public enum DeviceTypes
-    {
-    }
-
     public class EnablePlatformEventArgs : EventArgs
     {
     }
@@ -123,85 +111,8 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
     {
     }
 
-    public enum MeasureState
-    {
-        NotMeasurable,
-        pmMeasStateIdle,
-        Measurable,
-        pmMeasStateRaster
-    }
-
-    public enum PfmCapabilities
-    {
-    }
-
-    public enum PlatformInformation
-    {
-        PlatformDefaultPath,
-        PlatformName,
-        ProcessorState,
-        ConnectionState,
-        ExperimentContainsStaleData,
-        ExperimentState,
-        FullName,
-        IsConnectedToEcu,
-        Object,
-        piActivePlatformFlag,
-        piLocalUID,
-        piManipulationFilePath,
-        piMcdDeviceName,
-        piPiVariableProperties,
-        piPlatformName,
-        piVarDescName,
-        PlatformIdentifier,
-        PlatformStateName,
-        PlatformType,
-        SerialNumber,
-        VdName,
-        PfmInfoLocation
-    }
-
-    public enum PlatformProperty
-    {
-        PF_PROPERTY_IS_MP_DEVICE,
-        pfIsDeviceInExperiment,
-        pfPlatformCategory,
-        pfQuickStartFlag,
-        ExperimentIsStale,
-        SuppressDataExport
-    }
-
-    public enum PlatformStates
-    {
-        CALIBRATION,
-        MEASUREMENT,
-        PLUGSTATE,
-        PROCALIBSTATE,
-        PS_Calibration,
-        PS_Connection,
-        PS_HealthStatus,
-        PS_Measurement,
-        PS_Plugged,
-        PS_ProposedCalibration,
-        RECORDERSTATUS,
-        Readiness,
-        CalibrationState,
-        ConnectionState,
-        General,
-        MeasurementState,
-        PlatformCalibration,
-        pmStateCal,
-        pmStateConnection,
-        pmStateMeasure
-    }
-
     public class RTPEventArgs : EventArgs
     {
-    }
-
-    public enum WizardPurpose
-    {
-        Assignment
     }
 
     public class GlobalStateEventArgs : EventArgs
@@ -332,11 +243,6 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
         int SetProperty(string bstrPropertyName, object vaValue); /*impl PlatformBaseSubstitute*/
     }
 
-    public enum ChildrenSelection
-    {
-        All,
-        Activated
-    }
     public interface IResumeCalibrationMeasurement
     {
         void ResumePlatform(); /*impl ExtensionNGBase*/
@@ -451,10 +357,6 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
         bool ClearFlash(FlashOption option);
     }
 
-    public interface IExperimentPlatform
-    {
-    }
-
     public interface IExperimentPlatformAccess
     {
     }
@@ -473,18 +375,18 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
         int ResumeMeasurement();
     }
 
-    public enum PfmProcessorState
-    {
-        ProcessorStarted,
-        ProcessorStopped
-    }
-
     public class PlatformDirtyEventArgs : EventArgs
     {
-    }
+        public PlatformDirtyEventArgs(List<string> names, string description)
+        {
+            Names = names;
+            Description = description;
+        }
 
-    public enum TransitionResult
-    {
+        /// <summary>The names of the values that changed.</summary>
+        public List<string> Names { get; }
+
+        public string Description { get; }
     }
 
     public interface ITransactionState
@@ -492,29 +394,6 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
         bool RequestTransaction(object arg0, string[] arg1, out Guid transactionID);
         object/*var*/ GetTransactions(Delegate arg0, bool arg1);
         void SetTransactionState(Guid transactionID, object arg1, string[] arg2);
-    }
-
-    public enum TransactionState
-    {
-        Committed,
-        Finished
-    }
-
-    public enum TransactionType
-    {
-        Online,
-        StartOrStopPlatformsOnline,
-        PropertyChanged
-    }
-
-    public enum ToolState
-    {
-        Offline,
-        Online
-    }
-
-    public enum DeviceQuickStartFlag
-    {
     }
 
     public class GenericEnumeratorWrapper
@@ -527,36 +406,6 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
         void ApplyPlatformAssignment(object arg0, IPlatformObject platform);
     }
 
-    public enum GlobalState
-    {
-        EventHandling
-    }
-
-    public enum PfmApplicationState
-    {
-        Crashed,
-        Malformed,
-        Unloaded
-    }
-
-    public enum PfmConnectionState
-    {
-        PFM_Connected,
-        PFM_Disconnected
-    }
-
-    public enum PfmPlugState
-    {
-        PFM_Plugged,
-        PFM_Unplugged
-    }
-
-    public enum PropertyFacadeType
-    {
-        ConfigurationFacade,
-        Processor
-    }
-
     public static class PfmConstants
     {
         public static int PFM_SUCCESS { get; }
@@ -564,17 +413,17 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
 
     public static class PlatformManagementConstants
     {
-        public static object/*arg?*/ PlatformSpecificFileDialogWrapperProvider { get; }
-        public static object/*arg?*/ ProductSettingsProvider { get; }
-        public static object/*arg?*/ s_FeatureProviderGlobaleStateManager { get; }
-        public static object/*arg?*/ s_FeatureProviderProjectExperimentSupport { get; }
-        public static object/*arg?*/ s_PlatformManagement { get; }
+        /// <summary>The main module number of platform management's messages.</summary>
+        public const int s_PlatformManagement = 6;
+        public const string s_FeatureProviderProjectExperimentSupport = "ProjectExperimentSupport";
+        public const string s_FeatureProviderGlobaleStateManager = "GlobalStateManager";
+        public const string PlatformSpecificFileDialogWrapperProvider = "PlatformSpecificFileDialogWrapper";
+        public const string ProductSettingsProvider = "ProductSettingsProvider";
     }
 
     public static class PlatformManagementSettings
     {
-        public static object/*arg?*/ SectionGeneralSettings { get; }
-        public static object/*arg?*/ SettingPlatformAutomationAPIVersion { get; }
+        public const string SectionGeneralSettings = "GeneralSettings";
+        public const string SettingPlatformAutomationAPIVersion = "PlatformAutomationAPIVersion";
     }
-
 }

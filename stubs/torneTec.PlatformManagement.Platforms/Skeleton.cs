@@ -84,8 +84,15 @@ using torneTec.Visualization.PropertyGrid;
 
 namespace torneTec.PlatformManagement.Platforms
 {
+    /// <summary>Loads applications onto a platform and runs them.</summary>
     public class PhsDownloadManager
     {
+        public bool RtpRunning { get; private set; }
+
+        public void StopRtp()
+        {
+            RtpRunning = false;
+        }
     }
 
 }

@@ -17,14 +17,6 @@ namespace torneTec.PlatformObjects.ControlDeskPlatform
 
         public bool Disposed { get; private set; }
 
-        public virtual string PoName { get; set; }
-
-        public virtual string PoDisplayName { get; set; }
-
-        public virtual string PoExperimentName { get; set; }
-
-        public virtual object PoInternalInterfaces => null;
-
         public virtual string PlatformName => PoName;
 
         public virtual PfmPlatformType PlatformType => PfmPlatformType.PM_PLATFORM;
@@ -37,6 +29,7 @@ namespace torneTec.PlatformObjects.ControlDeskPlatform
         public virtual bool Create(object featureManager, object configuration)
         {
             FeatureManager = featureManager as IFeatureManager;
+            MessageWrapper = new torneTec.Common.MessageHandler.MessageWrapper.MessageWrapperBase(PlatformManagementConstants.s_PlatformManagement, GetSubModuleNumber(), "Platform Management");
             return FeatureManager != null;
         }
 

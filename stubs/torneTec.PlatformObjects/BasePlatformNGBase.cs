@@ -1,4 +1,6 @@
 // Stand-in for the host's root platform object class (torneTec.PlatformObjects).
+using torneTec.PlatformManagement.PlatformObjects.Utils;
+
 namespace torneTec.PlatformObjects
 {
     public abstract class BasePlatformNGBase
@@ -6,6 +8,8 @@ namespace torneTec.PlatformObjects
         protected BasePlatformNGBase()
         {
         }
-        public object/*.GetContextMenu*/ XmlParser { get; }
+
+        /// <summary>The node types and context menus this platform's tree offers.</summary>
+        public PlatformXmlParser XmlParser { get; } = new PlatformXmlParser();
     }
 }

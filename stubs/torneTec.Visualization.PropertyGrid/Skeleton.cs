@@ -173,14 +173,4 @@ namespace torneTec.Visualization.PropertyGrid
     {
     }
 
-    public enum HelpID
-    {
-        AutomaticReconnectBehaviorProperty = 1,
-        DisplayStatusInformationProperty,
-        EnableResynchronizationProperty,
-        MeasurementServiceProperty,
-        ModelExecutionModeProperty,
-        ResumeOnlineCalibrationBehaviorProperty,
-        StartOnlineCalibrationBehaviorProperty
-    }
 }

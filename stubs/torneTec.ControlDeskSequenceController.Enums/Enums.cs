@@ -1,0 +1,14 @@
+// Stand-in for the host's enums of torneTec.ControlDeskSequenceController.Enums; members that mean the same state share one value.
+using System;
+
+namespace torneTec.ControlDeskSequenceController.Enums
+{
+    public enum SequenceTypes
+    {
+        CreateNewByExamples,
+        LoadExistingByExamples,
+        Reload,
+        ReloadWithNewDesktop,
+        ReloadVariableDescription
+    }
+}

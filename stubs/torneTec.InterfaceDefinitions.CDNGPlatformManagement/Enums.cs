@@ -1,0 +1,15 @@
+// Stand-in for the host's enums of torneTec.InterfaceDefinitions.CDNGPlatformManagement; members that mean the same state share one value.
+using System;
+
+namespace torneTec.InterfaceDefinitions.CDNGPlatformManagement
+{
+    public enum PlatformSpecificFileDialogResultType
+    {
+        Confirmed
+    }
+
+    public enum PlatformSpecificFileType
+    {
+        Application
+    }
+}

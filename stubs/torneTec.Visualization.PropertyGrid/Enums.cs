@@ -1,0 +1,16 @@
+// Stand-in for the host's enums of torneTec.Visualization.PropertyGrid; members that mean the same state share one value.
+using System;
+
+namespace torneTec.Visualization.PropertyGrid
+{
+    public enum HelpID
+    {
+        AutomaticReconnectBehaviorProperty = 1,
+        DisplayStatusInformationProperty,
+        EnableResynchronizationProperty,
+        MeasurementServiceProperty,
+        ModelExecutionModeProperty,
+        ResumeOnlineCalibrationBehaviorProperty,
+        StartOnlineCalibrationBehaviorProperty
+    }
+}
