@@ -178,5 +178,4 @@ namespace torneTec.Common.CorePlatformManagement.Operations { internal static cl
 namespace torneTec.ControlDeskSequenceController.Enums { internal static class __NamespaceAnchor { } }
 namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums.ExperimentDeviceDefinition { internal static class __NamespaceAnchor { } }
 namespace torneTec.PlatformManagement.PlatformObjects.DownloadManager { internal static class __NamespaceAnchor { } }
-namespace torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces { internal static class __NamespaceAnchor { } }
 namespace torneTec.Common.PlatformServices { internal static class __NamespaceAnchor { } }

@@ -1,109 +1,32 @@
-// Stand-in for host types of torneTec.COORDINAOTRINTERFACESLib2 (skeleton; members are added as the library uses them).
-using System;
+// Stand-in for the host's variable object coordinator (torneTec.COORDINAOTRINTERFACESLib2): the variable sets of the
+// experiment's devices, each with a connection point for its events.
 using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
 using System.Runtime.InteropServices;
-using torneTec.CmnDSMDMInterfacesLib;
-using torneTec.Common;
-using torneTec.Common.Automation;
-using torneTec.Common.BasicVarDesc;
-using torneTec.Common.Configuration;
-using torneTec.Common.Container.Foundation;
-using torneTec.Common.Container.Foundation.Commands;
-using torneTec.Common.Container.Rta;
-using torneTec.Common.Container.Rta.Implementation;
-using torneTec.Common.CorePlatformManagement.Operations;
-using torneTec.Common.DSERRORMODULEWRAPPERLib3;
-using torneTec.Common.DataTypes;
-using torneTec.Common.FeatureManager;
-using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
-using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
-using torneTec.Common.MeasurementConfiguration;
-using torneTec.Common.MessageHandler;
-using torneTec.Common.MessageHandler.MessageWrapper;
-using torneTec.Common.Serialization;
-using torneTec.Common.ServiceProvider;
-using torneTec.Common.ServiceProviderInterfaces;
-using torneTec.Common.Types.Utilities;
-using torneTec.Common.VariableFramework.RasterService.Interfaces.Consumer;
-using torneTec.Common.VariableFramework.RasterService.Interfaces.Provider;
-using torneTec.Common.VariableFramework.RasterService.Provider.AdditionalRasterGroup;
-using torneTec.Common.VariableFramework.RasterService.Provider.HardwarePolling;
-using torneTec.Common.VariableFramework.RasterService.Provider.OnChange;
-using torneTec.Common.VariableFramework.RasterService.Provider.TRC;
-using torneTec.Common.VariableFramework.VariableDescriptionModel;
-using torneTec.Common.Wizard;
-using torneTec.ControlDesk.DataLogging;
-using torneTec.ControlDesk.Devices.Capabilities;
-using torneTec.ControlDesk.Devices.NavigatorItem;
-using torneTec.ControlDesk.Devices.Raster;
-using torneTec.ControlDesk.Devices.VariableDescription;
-using torneTec.ControlDesk.Infrastructure.ApplicationMessaging.Events;
-using torneTec.ControlDesk.Infrastructure.ServiceProvider;
-using torneTec.ControlDesk.ProductMode;
-using torneTec.ControlDesk.ReentrancyLib.Sequential;
-using torneTec.ControlDesk.ReentrancyLib.Sync;
-using torneTec.ControlDesk.StateChanges;
-using torneTec.ControlDesk.VariablesManagementInterfaces;
-using torneTec.ControlDesk.VariablesManagementInterfaces.Model;
-using torneTec.ControlDeskSequenceController.Enums;
-using torneTec.ControlDeskSequenceController.Interfaces;
-using torneTec.ControlDeskSequenceController.Interfaces.Context;
-using torneTec.DAQServices;
-using torneTec.ExceptionLogger;
-using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
-using torneTec.InterfaceDefinitions.CoreRuntime;
-using torneTec.InterfaceDefinitions.DeviceInterfaces;
-using torneTec.InterfaceDefinitions.PlatformManagement;
-using torneTec.InterfaceDefinitions.PlatformManagement.Assignment;
-using torneTec.InterfaceDefinitions.PlatformManagement.Internal;
-using torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces;
-using torneTec.LegacyRasterService;
-using torneTec.LegacyRasterService.Events;
-using torneTec.LegacyRasterService.Interfaces;
-using torneTec.PlatformBase;
-using torneTec.PlatformManagement.Automation;
-using torneTec.PlatformManagement.Foundation;
-using torneTec.PlatformManagement.Foundation.Utils;
-using torneTec.PlatformManagement.PlatformObjects;
-using torneTec.PlatformManagement.PlatformObjects.DownloadManager;
-using torneTec.PlatformManagement.PlatformObjects.Messages;
-using torneTec.PlatformManagement.PlatformObjects.Properties;
-using torneTec.PlatformManagement.PlatformObjects.Utils;
-using torneTec.PlatformManagement.Platforms;
-using torneTec.PlatformObjects;
-using torneTec.PlatformObjects.Common.Resources;
-using torneTec.PlatformObjects.ControlDeskPlatform;
-using torneTec.PlatformObjects.RDV.Resources;
-using torneTec.PlatformObjects.RasterServices;
-using torneTec.ProjectExperimentInternalLib5;
-using torneTec.ToolAutomation.ControlDeskNG;
-using torneTec.ToolAutomation.ControlDeskNG.Internal;
-using torneTec.Visualization.PropertyGrid;
 
 namespace torneTec.COORDINAOTRINTERFACESLib2
 {
+    [Guid("9A5F0C3B-2E7D-4B18-8C64-1F2A3B4C5D61")]
     public interface IVariableSetEvents
     {
     }
 
     public interface _VariableSet
     {
+        string DeviceName { get; }
     }
 
-    public interface _VariableSets
+    public interface _VariableSets : IEnumerable
     {
     }
 
+    [Guid("9A5F0C3B-2E7D-4B18-8C64-1F2A3B4C5D62")]
     public interface _VariableObjectCoordinator
     {
-        object/*as COORDINAOTRINTERFACESLib2._VariableSets*/ VariableSets { get; }
+        _VariableSets VariableSets { get; }
     }
 
     public interface IVariableObjectCoordinator3
     {
         void GetLatestTimestampSinceMeasurementStart(ref double Timestamp);
     }
-
 }

@@ -171,8 +171,13 @@ namespace torneTec.Common.BasicVarDesc
         IVDVariableDescriptions VariableDescriptions { get; }
     }
 
-    public class VariableDescriptionGroupClass : IVDVariableDescriptionGroup
+    /// <summary>A description made of parts, one per processor; it is a description of its own as well.</summary>
+    public class VariableDescriptionGroupClass : IVDVariableDescriptionGroup, IVDVariableDescription
     {
+        public IVDRasterInfos RasterInfos { get; } = new RasterInfosClass();
+        public IVDDeviceInfos DeviceInfos { get; } = new VDDeviceInfosClass();
+        public object Parent => null;
+
         public VDInformationClass InformationData { get; } = new VDInformationClass();
         public IVDInformation Information => InformationData;
         public VariableDescriptionsClass Parts { get; } = new VariableDescriptionsClass();

@@ -327,8 +327,14 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
 
     public class MultipleConnectionEventArgs : EventArgs
     {
-        public object/*.Count*/ PluggedMembers { get; }
-        public object/*.Count*/ UnpluggedMembers { get; }
+        public MultipleConnectionEventArgs(IEnumerable<string> pluggedMembers, IEnumerable<string> unpluggedMembers)
+        {
+            PluggedMembers = pluggedMembers;
+            UnpluggedMembers = unpluggedMembers;
+        }
+
+        public IEnumerable<string> PluggedMembers { get; }
+        public IEnumerable<string> UnpluggedMembers { get; }
     }
 
     public interface _Device

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
+using torneTec.Common.BasicVarDesc;
 using torneTec.Common.VariableFramework.VariableDescriptionModel;
 using torneTec.ControlDesk.VariablesManagementInterfaces.Model;
 
@@ -102,7 +103,7 @@ namespace torneTec.ControlDesk.VariablesManagementInterfaces.Model
     public interface IVariableDescription
     {
         IVariableDescriptionContainer Container { get; }
-        object VarDescWrapper { get; }
+        IVDVariableDescription VarDescWrapper { get; }
         IEnumerable<IVariableDescription> SubVariableDescriptions { get; }
         /// <summary>For a part of a multi-processor description: the member platform it is put on.</summary>
         string MemberPlatformId { get; }
@@ -111,7 +112,7 @@ namespace torneTec.ControlDesk.VariablesManagementInterfaces.Model
     public class VariableDescription : IVariableDescription
     {
         public IVariableDescriptionContainer Container { get; set; }
-        public object VarDescWrapper { get; set; }
+        public IVDVariableDescription VarDescWrapper { get; set; }
         public List<IVariableDescription> Parts { get; } = new List<IVariableDescription>();
         public IEnumerable<IVariableDescription> SubVariableDescriptions => Parts;
         public string MemberPlatformId { get; set; }

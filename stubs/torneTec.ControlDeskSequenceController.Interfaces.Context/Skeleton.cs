@@ -87,7 +87,7 @@ namespace torneTec.ControlDeskSequenceController.Interfaces.Context
     public interface ICSCContextCreateRasterService
     {
         IAddRemoveRaster AddRemoveRaster { get; set; }
-        object RasterService { get; set; }
+        torneTec.LegacyRasterService.Interfaces.IRasterService RasterService { get; set; }
     }
 
 }

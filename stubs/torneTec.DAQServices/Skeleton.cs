@@ -1,145 +1,224 @@
-// Stand-in for host types of torneTec.DAQServices (skeleton; members are added as the library uses them).
+// Stand-in for the host's DAQ services (torneTec.DAQServices): the multi-processor DAQ system that measures the
+// rasters shared by a platform's members, and the acquisition configuration. Keeps its state in memory.
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.ComponentModel;
-using System.Runtime.InteropServices;
-using torneTec.COORDINAOTRINTERFACESLib2;
-using torneTec.CmnDSMDMInterfacesLib;
-using torneTec.Common;
-using torneTec.Common.Automation;
-using torneTec.Common.BasicVarDesc;
-using torneTec.Common.Configuration;
-using torneTec.Common.Container.Foundation;
-using torneTec.Common.Container.Foundation.Commands;
-using torneTec.Common.Container.Rta;
-using torneTec.Common.Container.Rta.Implementation;
-using torneTec.Common.CorePlatformManagement.Operations;
-using torneTec.Common.DSERRORMODULEWRAPPERLib3;
-using torneTec.Common.DataTypes;
-using torneTec.Common.FeatureManager;
+using System.Linq;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
-using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
 using torneTec.Common.MeasurementConfiguration;
-using torneTec.Common.MessageHandler;
-using torneTec.Common.MessageHandler.MessageWrapper;
-using torneTec.Common.Serialization;
-using torneTec.Common.ServiceProvider;
-using torneTec.Common.ServiceProviderInterfaces;
-using torneTec.Common.Types.Utilities;
-using torneTec.Common.VariableFramework.RasterService.Interfaces.Consumer;
-using torneTec.Common.VariableFramework.RasterService.Interfaces.Provider;
-using torneTec.Common.VariableFramework.RasterService.Provider.AdditionalRasterGroup;
-using torneTec.Common.VariableFramework.RasterService.Provider.HardwarePolling;
-using torneTec.Common.VariableFramework.RasterService.Provider.OnChange;
-using torneTec.Common.VariableFramework.RasterService.Provider.TRC;
-using torneTec.Common.VariableFramework.VariableDescriptionModel;
-using torneTec.Common.Wizard;
-using torneTec.ControlDesk.DataLogging;
-using torneTec.ControlDesk.Devices.Capabilities;
-using torneTec.ControlDesk.Devices.NavigatorItem;
-using torneTec.ControlDesk.Devices.Raster;
-using torneTec.ControlDesk.Devices.VariableDescription;
-using torneTec.ControlDesk.Infrastructure.ApplicationMessaging.Events;
-using torneTec.ControlDesk.Infrastructure.ServiceProvider;
-using torneTec.ControlDesk.ProductMode;
-using torneTec.ControlDesk.ReentrancyLib.Sequential;
-using torneTec.ControlDesk.ReentrancyLib.Sync;
-using torneTec.ControlDesk.StateChanges;
-using torneTec.ControlDesk.VariablesManagementInterfaces;
-using torneTec.ControlDesk.VariablesManagementInterfaces.Model;
-using torneTec.ControlDeskSequenceController.Enums;
-using torneTec.ControlDeskSequenceController.Interfaces;
-using torneTec.ControlDeskSequenceController.Interfaces.Context;
-using torneTec.ExceptionLogger;
-using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
-using torneTec.InterfaceDefinitions.CoreRuntime;
 using torneTec.InterfaceDefinitions.DeviceInterfaces;
 using torneTec.InterfaceDefinitions.PlatformManagement;
-using torneTec.InterfaceDefinitions.PlatformManagement.Assignment;
-using torneTec.InterfaceDefinitions.PlatformManagement.Internal;
-using torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces;
-using torneTec.LegacyRasterService;
-using torneTec.LegacyRasterService.Events;
-using torneTec.LegacyRasterService.Interfaces;
-using torneTec.PlatformBase;
-using torneTec.PlatformManagement.Automation;
-using torneTec.PlatformManagement.Foundation;
-using torneTec.PlatformManagement.Foundation.Utils;
-using torneTec.PlatformManagement.PlatformObjects;
-using torneTec.PlatformManagement.PlatformObjects.DownloadManager;
-using torneTec.PlatformManagement.PlatformObjects.Messages;
-using torneTec.PlatformManagement.PlatformObjects.Properties;
-using torneTec.PlatformManagement.PlatformObjects.Utils;
-using torneTec.PlatformManagement.Platforms;
-using torneTec.PlatformObjects;
-using torneTec.PlatformObjects.Common.Resources;
-using torneTec.PlatformObjects.ControlDeskPlatform;
-using torneTec.PlatformObjects.RDV.Resources;
-using torneTec.PlatformObjects.RasterServices;
-using torneTec.ProjectExperimentInternalLib5;
-using torneTec.ToolAutomation.ControlDeskNG;
-using torneTec.ToolAutomation.ControlDeskNG.Internal;
-using torneTec.Visualization.PropertyGrid;
 
 namespace torneTec.DAQServices
 {
-    public interface IDSDaqMPSystem
+    /// <summary>The DAQ system of a multi-processor platform; members and methods return 0 on success.</summary>
+    public interface IDSDaqMPSystem : ISyncGroupMember
     {
-        bool ContainsRaster(string bstrRasterName);
-        bool isBufferOverflowPending();
-        DAQMeasurementState getMeasurementState();
-        ICollection<double> getDataLossTimestamps();
-        int AddMeasurementRasterXAxis(string arg0, object punkVOCallback, string bstrRasterName, out string pbstrSignalName);
-        int AddMeasurementSignal(string arg0, object punkVDE, object punkVOCallback, string bstrRasterName, string bstrKey, out string pbstrSignalName);
-        int AddRasterConfiguration(string arg0, string bstrRasterName, object punkRasterConfiguration);
-        int FetchData();
-        int RemoveMeasurementRaster(string arg0, string bstrRasterName);
-        int RemoveMeasurementSignal(string arg0, string bstrRasterName, string bstrSignalName);
-        int RemoveRasterConfiguration(string arg0, string bstrRasterName);
-        int Resynchronize();
-        int StartMeasurement(string bstrRasterName);
-        int StopMeasurement(out int status);
-        int SyncType { get; set; }
-        object/*SimpleLambdaExpression*/ RestartMeasurement();
-        object/*var*/ AddMeasurementRaster(string arg0, object vauniraRate, out string pbstrRasterName);
         string Displayname { get; set; }
-        void AddMember(string arg0, string arg1);
+        int SyncType { get; set; }
+        void AddMember(string memberId, string deviceName);
         void CreateDaqAccess();
-        void EnableDeviceResynchronization(bool arg0);
-        void PreStartMeasurement(int arg0);
-        void resetBufferOverflowPending();
+        bool ContainsRaster(string rasterName);
+        int AddMeasurementRaster(string memberId, object rate, out string rasterName);
+        int AddMeasurementRasterXAxis(string memberId, object callback, string rasterName, out string signalName);
+        int AddMeasurementSignal(string memberId, object variable, object callback, string rasterName, string key, out string signalName);
+        int RemoveMeasurementRaster(string memberId, string rasterName);
+        int RemoveMeasurementSignal(string memberId, string rasterName, string signalName);
+        int AddRasterConfiguration(string memberId, string rasterName, object rasterConfiguration);
+        int RemoveRasterConfiguration(string memberId, string rasterName);
+        void PreStartMeasurement(int startState);
+        int StartMeasurement(string rasterName);
+        int StopMeasurement(out int status);
+        void StopMeasurementDisconnected(out int status);
+        int RestartMeasurement();
+        int FetchData();
+        int Resynchronize();
+        void StartSynchronize(long startTime);
+        void EnableDeviceResynchronization(bool enable);
         void StartCalibration();
-        void StartSynchronize(long p);
         void StopCalibration();
-        void StopMeasurementDisconnected(out int measStatus);
+        DAQMeasurementState getMeasurementState();
+        bool isBufferOverflowPending();
+        void resetBufferOverflowPending();
+        ICollection<double> getDataLossTimestamps();
     }
 
-    public interface ITransaction
-    {
-        object/*.Keys*/ AffectedPlatforms { get; }
-        object/*cmp*/ Type { get; }
-    }
+    public delegate void MeasurementEventHandler(object sender, MeasurementEventArgs e);
 
-    public delegate void MeasurementEventHandler(object sender, EventArgs e);
-
-    public class DSCDaqMpSystem
+    public class MeasurementEventArgs : EventArgs
     {
-        public void Dispose() { }
-    }
+        public MeasurementEventArgs(double timestamp)
+        {
+            Timestamp = timestamp;
+        }
 
-    public interface IAcquisition
-    {
-        object/*.Item*/ Platforms { get; }
+        public double Timestamp { get; }
     }
 
     public interface IFacadeFactory
     {
-        object/*arg*/ NewFacade(object arg0);
+        object NewFacade(object context);
     }
 
-    public class MeasurementEventArgs : EventArgs
+    /// <summary>The host's acquisition: the measurement configuration of the experiment's platforms.</summary>
+    [System.Runtime.InteropServices.Guid("2C1B8F4E-6A3D-4E2B-9C7A-5D4E3F2A1B10")]
+    public interface IAcquisition
     {
+        IPlatforms Platforms { get; }
     }
 
+    public class Acquisition : IAcquisition
+    {
+        public PlatformsConfiguration Configuration { get; } = new PlatformsConfiguration();
+
+        public IPlatforms Platforms => Configuration;
+    }
+
+    /// <summary>The stand-in DAQ system: remembers members, rasters and signals, and its measurement state.</summary>
+    public class DSCDaqMpSystem : IDSDaqMPSystem, IDeviceReconnect, IDisposable
+    {
+        private readonly Dictionary<string, List<string>> rasters = new Dictionary<string, List<string>>();
+        private readonly List<double> dataLoss = new List<double>();
+        private int rasterCount;
+
+        public DSCDaqMpSystem(string name)
+        {
+            Displayname = name;
+        }
+
+        public string Displayname { get; set; }
+        public int SyncType { get; set; }
+        public Dictionary<string, string> Members { get; } = new Dictionary<string, string>();
+        public Dictionary<string, object> RasterConfigurations { get; } = new Dictionary<string, object>();
+        public DAQMeasurementState State { get; private set; } = DAQMeasurementState.daqIdle;
+        public bool Calibrating { get; private set; }
+        public bool Disposed { get; private set; }
+        public bool HasMasterReferenceClock => SyncGroupMaster;
+        public bool SyncGroupMaster { get; set; }
+        public bool SyncGroupMember { get; set; }
+        public bool UseSimTimestamps { get; set; }
+        public bool UseTimeStampRounding { get; set; }
+        public object MasterReferenceClock { get; private set; }
+        public bool ResynchronizationEnabled { get; private set; }
+
+        /// <summary>The signals of each raster.</summary>
+        public IReadOnlyDictionary<string, List<string>> Rasters => rasters;
+
+        public void AddMember(string memberId, string deviceName) => Members[memberId] = deviceName;
+
+        public void CreateDaqAccess()
+        {
+        }
+
+        public bool ContainsRaster(string rasterName) => rasterName != null && rasters.ContainsKey(rasterName);
+
+        public int AddMeasurementRaster(string memberId, object rate, out string rasterName)
+        {
+            rasterName = (rate as torneTec.Common.BasicVarDesc.IVDRasterInfo)?.Name ?? "MPRaster" + (++rasterCount);
+            if (!rasters.ContainsKey(rasterName))
+            {
+                rasters[rasterName] = new List<string>();
+            }
+            return 0;
+        }
+
+        public int AddMeasurementRasterXAxis(string memberId, object callback, string rasterName, out string signalName)
+        {
+            return AddMeasurementSignal(memberId, null, callback, rasterName, "XAxis", out signalName);
+        }
+
+        public int AddMeasurementSignal(string memberId, object variable, object callback, string rasterName, string key, out string signalName)
+        {
+            signalName = memberId + "." + key;
+            if (!rasters.TryGetValue(rasterName, out List<string> signals))
+            {
+                return unchecked((int)0x80004005);
+            }
+            signals.Add(signalName);
+            return 0;
+        }
+
+        public int RemoveMeasurementRaster(string memberId, string rasterName) => rasters.Remove(rasterName) ? 0 : unchecked((int)0x80004005);
+
+        public int RemoveMeasurementSignal(string memberId, string rasterName, string signalName)
+        {
+            return rasters.TryGetValue(rasterName, out List<string> signals) && signals.Remove(signalName) ? 0 : unchecked((int)0x80004005);
+        }
+
+        public int AddRasterConfiguration(string memberId, string rasterName, object rasterConfiguration)
+        {
+            RasterConfigurations[rasterName] = rasterConfiguration;
+            return 0;
+        }
+
+        public int RemoveRasterConfiguration(string memberId, string rasterName) => RasterConfigurations.Remove(rasterName) ? 0 : unchecked((int)0x80004005);
+
+        public void PreStartMeasurement(int startState)
+        {
+        }
+
+        public int StartMeasurement(string rasterName)
+        {
+            State = DAQMeasurementState.daqRunning;
+            return 0;
+        }
+
+        public int StopMeasurement(out int status)
+        {
+            status = dataLoss.Count > 0 ? (int)DaqStateValues.STATE_DATA_LOST : 0;
+            State = DAQMeasurementState.daqIdle;
+            return 0;
+        }
+
+        public void StopMeasurementDisconnected(out int status)
+        {
+            StopMeasurement(out status);
+        }
+
+        public int RestartMeasurement() => StartMeasurement(null);
+
+        public int FetchData() => 0;
+
+        public int Resynchronize() => 0;
+
+        public void StartSynchronize(long startTime)
+        {
+        }
+
+        public void EnableDeviceResynchronization(bool enable) => ResynchronizationEnabled = enable;
+
+        public void StartCalibration() => Calibrating = true;
+
+        public void StopCalibration() => Calibrating = false;
+
+        public DAQMeasurementState getMeasurementState() => State;
+
+        /// <summary>Lets the stand-in report lost data at a time stamp, as a full buffer would.</summary>
+        public void ReportDataLoss(double timestamp) => dataLoss.Add(timestamp);
+
+        public bool isBufferOverflowPending() => dataLoss.Count > 0;
+
+        public void resetBufferOverflowPending() => dataLoss.Clear();
+
+        public ICollection<double> getDataLossTimestamps() => dataLoss.ToList();
+
+        public int getReferenceClock(ref object referenceClock)
+        {
+            referenceClock = this;
+            return 0;
+        }
+
+        public void enableMasterReferenceClock(object masterReferenceClock) => MasterReferenceClock = masterReferenceClock;
+
+        public void disableMasterReferenceClock() => MasterReferenceClock = null;
+
+        public int ReconnectPlugged() => 0;
+
+        public int ReconnectUnplugged() => 0;
+
+        public int ResumeCalibration(object calibrationBehaviour) => 0;
+
+        public int ResumeMeasurement() => 0;
+
+        public void Dispose() => Disposed = true;
+    }
 }

@@ -101,8 +101,8 @@ namespace torneTec.InterfaceDefinitions.CDNGPlatformManagement
 
     public class PlatformSpecificFileDialogResult
     {
-        public object/*[]*/ SelectedFiles { get; }
-        public object/*cmp*/ DialogResult { get; }
+        public string[] SelectedFiles { get; set; }
+        public PlatformSpecificFileDialogResultType DialogResult { get; set; }
     }
 
     public interface IPlatformSystemProvider

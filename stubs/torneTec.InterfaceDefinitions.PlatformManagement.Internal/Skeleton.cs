@@ -116,27 +116,36 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement.Internal
 
     public class ProgressSupportEventArgs : EventArgs
     {
-        public int/*arg*/ ProgressPercent { get; }
-        public string/*arg*/ Description { get; }
+        public ProgressSupportEventArgs(int progressPercent, string description)
+        {
+            ProgressPercent = progressPercent;
+            Description = description;
+        }
+
+        public int ProgressPercent { get; }
+        public string Description { get; }
     }
 
     public delegate void ProgressSupportActivityHandler(object sender, ProgressSupportEventArgs e);
 
+    /// <summary>Answers the questions a download asks on its way (reload? overwrite? ...).</summary>
     public interface IDownloadSteerer
     {
         Func<string, IPlatformObject> PlatformObjectGetterFunctor { get; set; }
-        object Query(string name, object[] args);
+        DownloadResult DownloadResult { get; }
+        object Query(string name, params object[] args);
     }
 
     public interface IDownloadSteererFactory
     {
-        object/*as IDownloadSteerer*/ NewAutomationDownloadSteerer(object arg0);
-        object/*as IDownloadSteerer*/ NewInteractiveDownloadSteerer(object arg0);
+        IDownloadSteerer NewAutomationDownloadSteerer(object owner);
+        IDownloadSteerer NewInteractiveDownloadSteerer(object owner);
     }
 
     public interface IProductSettingsProviderInternal
     {
-        object/*?..ToString*/ ReadSetting(object arg0, object arg1, string arg2, Type arg3);
+        /// <summary>A product setting of a section; the default when it is not set.</summary>
+        object ReadSetting(string section, string name, string defaultValue, Type type);
     }
 
 }

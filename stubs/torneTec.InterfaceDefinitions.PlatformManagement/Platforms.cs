@@ -51,12 +51,11 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
 namespace torneTec.InterfaceDefinitions.PlatformManagement
 {
     /// <summary>A platform object of the host's platform management.</summary>
-    public interface IPlatformObject
+    public interface IPlatformObject : IPlatformObjectBase
     {
-        string PoName { get; }
-        string PoDisplayName { get; }
-        string PoExperimentName { get; }
+        string PoDisplayName { get; set; }
+        string PoExperimentName { get; set; }
         object PoInternalInterfaces { get; }
-        PfmPlatformType ProvidedPlatformType { get; } /*impl PlatformBaseSubstitute*/
+        PfmPlatformType ProvidedPlatformType { get; }
     }
 }

@@ -1,104 +1,60 @@
-// Stand-in for host types of torneTec.PlatformManagement.Foundation.Utils (skeleton; members are added as the library uses them).
+// Stand-in for the host's platform management utilities (torneTec.PlatformManagement.Foundation.Utils).
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Runtime.InteropServices;
-using torneTec.COORDINAOTRINTERFACESLib2;
-using torneTec.CmnDSMDMInterfacesLib;
-using torneTec.Common;
-using torneTec.Common.Automation;
-using torneTec.Common.BasicVarDesc;
-using torneTec.Common.Configuration;
-using torneTec.Common.Container.Foundation;
-using torneTec.Common.Container.Foundation.Commands;
-using torneTec.Common.Container.Rta;
-using torneTec.Common.Container.Rta.Implementation;
-using torneTec.Common.CorePlatformManagement.Operations;
-using torneTec.Common.DSERRORMODULEWRAPPERLib3;
-using torneTec.Common.DataTypes;
-using torneTec.Common.FeatureManager;
-using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
-using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
-using torneTec.Common.MeasurementConfiguration;
-using torneTec.Common.MessageHandler;
-using torneTec.Common.MessageHandler.MessageWrapper;
+using System.Text.RegularExpressions;
 using torneTec.Common.Serialization;
-using torneTec.Common.ServiceProvider;
-using torneTec.Common.ServiceProviderInterfaces;
-using torneTec.Common.Types.Utilities;
-using torneTec.Common.VariableFramework.RasterService.Interfaces.Consumer;
-using torneTec.Common.VariableFramework.RasterService.Interfaces.Provider;
-using torneTec.Common.VariableFramework.RasterService.Provider.AdditionalRasterGroup;
-using torneTec.Common.VariableFramework.RasterService.Provider.HardwarePolling;
-using torneTec.Common.VariableFramework.RasterService.Provider.OnChange;
-using torneTec.Common.VariableFramework.RasterService.Provider.TRC;
-using torneTec.Common.VariableFramework.VariableDescriptionModel;
-using torneTec.Common.Wizard;
-using torneTec.ControlDesk.DataLogging;
-using torneTec.ControlDesk.Devices.Capabilities;
-using torneTec.ControlDesk.Devices.NavigatorItem;
-using torneTec.ControlDesk.Devices.Raster;
-using torneTec.ControlDesk.Devices.VariableDescription;
-using torneTec.ControlDesk.Infrastructure.ApplicationMessaging.Events;
-using torneTec.ControlDesk.Infrastructure.ServiceProvider;
-using torneTec.ControlDesk.ProductMode;
-using torneTec.ControlDesk.ReentrancyLib.Sequential;
-using torneTec.ControlDesk.ReentrancyLib.Sync;
-using torneTec.ControlDesk.StateChanges;
-using torneTec.ControlDesk.VariablesManagementInterfaces;
-using torneTec.ControlDesk.VariablesManagementInterfaces.Model;
-using torneTec.ControlDeskSequenceController.Enums;
-using torneTec.ControlDeskSequenceController.Interfaces;
-using torneTec.ControlDeskSequenceController.Interfaces.Context;
-using torneTec.DAQServices;
-using torneTec.ExceptionLogger;
-using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
-using torneTec.InterfaceDefinitions.CoreRuntime;
-using torneTec.InterfaceDefinitions.DeviceInterfaces;
 using torneTec.InterfaceDefinitions.PlatformManagement;
-using torneTec.InterfaceDefinitions.PlatformManagement.Assignment;
-using torneTec.InterfaceDefinitions.PlatformManagement.Internal;
-using torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces;
-using torneTec.LegacyRasterService;
-using torneTec.LegacyRasterService.Events;
-using torneTec.LegacyRasterService.Interfaces;
-using torneTec.PlatformBase;
-using torneTec.PlatformManagement.Automation;
-using torneTec.PlatformManagement.Foundation;
-using torneTec.PlatformManagement.PlatformObjects;
-using torneTec.PlatformManagement.PlatformObjects.DownloadManager;
-using torneTec.PlatformManagement.PlatformObjects.Messages;
-using torneTec.PlatformManagement.PlatformObjects.Properties;
-using torneTec.PlatformManagement.PlatformObjects.Utils;
-using torneTec.PlatformManagement.Platforms;
-using torneTec.PlatformObjects;
-using torneTec.PlatformObjects.Common.Resources;
-using torneTec.PlatformObjects.ControlDeskPlatform;
-using torneTec.PlatformObjects.RDV.Resources;
-using torneTec.PlatformObjects.RasterServices;
-using torneTec.ProjectExperimentInternalLib5;
-using torneTec.ToolAutomation.ControlDeskNG;
-using torneTec.ToolAutomation.ControlDeskNG.Internal;
-using torneTec.Visualization.PropertyGrid;
 
 namespace torneTec.PlatformManagement.Foundation.Utils
 {
+    /// <summary>Finishes a transaction of the host's transaction state.</summary>
     public class TransactionHelper
     {
+        private readonly ITransactionState transactionState;
+        private readonly Guid transactionId;
+
+        public TransactionHelper(object featureManager, Guid transactionId)
+        {
+            transactionState = (ITransactionState)featureManager;
+            this.transactionId = transactionId;
+        }
+
+        public void FinishTransaction()
+        {
+            transactionState.SetTransactionState(transactionId, TransactionState.Finished, new string[0]);
+        }
     }
 
-    public class SimplePlatformConfigurationSerializer
+    /// <summary>Keeps a platform's configuration in a section stream, to be read back when it is assigned.</summary>
+    public class SimplePlatformConfigurationSerializer : IDisposable
     {
-        public bool OpenDeviceSection(object arg0) { throw new NotImplementedException(); }
-        public object/*arg?*/ Stream { get; }
-        public void Dispose() { }
-        public void Serialize(IPlatformObject platform) { }
+        public DSSerializeExt Stream { get; private set; }
+
+        public void Serialize(IPlatformObject platform)
+        {
+            Stream = new DSSerializeExt();
+            (platform as torneTec.PlatformObjects.ControlDeskPlatform.ControlDeskPlatform)?.Serialize(Stream);
+        }
+
+        /// <summary>Opens the stream for reading at its top; false when there is nothing to read.</summary>
+        public bool OpenDeviceSection(StreamMode mode)
+        {
+            return Stream != null && mode == StreamMode.StreamModeRead;
+        }
+
+        public void Dispose()
+        {
+            Stream = null;
+        }
     }
 
     public static class NetworkClientsHelper
     {
-        public static bool IsValidMacAddress(string macAdress, bool arg1) { throw new NotImplementedException(); }
-    }
+        private static readonly Regex macAddress = new Regex("^([0-9A-Fa-f]{2}[-:]){5}[0-9A-Fa-f]{2}$");
 
+        /// <summary>A MAC address is six hex byte pairs joined by '-' or ':'.</summary>
+        public static bool IsValidMacAddress(string address, bool allowNullOrEmpty)
+        {
+            return string.IsNullOrEmpty(address) ? allowNullOrEmpty : macAddress.IsMatch(address);
+        }
+    }
 }

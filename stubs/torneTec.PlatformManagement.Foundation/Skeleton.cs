@@ -1,5 +1,6 @@
 // Stand-in for host types of torneTec.PlatformManagement.Foundation (skeleton; members are added as the library uses them).
 using System;
+using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -84,14 +85,22 @@ using torneTec.Visualization.PropertyGrid;
 
 namespace torneTec.PlatformManagement.Foundation
 {
+    /// <summary>The base of the host's download steerers: the answer to a question, and the result of the download so far.</summary>
     public abstract class BaseDownloadSteerer
     {
-        public virtual object Query(string name, params object[] args) => null;
+        public DownloadResult DownloadResult { get; set; }
+
+        /// <summary>Answers a question of the download; the base answers yes to every question.</summary>
+        public virtual object Query(string name, params object[] args) => true;
     }
 
     public static class PlatformNameHelper
     {
-        public static bool IsValidPlatformName(string newPlatformName) { throw new NotImplementedException(); }
+        /// <summary>A platform name is not empty and holds letters, digits, '_', '-', '.' and blanks only.</summary>
+        public static bool IsValidPlatformName(string newPlatformName)
+        {
+            return !string.IsNullOrWhiteSpace(newPlatformName) && newPlatformName.All(c => char.IsLetterOrDigit(c) || c == '_' || c == '-' || c == '.' || c == ' ');
+        }
     }
 
 }

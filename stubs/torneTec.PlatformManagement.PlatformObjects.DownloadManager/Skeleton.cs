@@ -1,96 +1,40 @@
-// Stand-in for host types of torneTec.PlatformManagement.PlatformObjects.DownloadManager (skeleton; members are added as the library uses them).
+// Stand-in for the host's download steerers (torneTec.PlatformManagement.PlatformObjects.DownloadManager).
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Runtime.InteropServices;
-using torneTec.COORDINAOTRINTERFACESLib2;
-using torneTec.CmnDSMDMInterfacesLib;
-using torneTec.Common;
-using torneTec.Common.Automation;
-using torneTec.Common.BasicVarDesc;
-using torneTec.Common.Configuration;
-using torneTec.Common.Container.Foundation;
-using torneTec.Common.Container.Foundation.Commands;
-using torneTec.Common.Container.Rta;
-using torneTec.Common.Container.Rta.Implementation;
-using torneTec.Common.CorePlatformManagement.Operations;
-using torneTec.Common.DSERRORMODULEWRAPPERLib3;
-using torneTec.Common.DataTypes;
-using torneTec.Common.FeatureManager;
-using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
-using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
-using torneTec.Common.MeasurementConfiguration;
-using torneTec.Common.MessageHandler;
 using torneTec.Common.MessageHandler.MessageWrapper;
-using torneTec.Common.Serialization;
-using torneTec.Common.ServiceProvider;
-using torneTec.Common.ServiceProviderInterfaces;
-using torneTec.Common.Types.Utilities;
-using torneTec.Common.VariableFramework.RasterService.Interfaces.Consumer;
-using torneTec.Common.VariableFramework.RasterService.Interfaces.Provider;
-using torneTec.Common.VariableFramework.RasterService.Provider.AdditionalRasterGroup;
-using torneTec.Common.VariableFramework.RasterService.Provider.HardwarePolling;
-using torneTec.Common.VariableFramework.RasterService.Provider.OnChange;
-using torneTec.Common.VariableFramework.RasterService.Provider.TRC;
-using torneTec.Common.VariableFramework.VariableDescriptionModel;
-using torneTec.Common.Wizard;
-using torneTec.ControlDesk.DataLogging;
-using torneTec.ControlDesk.Devices.Capabilities;
-using torneTec.ControlDesk.Devices.NavigatorItem;
-using torneTec.ControlDesk.Devices.Raster;
-using torneTec.ControlDesk.Devices.VariableDescription;
-using torneTec.ControlDesk.Infrastructure.ApplicationMessaging.Events;
-using torneTec.ControlDesk.Infrastructure.ServiceProvider;
-using torneTec.ControlDesk.ProductMode;
-using torneTec.ControlDesk.ReentrancyLib.Sequential;
-using torneTec.ControlDesk.ReentrancyLib.Sync;
-using torneTec.ControlDesk.StateChanges;
-using torneTec.ControlDesk.VariablesManagementInterfaces;
-using torneTec.ControlDesk.VariablesManagementInterfaces.Model;
-using torneTec.ControlDeskSequenceController.Enums;
-using torneTec.ControlDeskSequenceController.Interfaces;
-using torneTec.ControlDeskSequenceController.Interfaces.Context;
-using torneTec.DAQServices;
-using torneTec.ExceptionLogger;
-using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
-using torneTec.InterfaceDefinitions.CoreRuntime;
-using torneTec.InterfaceDefinitions.DeviceInterfaces;
 using torneTec.InterfaceDefinitions.PlatformManagement;
-using torneTec.InterfaceDefinitions.PlatformManagement.Assignment;
 using torneTec.InterfaceDefinitions.PlatformManagement.Internal;
-using torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces;
-using torneTec.LegacyRasterService;
-using torneTec.LegacyRasterService.Events;
-using torneTec.LegacyRasterService.Interfaces;
-using torneTec.PlatformBase;
-using torneTec.PlatformManagement.Automation;
 using torneTec.PlatformManagement.Foundation;
-using torneTec.PlatformManagement.Foundation.Utils;
-using torneTec.PlatformManagement.PlatformObjects;
-using torneTec.PlatformManagement.PlatformObjects.Messages;
-using torneTec.PlatformManagement.PlatformObjects.Properties;
-using torneTec.PlatformManagement.PlatformObjects.Utils;
-using torneTec.PlatformManagement.Platforms;
-using torneTec.PlatformObjects;
-using torneTec.PlatformObjects.Common.Resources;
-using torneTec.PlatformObjects.ControlDeskPlatform;
-using torneTec.PlatformObjects.RDV.Resources;
-using torneTec.PlatformObjects.RasterServices;
-using torneTec.ProjectExperimentInternalLib5;
-using torneTec.ToolAutomation.ControlDeskNG;
-using torneTec.ToolAutomation.ControlDeskNG.Internal;
-using torneTec.Visualization.PropertyGrid;
 
 namespace torneTec.PlatformManagement.PlatformObjects.DownloadManager
 {
-    public class BaseDownloadSteererNG : torneTec.PlatformManagement.Foundation.BaseDownloadSteerer
+    /// <summary>A download steerer of platform management: answers a download's questions, asking the user through its message wrapper.</summary>
+    public class BaseDownloadSteererNG : BaseDownloadSteerer, IDownloadSteerer
     {
-        public object/*.Submit*/ MessageWrapper { get; }
+        public BaseDownloadSteererNG(MessageWrapperBase messageWrapper)
+        {
+            MessageWrapper = messageWrapper;
+        }
+
+        public MessageWrapperBase MessageWrapper { get; }
+
+        public Func<string, IPlatformObject> PlatformObjectGetterFunctor { get; set; }
     }
 
-    public class InteractiveDownloadSteerer2
+    /// <summary>The steerer of a download the user started: questions go to the user.</summary>
+    public class InteractiveDownloadSteerer2 : BaseDownloadSteererNG
     {
+        public InteractiveDownloadSteerer2(MessageWrapperBase messageWrapper)
+            : base(messageWrapper)
+        {
+        }
     }
 
+    /// <summary>The steerer of a download automation started: no question is asked.</summary>
+    public class AutomationDownloadSteerer : BaseDownloadSteererNG
+    {
+        public AutomationDownloadSteerer(MessageWrapperBase messageWrapper)
+            : base(messageWrapper)
+        {
+        }
+    }
 }

@@ -3,6 +3,16 @@ namespace torneTec.PlatformObjects.Common.Resources
 {
     public static class CommonResources
     {
+        public static string IDS_CATEGORY_COMMON => "Common";
+        public static string IDS_CATEGORY_GENERAL_SETTINGS => "General settings";
+        public static string IDS_DESCRIPTION_ACTIVE_VARIABLE_DESCRIPTION => "The variable description in use.";
+        public static string IDS_DESCRIPTION_AUTOMATIC_RECONNECT_BEHAVIOUR => "What happens when the platform comes back.";
+        public static string IDS_DESCRIPTION_DISPLAY_STATUS_INFORMATION => "Shows the platform's status information.";
+        public static string IDS_DESCRIPTION_EXPERIMENT_NAME => "The platform's name in the experiment.";
+        public static string IDS_DESCRIPTION_RESUME_ONLINE_CALIBRATION_BEHAVIOUR => "How online calibration resumes.";
+        public static string IDS_DESCRIPTION_START_ONLINE_CALIBRATION_BEHAVIOUR => "How online calibration starts.";
+        public static string IDS_DISPLAY_NAME_ACTIVE_VARIABLE_DESCRIPTION => "Active variable description";
+        public static string IDS_EXPERIMENT_PLATFORM_DISPLAYNAME => "Name";
         public static string IDS_DISPLAY_NAME_AUTOMATIC_RECONNECT_BEHAVIOUR => "Automatic reconnect behavior";
         public static string IDS_DISPLAY_NAME_DISPLAY_STATUS_INFORMATION => "Display status information";
         public static string IDS_DISPLAY_NAME_RESUME_ONLINE_CALIBRATION_BEHAVIOUR => "Resume online calibration behavior";

@@ -1,105 +1,29 @@
-// Stand-in for host types of torneTec.PlatformObjects.RDV.Resources (skeleton; members are added as the library uses them).
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Runtime.InteropServices;
-using torneTec.COORDINAOTRINTERFACESLib2;
-using torneTec.CmnDSMDMInterfacesLib;
-using torneTec.Common;
-using torneTec.Common.Automation;
-using torneTec.Common.BasicVarDesc;
-using torneTec.Common.Configuration;
-using torneTec.Common.Container.Foundation;
-using torneTec.Common.Container.Foundation.Commands;
-using torneTec.Common.Container.Rta;
-using torneTec.Common.Container.Rta.Implementation;
-using torneTec.Common.CorePlatformManagement.Operations;
-using torneTec.Common.DSERRORMODULEWRAPPERLib3;
-using torneTec.Common.DataTypes;
-using torneTec.Common.FeatureManager;
-using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
-using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
-using torneTec.Common.MeasurementConfiguration;
-using torneTec.Common.MessageHandler;
-using torneTec.Common.MessageHandler.MessageWrapper;
-using torneTec.Common.Serialization;
-using torneTec.Common.ServiceProvider;
-using torneTec.Common.ServiceProviderInterfaces;
-using torneTec.Common.Types.Utilities;
-using torneTec.Common.VariableFramework.RasterService.Interfaces.Consumer;
-using torneTec.Common.VariableFramework.RasterService.Interfaces.Provider;
-using torneTec.Common.VariableFramework.RasterService.Provider.AdditionalRasterGroup;
-using torneTec.Common.VariableFramework.RasterService.Provider.HardwarePolling;
-using torneTec.Common.VariableFramework.RasterService.Provider.OnChange;
-using torneTec.Common.VariableFramework.RasterService.Provider.TRC;
-using torneTec.Common.VariableFramework.VariableDescriptionModel;
-using torneTec.Common.Wizard;
-using torneTec.ControlDesk.DataLogging;
-using torneTec.ControlDesk.Devices.Capabilities;
-using torneTec.ControlDesk.Devices.NavigatorItem;
-using torneTec.ControlDesk.Devices.Raster;
-using torneTec.ControlDesk.Devices.VariableDescription;
-using torneTec.ControlDesk.Infrastructure.ApplicationMessaging.Events;
-using torneTec.ControlDesk.Infrastructure.ServiceProvider;
-using torneTec.ControlDesk.ProductMode;
-using torneTec.ControlDesk.ReentrancyLib.Sequential;
-using torneTec.ControlDesk.ReentrancyLib.Sync;
-using torneTec.ControlDesk.StateChanges;
-using torneTec.ControlDesk.VariablesManagementInterfaces;
-using torneTec.ControlDesk.VariablesManagementInterfaces.Model;
-using torneTec.ControlDeskSequenceController.Enums;
-using torneTec.ControlDeskSequenceController.Interfaces;
-using torneTec.ControlDeskSequenceController.Interfaces.Context;
-using torneTec.DAQServices;
-using torneTec.ExceptionLogger;
-using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
-using torneTec.InterfaceDefinitions.CoreRuntime;
-using torneTec.InterfaceDefinitions.DeviceInterfaces;
-using torneTec.InterfaceDefinitions.PlatformManagement;
-using torneTec.InterfaceDefinitions.PlatformManagement.Assignment;
-using torneTec.InterfaceDefinitions.PlatformManagement.Internal;
-using torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces;
-using torneTec.LegacyRasterService;
-using torneTec.LegacyRasterService.Events;
-using torneTec.LegacyRasterService.Interfaces;
-using torneTec.PlatformBase;
-using torneTec.PlatformManagement.Automation;
-using torneTec.PlatformManagement.Foundation;
-using torneTec.PlatformManagement.Foundation.Utils;
-using torneTec.PlatformManagement.PlatformObjects;
-using torneTec.PlatformManagement.PlatformObjects.DownloadManager;
-using torneTec.PlatformManagement.PlatformObjects.Messages;
-using torneTec.PlatformManagement.PlatformObjects.Properties;
-using torneTec.PlatformManagement.PlatformObjects.Utils;
-using torneTec.PlatformManagement.Platforms;
-using torneTec.PlatformObjects;
-using torneTec.PlatformObjects.Common.Resources;
-using torneTec.PlatformObjects.ControlDeskPlatform;
-using torneTec.PlatformObjects.RasterServices;
-using torneTec.ProjectExperimentInternalLib5;
-using torneTec.ToolAutomation.ControlDeskNG;
-using torneTec.ToolAutomation.ControlDeskNG.Internal;
-using torneTec.Visualization.PropertyGrid;
-
+// Stand-in for the host's resource strings of real-time platforms (torneTec.PlatformObjects.RDV.Resources); the texts are the stand-in's own.
 namespace torneTec.PlatformObjects.RDV.Resources
 {
     public static class RDVResources
     {
-        public static object/*arg?*/ IDS_EXCEPT_ASSIGNMENT_PROP_NOT_SUPPORTED { get; }
-        public static string/*arg*/ IDS_DISPLAY_NAME_ASSIGNMENT_MODE { get; }
-        public static string/*arg*/ IDS_DISPLAY_NAME_AUTOMATIC_RECONNECT_BEHAVIOUR { get; }
-        public static string/*arg*/ IDS_DISPLAY_NAME_BOARD_NAME { get; }
-        public static string/*arg*/ IDS_DISPLAY_NAME_DISPLAY_STATUS_INFORMATION { get; }
-        public static string/*arg*/ IDS_DISPLAY_NAME_DYN_PROPERTIES { get; }
-        public static string/*arg*/ IDS_DISPLAY_NAME_ENABLE_OFFLINE_SYNCHRONISATION { get; }
-        public static string/*arg*/ IDS_DISPLAY_NAME_ENABLE_PLATFORM { get; }
-        public static string/*arg*/ IDS_DISPLAY_NAME_ENABLE_SYNCHRONISATION { get; }
-        public static string/*arg*/ IDS_DISPLAY_NAME_IPADDRESS { get; }
-        public static string/*arg*/ IDS_DISPLAY_NAME_MACADDRESS { get; }
-        public static string/*arg*/ IDS_DISPLAY_NAME_MEASUREMENT_SERVICE { get; }
-        public static string/*arg*/ IDS_DISPLAY_NAME_RESUME_ONLINE_CALIBRATION_BEHAVIOUR { get; }
-        public static string/*arg*/ IDS_DISPLAY_NAME_START_ONLINE_CALIBRATION_BEHAVIOUR { get; }
+        public static string IDS_DISPLAY_NAME_ALIAS_NAME => "Alias name";
+        public static string IDS_DISPLAY_NAME_ASSIGNMENT_BOARDNAME => "Board name";
+        public static string IDS_DISPLAY_NAME_ASSIGNMENT_MACADDRESS => "MAC address";
+        public static string IDS_DISPLAY_NAME_ASSIGNMENT_MODE => "Assignment mode";
+        public static string IDS_DISPLAY_NAME_AUTOMATIC_RECONNECT_BEHAVIOUR => "Automatic reconnect behavior";
+        public static string IDS_DISPLAY_NAME_BOARD_NAME => "Board name";
+        public static string IDS_DISPLAY_NAME_DISPLAY_STATUS_INFORMATION => "Display status information";
+        public static string IDS_DISPLAY_NAME_DYN_PROPERTIES => "Dynamic properties";
+        public static string IDS_DISPLAY_NAME_ENABLE_OFFLINE_SYNCHRONISATION => "Enable offline synchronization";
+        public static string IDS_DISPLAY_NAME_ENABLE_PLATFORM => "Enable platform";
+        public static string IDS_DISPLAY_NAME_ENABLE_SYNCHRONISATION => "Enable synchronization";
+        public static string IDS_DISPLAY_NAME_IPADDRESS => "IP address";
+        public static string IDS_DISPLAY_NAME_MACADDRESS => "MAC address";
+        public static string IDS_DISPLAY_NAME_MEASUREMENT_SERVICE => "Measurement service";
+        public static string IDS_DISPLAY_NAME_RESUME_ONLINE_CALIBRATION_BEHAVIOUR => "Resume online calibration behavior";
+        public static string IDS_DISPLAY_NAME_START_ONLINE_CALIBRATION_BEHAVIOUR => "Start online calibration behavior";
+        public static string IDS_DESCRIPTION_DYN_PROPERTIES => "The platform's dynamic properties.";
+        public static string IDS_DESCRIPTION_ENABLE_OFFLINE_SYNCHRONISATION => "Synchronizes the platform while offline.";
+        public static string IDS_DESCRIPTION_ENABLE_PLATFORM => "Takes the platform into the experiment's activities.";
+        public static string IDS_DESCRIPTION_ENABLE_SYNCHRONISATION => "Resynchronizes the platform's time base.";
+        public static string IDS_DESCRIPTION_MEASUREMENT_SERVICE => "The service that measures the platform's variables.";
+        public static string IDS_EXCEPT_ASSIGNMENT_PROP_NOT_SUPPORTED => "The assignment property cannot be changed now.";
     }
-
 }

@@ -1,104 +1,61 @@
-// Stand-in for host types of torneTec.ProjectExperimentInternalLib5 (skeleton; members are added as the library uses them).
-using System;
+// Stand-in for the host's project navigator (torneTec.ProjectExperimentInternalLib5): the items of the project tree.
 using System.Collections;
 using System.Collections.Generic;
-using System.ComponentModel;
+using System.Linq;
 using System.Runtime.InteropServices;
-using torneTec.COORDINAOTRINTERFACESLib2;
-using torneTec.CmnDSMDMInterfacesLib;
-using torneTec.Common;
-using torneTec.Common.Automation;
-using torneTec.Common.BasicVarDesc;
-using torneTec.Common.Configuration;
-using torneTec.Common.Container.Foundation;
-using torneTec.Common.Container.Foundation.Commands;
-using torneTec.Common.Container.Rta;
-using torneTec.Common.Container.Rta.Implementation;
-using torneTec.Common.CorePlatformManagement.Operations;
-using torneTec.Common.DSERRORMODULEWRAPPERLib3;
-using torneTec.Common.DataTypes;
-using torneTec.Common.FeatureManager;
-using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
-using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
-using torneTec.Common.MeasurementConfiguration;
-using torneTec.Common.MessageHandler;
-using torneTec.Common.MessageHandler.MessageWrapper;
-using torneTec.Common.Serialization;
-using torneTec.Common.ServiceProvider;
-using torneTec.Common.ServiceProviderInterfaces;
-using torneTec.Common.Types.Utilities;
-using torneTec.Common.VariableFramework.RasterService.Interfaces.Consumer;
-using torneTec.Common.VariableFramework.RasterService.Interfaces.Provider;
-using torneTec.Common.VariableFramework.RasterService.Provider.AdditionalRasterGroup;
-using torneTec.Common.VariableFramework.RasterService.Provider.HardwarePolling;
-using torneTec.Common.VariableFramework.RasterService.Provider.OnChange;
-using torneTec.Common.VariableFramework.RasterService.Provider.TRC;
-using torneTec.Common.VariableFramework.VariableDescriptionModel;
-using torneTec.Common.Wizard;
-using torneTec.ControlDesk.DataLogging;
-using torneTec.ControlDesk.Devices.Capabilities;
-using torneTec.ControlDesk.Devices.NavigatorItem;
-using torneTec.ControlDesk.Devices.Raster;
-using torneTec.ControlDesk.Devices.VariableDescription;
-using torneTec.ControlDesk.Infrastructure.ApplicationMessaging.Events;
-using torneTec.ControlDesk.Infrastructure.ServiceProvider;
-using torneTec.ControlDesk.ProductMode;
-using torneTec.ControlDesk.ReentrancyLib.Sequential;
-using torneTec.ControlDesk.ReentrancyLib.Sync;
-using torneTec.ControlDesk.StateChanges;
-using torneTec.ControlDesk.VariablesManagementInterfaces;
-using torneTec.ControlDesk.VariablesManagementInterfaces.Model;
-using torneTec.ControlDeskSequenceController.Enums;
-using torneTec.ControlDeskSequenceController.Interfaces;
-using torneTec.ControlDeskSequenceController.Interfaces.Context;
-using torneTec.DAQServices;
-using torneTec.ExceptionLogger;
-using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
-using torneTec.InterfaceDefinitions.CoreRuntime;
-using torneTec.InterfaceDefinitions.DeviceInterfaces;
-using torneTec.InterfaceDefinitions.PlatformManagement;
-using torneTec.InterfaceDefinitions.PlatformManagement.Assignment;
-using torneTec.InterfaceDefinitions.PlatformManagement.Internal;
-using torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces;
-using torneTec.LegacyRasterService;
-using torneTec.LegacyRasterService.Events;
-using torneTec.LegacyRasterService.Interfaces;
-using torneTec.PlatformBase;
-using torneTec.PlatformManagement.Automation;
-using torneTec.PlatformManagement.Foundation;
-using torneTec.PlatformManagement.Foundation.Utils;
-using torneTec.PlatformManagement.PlatformObjects;
-using torneTec.PlatformManagement.PlatformObjects.DownloadManager;
-using torneTec.PlatformManagement.PlatformObjects.Messages;
-using torneTec.PlatformManagement.PlatformObjects.Properties;
-using torneTec.PlatformManagement.PlatformObjects.Utils;
-using torneTec.PlatformManagement.Platforms;
-using torneTec.PlatformObjects;
-using torneTec.PlatformObjects.Common.Resources;
-using torneTec.PlatformObjects.ControlDeskPlatform;
-using torneTec.PlatformObjects.RDV.Resources;
-using torneTec.PlatformObjects.RasterServices;
-using torneTec.ToolAutomation.ControlDeskNG;
-using torneTec.ToolAutomation.ControlDeskNG.Internal;
-using torneTec.Visualization.PropertyGrid;
 
 namespace torneTec.ProjectExperimentInternalLib5
 {
+    /// <summary>An item of the project navigator, with the information it keeps for restoring.</summary>
     public interface IDSNavigatorItem7
     {
-        IDSNavigatorItems GetItems(IDSNavigatorItem7 filterItem, int arg1, int arg2);
+        string Name { get; }
+        string DisplayName { get; }
         int Type { get; set; }
-        object/*var*/ Name { get; }
+        object GetRestoreInfo(string key);
+        /// <summary>The child items of the filter item's type.</summary>
+        IDSNavigatorItems GetItems(IDSNavigatorItem7 filterItem, int depth, int flags);
     }
 
-    public interface IDSNavigatorItems
+    public interface IDSNavigatorItems : IEnumerable
     {
+        int Count { get; }
     }
 
+    [Guid("3D9E1A75-8C40-4F6B-A2D1-0E5C7B9F4A21")]
     public interface IDSProjectManager
     {
-        object/*as IDSProject5*/ GetActiveProject();
-        object/*cast IDSNavigatorItem7*/ NewItem();
+        object GetActiveProject();
+        object NewItem();
     }
 
+    public class NavigatorItem : IDSNavigatorItem7
+    {
+        public string Name { get; set; }
+        public string DisplayName { get; set; }
+        public int Type { get; set; }
+        public Dictionary<string, object> RestoreInfo { get; } = new Dictionary<string, object>();
+        public List<NavigatorItem> Children { get; } = new List<NavigatorItem>();
+
+        public object GetRestoreInfo(string key) => RestoreInfo.TryGetValue(key, out object value) ? value : null;
+
+        public IDSNavigatorItems GetItems(IDSNavigatorItem7 filterItem, int depth, int flags)
+        {
+            return new NavigatorItems(Children.Where(c => filterItem == null || c.Type == filterItem.Type).ToList());
+        }
+    }
+
+    public class NavigatorItems : IDSNavigatorItems
+    {
+        private readonly List<NavigatorItem> items;
+
+        public NavigatorItems(List<NavigatorItem> items)
+        {
+            this.items = items;
+        }
+
+        public int Count => items.Count;
+
+        public IEnumerator GetEnumerator() => items.GetEnumerator();
+    }
 }
