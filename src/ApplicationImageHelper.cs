@@ -7,12 +7,10 @@ using torneTec.Common.FeatureManager;
 using torneTec.Common.ServiceProviderInterfaces;
 using torneTec.ExceptionLogger;
 using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
-using torneTec.InterfaceDefinitions.CoordinatorInterfaces;
 using torneTec.InterfaceDefinitions.CoreRuntime;
 using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.PlatformAdapterObjects.Properties;
 using torneTec.ProjectExperimentInternalLib5;
-using torneTec.Common.Foundation.BasicDataStructureInterfaces;
 using torneTec.Common.Types.Utilities;
 
 namespace torneTec.PlatformAdapterObjects

@@ -1,10 +1,8 @@
 namespace torneTec.PlatformAdapterObjects
 {
-    using torneTec.Code.GeneratedRTI;
     using torneTec.Common.BasicVarDesc;
     using torneTec.Common.DSERRORMODULEWRAPPERLib3;
     using torneTec.Common.MessageHandler.MessageWrapper;
-    using torneTec.Common.MessageHandler.MessageWrapper.StackMessages;
     using torneTec.Common.Serialization;
     using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
     using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
@@ -20,17 +18,13 @@ namespace torneTec.PlatformAdapterObjects
     using torneTec.ControlDesk.StateChanges;
     using torneTec.ControlDesk.VariablesManagementInterfaces;
     using torneTec.ControlDesk.VariablesManagementInterfaces.Model;
-    using torneTec.ControlDesk.Visualization.ProjectManagement.Services;
     using torneTec.ControlDeskSequenceController.Interfaces;
     using torneTec.DAQServices;
     using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
     using torneTec.InterfaceDefinitions.PlatformManagement;
     using torneTec.InterfaceDefinitions.PlatformManagement.Assignment;
-    using torneTec.InterfaceDefinitions.PlatformManagement.Attributes;
     using torneTec.InterfaceDefinitions.PlatformManagement.Internal;
     using torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces;
-    using torneTec.Internal.Common.Container;
-    using torneTec.Internal.Common.Container.Service;
     using torneTec.PlatformAdapterObjects.Interfaces;
     using torneTec.PlatformAdapterObjects.Messages;
     using torneTec.PlatformAdapterObjects.Properties;
@@ -39,10 +33,8 @@ namespace torneTec.PlatformAdapterObjects
     using torneTec.PlatformManagement.Foundation.Utils;
     using torneTec.PlatformObjects.Common.Resources;
     using torneTec.PlatformObjects.ControlDeskPlatform;
-    using torneTec.PlatformObjects.MessageStack;
     using torneTec.ProjectExperimentInternalLib5;
     using torneTec.Visualization;
-    using torneTec.Visualization.Expandable;
     using torneTec.Visualization.PropertyGrid;
 
     using System;
@@ -52,7 +44,6 @@ namespace torneTec.PlatformAdapterObjects
     using System.Runtime.InteropServices;
     using Common.Types.Utilities;
     using Common;
-    using Common.BasicDataStructureInterfaces;
     using Common.MeasurementConfiguration;
 
     public abstract partial class ExtensionNGBase :

@@ -1,23 +1,11 @@
 using torneTec.ControlDesk.Devices;
-using torneTec.ControlDesk.Devices.PartialAutomation;
 using torneTec.ControlDesk.Devices.VariableDescription;
-using torneTec.ControlDesk.Devices.VariableDescriptionNavigatorItem;
-using torneTec.ControlDesk.Infrastructure.APIExtensions;
-using torneTec.ControlDesk.Infrastructure.Messaging;
 using torneTec.ControlDesk.Infrastructure.ServiceProvider;
-using torneTec.ControlDesk.Infrastructure.Utilities;
-using torneTec.ControlDesk.ModelTypes;
-using torneTec.ControlDesk.Profiling;
-using torneTec.ControlDesk.PublicTypes.Experiment;
-using torneTec.ControlDesk.VariablesManagement.ExperimentVariableDescriptions;
 using torneTec.ControlDesk.VariablesManagementInterfaces;
 using torneTec.PlatformObjects;
 using torneTec.PlatformObjects.Common.Resources;
-using torneTec.PlatformObjects.Common.Tracing;
 using torneTec.PlatformObjects.ControlDeskPlatform;
 using torneTec.PlatformManagement.Foundation.Utils;
-using torneTec.ProjectExperimentNXInternalLib5;
-using torneTec.RTPlatformUtil;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -29,18 +17,12 @@ namespace torneTec.PlatformAdapterObjects
     #region Public Usings
     using ControlDeskSequenceController.Interfaces;
     using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
-    using torneTec.Common.PublicTypes.VariableFramework;
     using torneTec.Common.Serialization;
-    using torneTec.Common.Trace;
-    using torneTec.Common.Types.DataTypes.VariableFramework;
-    using torneTec.Common.Types.ExtensionInfo;
-    using torneTec.Common.Types.InterfaceDefinitions;
     using torneTec.Common.Types.Utilities;
     using torneTec.Common.VariableFramework.VariableDescriptionModel;
     using torneTec.Common.Wizard;
     using torneTec.ControlDesk.DataLogging;
     using torneTec.ControlDesk.Devices.NavigatorItem;
-    using torneTec.Datatype;
     using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
     using torneTec.InterfaceDefinitions.PlatformManagement;
     using torneTec.InterfaceDefinitions.PlatformManagement.Assignment;
@@ -48,13 +30,6 @@ namespace torneTec.PlatformAdapterObjects
     using torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces;
     using torneTec.PlatformAdapterObjects.Interfaces;
     using torneTec.PlatformManagement.Automation;
-    using torneTec.PlatformManagement.Automation.Assignment;
-    using torneTec.PlatformManagement.Automation.PartialAutomation;
-    using torneTec.PlatformManagement.Foundation.Service;
-    using torneTec.PlatformManagement.PartialAutomation;
-    using torneTec.PlatformManagement.PartialAutomationPHS;
-    using torneTec.PlatformManagement.PartialAutomationPHS.Assignment;
-    using torneTec.PlatformManagement.PHSPlatforms;
     using torneTec.PlatformManagement.PlatformObjects;
     #endregion
 

@@ -6,39 +6,23 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 
 
-using XGridTypes;
-using ControlDeskSequenceControllerInterfaces;
 
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
-using DSTypesNET = torneTec.Common.GlobalTypes.CmnDSTypes.DSTypesNET;
 using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.InterfaceDefinitions.PlatformManagement.Internal;
 using torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces;
 using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
-using torneTec.ProjectExperimentNXInternalLib;
 using torneTec.PlatformManagement.Foundation;
 using torneTec.Common.Serialization;
 using torneTec.Common.MessageHandler;
 using torneTec.PlatformObjects.ControlDeskPlatform;
-using torneTec.ControlDesk.Condition;
-using torneTec.ControlDesk.OnlineChannel;
-using torneTec.Common.InterfaceDefinitions.CoordinatorInterfacesLib;
-using torneTec.PlatformManagement.BasicControls.UserInterface;
-using torneTec.PlatformManagement.Foundation.AbstractPlatformManagement;
-using torneTec.PlatformObjects.ControlDeskPlatform.ApplicationBuildConfiguration;
 using torneTec.PlatformAdapterObjects.Interfaces;
-using torneTec.PlatformManagement.Platforms.UserInterface;
-using torneTec.PlatformManagement.Foundation.Licensing;
-using torneTec.PlatformManagement.Foundation.ProjectManagement;
 using torneTec.Common.Wizard;
 using torneTec.Common.VariableFramework.VariableDescriptionModel;
 using torneTec.ControlDesk.Devices.Raster;
 using torneTec.ControlDesk.Devices.VariableDescription;
 using torneTec.ControlDesk.Devices.NavigatorItem;
-using torneTec.ControlDesk.VariablesManagement.Interfaces.Measured;
-using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums.ExperimentDeviceDefinition;
-using torneTec.Common.Shared.VariableFramework.VariableDescriptionModel;
 using Automation = torneTec.PlatformManagement.Automation;
 
 namespace torneTec.PlatformAdapterObjects

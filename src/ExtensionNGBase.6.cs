@@ -22,16 +22,12 @@ using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.InterfaceDefinitions.PlatformManagement.Assignment;
 using torneTec.InterfaceDefinitions.PlatformManagement.Internal;
 using torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces;
-using torneTec.LegacyVarDescInterfaces;
-using torneTec.PlatformAdapterObjects.CompatibilityHandling;
 using torneTec.PlatformAdapterObjects.Interfaces;
-using torneTec.PlatformAdapterObjects.Internal;
 using torneTec.PlatformAdapterObjects.Messages;
 using torneTec.PlatformAdapterObjects.Substitution;
 using torneTec.PlatformManagement.Automation;
 using torneTec.PlatformObjects;
 using torneTec.PlatformObjects.ControlDeskPlatform;
-using torneTec.PlatformObjects.Messaging;
 
 namespace torneTec.PlatformAdapterObjects
 {

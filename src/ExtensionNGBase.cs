@@ -20,7 +20,6 @@ using torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces;
 
 using torneTec.PlatformObjects.ControlDeskPlatform;
 using torneTec.Common.Wizard;
-using torneTec.Common.PlatformServices;
 using torneTec.PlatformManagement.Foundation.Utils;
 using torneTec.PlatformManagement.PlatformObjects;
 

@@ -1,10 +1,7 @@
 using torneTec.ControlDesk.DataLogging;
-using torneTec.ControlDesk.DataLogging.ControlDeskAdapterInterfaces;
-using torneTec.ControlDesk.DataLogging.Internal;
 using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.InterfaceDefinitions.PlatformManagement.Internal;
 using torneTec.PlatformAdapterObjects.Messages;
-using torneTec.ControlDesk.Eclipse;
 
 using System;
 using System.Collections.Generic;
@@ -17,14 +14,10 @@ using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
 using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
 using torneTec.PlatformManagement.Automation;
-using torneTec.ControlDesk.DataLogging.DataTypes;
 
 using torneTec.Common.MessageHandler.MessageWrapper;
 using System.Xml.Serialization;
-using torneTec.ControlDesk.DataLogging.Wizard;
-using torneTec.ControlDesk.WizardCommon;
 using System.Reflection;
-using torneTec.PlatformAdapterObjects.DataLogging.Wizard;
 using System.Linq.Expressions;
 
 namespace torneTec.PlatformAdapterObjects

@@ -8,16 +8,13 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
 using torneTec.Common.BasicVarDesc;
-using torneTec.Common.ComBase;
 using torneTec.Common.DataTypes;
 
-using torneTec.Common.InterfaceDefinitions.CoordinatorInterfacesLib2;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
 using torneTec.Common.MessageHandler.MessageWrapper;
 using torneTec.ControlDesk.Devices;
 using torneTec.ControlDesk.Devices.Capabilities;
-using torneTec.ControlDesk.Devices.Prerequisites;
 using torneTec.ControlDesk.StateChanges;
 using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.InterfaceDefinitions.PlatformManagement.Assignment;

@@ -6,7 +6,6 @@ using System.Linq;
 using torneTec.Visualization;
 using torneTec.PlatformObjects;
 using torneTec.PlatformManagement.Automation;
-using torneTec.Visualization.Design;
 using torneTec.PlatformBase;
 using torneTec.PlatformObjects.Common.Resources;
 using torneTec.PlatformManagement.PlatformObjects;

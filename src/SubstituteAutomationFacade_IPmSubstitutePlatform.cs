@@ -1,6 +1,5 @@
 using torneTec.Common.Automation;
 using torneTec.PlatformManagement.Automation;
-using torneTec.PlatformManagement.Automation.Internal;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using static torneTec.Common.Automation.STAInvoker;

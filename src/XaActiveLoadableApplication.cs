@@ -1,5 +1,4 @@
 using torneTec.Common.Automation;
-using torneTec.InterfaceDefinitions.ActivityTreeNode;
 using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
 using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.ToolAutomation.ControlDeskNG;
