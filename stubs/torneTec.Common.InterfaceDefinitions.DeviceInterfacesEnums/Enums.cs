@@ -42,8 +42,8 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums
     [Flags]
     public enum DS_ENUM_DEVICE_CALIBRATION_STATE
     {
-        DS_INACTIVE = 256,
-        DS_IDENTIFICATION = 512
+        DS_INACTIVE = 1024,
+        DS_IDENTIFICATION = 2048
     }
 
     /// <summary>The values of a device's calibration state (state 3).</summary>
@@ -52,12 +52,12 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums
         /// <summary>Identified and not calibrating: the normal, inactive state; the device is ready for calibration.</summary>
         CAL_NotCalibrated = DS_ENUM_DEVICE_CALIBRATION_STATE.DS_INACTIVE | DS_ENUM_DEVICE_CALIBRATION_STATE.DS_IDENTIFICATION,
         DSSTATE_DEVICE_CALIBRATION_READY = CAL_NotCalibrated,
-        /// <summary>Calibrating online.</summary>
-        CAL_Calibrated = 1024 | DS_ENUM_DEVICE_CALIBRATION_STATE.DS_IDENTIFICATION,
-        CAL_CalibrationAvailable = 2048,
-        CAL_ReferenceCalibrationAvailable = 4096,
-        CAL_CalibrationFromVariableDescription = 8192,
-        DSSTATE_DEVICE_CALIBRATION_LOCKED = 16384
+        /// <summary>Calibrating online (one of the two values, 0x100 and 0x200, that the facade reads as started).</summary>
+        CAL_Calibrated = 0x200,
+        CAL_CalibrationAvailable = 4096,
+        CAL_ReferenceCalibrationAvailable = 8192,
+        CAL_CalibrationFromVariableDescription = 16384,
+        DSSTATE_DEVICE_CALIBRATION_LOCKED = 32768
     }
 
     /// <summary>The values of a device's measurement state (state 2).</summary>
