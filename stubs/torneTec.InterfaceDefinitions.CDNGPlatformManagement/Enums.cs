@@ -5,7 +5,8 @@ namespace torneTec.InterfaceDefinitions.CDNGPlatformManagement
 {
     public enum PlatformSpecificFileDialogResultType
     {
-        Confirmed
+        Confirmed,
+        Canceled
     }
 
     public enum PlatformSpecificFileType

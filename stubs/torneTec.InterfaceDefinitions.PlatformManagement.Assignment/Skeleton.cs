@@ -84,8 +84,11 @@ using torneTec.Visualization.PropertyGrid;
 
 namespace torneTec.InterfaceDefinitions.PlatformManagement.Assignment
 {
+    /// <summary>A platform the host assigns to a real platform.</summary>
     public interface IPlatformAssignment
     {
+        IAssignmentInfo AssignmentInfo { get; set; }
+        void SetAssignedPlatform(IPlatformObject platform);
     }
 
     public interface IPlatformAssignment2

@@ -139,6 +139,7 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
 
     public enum TransactionState
     {
+        Requested = 0,
         Committed = 1,
         Finished = 2
     }
@@ -167,6 +168,8 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
 
     public enum PfmApplicationState
     {
+        Running = 0,
+        Stopped = 1,
         Unloaded = 2,
         Malformed = 3,
         Crashed = 4

@@ -214,6 +214,7 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
 
     public interface IPlatformCalibration
     {
+        void StartCalibration();
         void StopCalibration();
     }
 
@@ -254,6 +255,7 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
 
     public interface IPrepareCalibrationMeasurement
     {
+        void PreparePlatform();
     }
 
     public interface IResumeCalibrationMeasurement
