@@ -404,6 +404,7 @@ namespace torneTec.PlatformAdapterObjects
             this.IsMeasuringAllowed = true;
             this.IsStartOnlineCalibrationAllowed = true;
             this.MemberCollection = new SubstituteCollection();
+            this.ExperimentFacadeInternal = new ExtensionNGExperimentFacade(this);
             // Set before any assignment work, because CreateAssignmentFacade uses this type to
             // build the facade.
             AssignmentFacadeType = typeof(AssignmentFacade<AssignmentInfo>);

@@ -1017,6 +1017,8 @@ namespace torneTec.PlatformAdapterObjects
                     returnValue = true;
                     break;
                 case ExtensionInformation.IsDiscontinued:
+                case ExtensionInformation.NodeIcon:
+                case ExtensionInformation.StateIcon:
                     returnValue = true;
                     break;
             }
@@ -1092,6 +1094,13 @@ namespace torneTec.PlatformAdapterObjects
                     break;
                 case ExtensionInformation.IsDiscontinued:
                     returnValue = IsDiscontinued;
+                    break;
+                case ExtensionInformation.NodeIcon:
+                    // The icon of the platform's type; a platform with an icon of its own answers it in an override.
+                    returnValue = 0;
+                    break;
+                case ExtensionInformation.StateIcon:
+                    returnValue = GetInformation(ExtensionInformation.PlatformState);
                     break;
                 default:
                     returnValue = null;

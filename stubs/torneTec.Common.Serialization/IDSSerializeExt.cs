@@ -10,7 +10,7 @@ namespace torneTec.Common.Serialization
 {
     public interface IDSSerializeExt
     {
-        /// <summary>Opens the child section of that name; with a null name, opens the next child not yet walked and returns its name. 0 on success.</summary>
+        /// <summary>Opens the child section of that name (a stream being written creates it when missing); with a null name, opens the next child not yet walked and returns its name. 0 on success.</summary>
         int OpenSection(ref string sectionName);
 
         /// <summary>Creates a child section and opens it. 0 on success.</summary>
@@ -28,7 +28,8 @@ namespace torneTec.Common.Serialization
         string SectionName { get; }
     }
 
-    /// <summary>The section stream; a COM stream holds variants, so an enum is kept as its number.</summary>
+    /// <summary>The section stream; a COM stream holds variants, so an enum is kept as its number. A new stream is
+    /// written, a loaded one is read.</summary>
     public class DSSerializeExt : IDSSerializeExt
     {
         private const int Failed = unchecked((int)0x80004005);
@@ -50,6 +51,7 @@ namespace torneTec.Common.Serialization
 
         private readonly Section root = new Section(string.Empty, null);
         private Section current;
+        private bool writing = true;
 
         public DSSerializeExt()
         {
@@ -75,7 +77,7 @@ namespace torneTec.Common.Serialization
                 child = current.Children.FirstOrDefault(c => c.Name == name);
                 if (child == null)
                 {
-                    return Failed;
+                    return writing ? NewSection(name) : Failed;
                 }
             }
             child.WalkIndex = 0;
@@ -147,7 +149,7 @@ namespace torneTec.Common.Serialization
         /// <summary>Reads a stream saved by <see cref="Save"/>; reading starts at the top section.</summary>
         public static DSSerializeExt Load(string path)
         {
-            DSSerializeExt stream = new DSSerializeExt();
+            DSSerializeExt stream = new DSSerializeExt { writing = false };
             FromXml(XDocument.Load(path).Root, stream.root);
             return stream;
         }

@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.InteropServices;
+using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
+using torneTec.InterfaceDefinitions.PlatformManagement;
+using torneTec.PlatformAdapterObjects;
+using torneTec.PlatformManagement.PlatformObjects;
+
+namespace torneTec.PlatformAdapterExample
+{
+    /// <summary>The smallest platform a platform product makes: the members the base leaves to it.</summary>
+    public class ExamplePlatform : ExtensionNGBase
+    {
+        public ExamplePlatform()
+        {
+            SubstituteType = typeof(ExampleSubstitute);
+        }
+
+        public override PfmPlatformType ProvidedPlatformType => PfmPlatformType.DS1401;
+
+        /// <summary>The substitutes of this platform: the single one, or the members of a multi-processor system.</summary>
+        public IEnumerable<PlatformBaseSubstitute> Substitutes =>
+            SubstituteSingle != null ? new[] { SubstituteSingle } : MemberCollection.OfType<PlatformBaseSubstitute>();
+
+        /// <summary>Connects each substitute's device while a platform is assigned.</summary>
+        protected override void ManageCOMDeviceConnection(bool throwOnConnectFailure = true)
+        {
+            if (AssignedPlatformInternal == null)
+            {
+                return;
+            }
+            foreach (PlatformBaseSubstitute substitute in Substitutes.Where(s => s.ComDevice != null))
+            {
+                int result = substitute.ComDevice.ConnectDevice();
+                if (result != 0 && throwOnConnectFailure)
+                {
+                    throw new COMException("The device of " + substitute.PoDisplayName + " does not connect.", result);
+                }
+            }
+        }
+
+        /// <summary>Loads the application onto the assigned platform.</summary>
+        public override void HandleApplication(string applicationpath)
+        {
+            if (AssignedPlatformInternal is BasePlatformNG hardware && !string.IsNullOrEmpty(applicationpath))
+            {
+                hardware.LoadRealTimeApplication(applicationpath, new ExtensionNGBaseDownloadSteerer(this), out _);
+            }
+        }
+    }
+
+    /// <summary>The smallest member substitute: its device and platform type.</summary>
+    public class ExampleSubstitute : PlatformBaseSubstitute
+    {
+        public override void CreateComDevice()
+        {
+            ComDevice = new StandInDevice();
+        }
+
+        public override PfmPlatformType ProvidedPlatformType => PfmPlatformType.DS1401;
+    }
+}
