@@ -11,7 +11,7 @@ namespace torneTec.PlatformAdapterExample
     /// The host's part: starts a host session, creates a platform and runs one command a line from standard input
     /// (the command line, when given, is the first), printing what the library gives back.
     /// </summary>
-    public static class Program
+    public static partial class Program
     {
         private static StandInHost host;
         private static ExamplePlatform platform;
@@ -24,6 +24,28 @@ namespace torneTec.PlatformAdapterExample
             ["hardware"] = args => host.AddHardwarePlatform(Arg(args, 0, "name"), PfmPlatformType.DS1401, args.ElementAtOrDefault(1), args.ElementAtOrDefault(2), args.ElementAtOrDefault(3)),
             ["assign"] = Assign,
         };
+
+        /// <summary>The commands of each job stand in a file of their own.</summary>
+        static Program()
+        {
+            AddVariableDescriptionCommands();   // J3, J13, J18
+            AddSaveLoadCommands();              // J2
+            AddStateCommands();                 // J4
+            AddAssignmentCommands();            // J5, J6
+            AddCalibrationMeasurementCommands(); // J7, J8, J9, J16
+            AddApplicationCommands();           // J10, J11
+            AddDataLoggingCommands();           // J12
+            AddMemberCommands();                // J14, J15
+        }
+
+        static partial void AddVariableDescriptionCommands();
+        static partial void AddSaveLoadCommands();
+        static partial void AddStateCommands();
+        static partial void AddAssignmentCommands();
+        static partial void AddCalibrationMeasurementCommands();
+        static partial void AddApplicationCommands();
+        static partial void AddDataLoggingCommands();
+        static partial void AddMemberCommands();
 
         [STAThread]
         public static int Main(string[] args)
