@@ -19,9 +19,15 @@ namespace torneTec.PlatformAdapterExample
 
         public override PfmPlatformType ProvidedPlatformType => PfmPlatformType.DS1401;
 
+        /// <summary>Takes the descriptions made for its own board type, of one or more processors.</summary>
+        public override bool MatchesSdfPlatformType(string sdfPlatformType, int numberOfSubVariableDescriptions)
+        {
+            return sdfPlatformType == ProvidedPlatformType.ToString();
+        }
+
         /// <summary>The substitutes of this platform: the single one, or the members of a multi-processor system.</summary>
         public IEnumerable<PlatformBaseSubstitute> Substitutes =>
-            SubstituteSingle != null ? new[] { SubstituteSingle } : MemberCollection.OfType<PlatformBaseSubstitute>();
+            IsSingleSystem && SubstituteSingle != null ? new[] { SubstituteSingle } : MemberCollection.OfType<PlatformBaseSubstitute>();
 
         /// <summary>Connects each substitute's device while a platform is assigned.</summary>
         protected override void ManageCOMDeviceConnection(bool throwOnConnectFailure = true)

@@ -403,6 +403,9 @@ namespace torneTec.PlatformAdapterObjects
 
                     if (this.ExperimentFacadeInternal != null)
                     {
+                        // The substitute is reused, so the handlers of an earlier description are taken off first.
+                        this.SubstituteSingle._OnStateChanged -= new PlatformBaseSubstitute.StateChangedEvent(this.ExperimentFacadeInternal.OnStateChanged);
+                        this.SubstituteSingle._OnUpdated -= new PlatformBaseSubstitute.UpdatedEvent(this.ExperimentFacadeInternal.OnUpdated);
                         this.SubstituteSingle._OnStateChanged += new PlatformBaseSubstitute.StateChangedEvent(this.ExperimentFacadeInternal.OnStateChanged);
                         this.SubstituteSingle._OnUpdated += new PlatformBaseSubstitute.UpdatedEvent(this.ExperimentFacadeInternal.OnUpdated);
                         // A single system has no use for the MP DAQ system, so a DAQ system left
@@ -430,6 +433,7 @@ namespace torneTec.PlatformAdapterObjects
                         lstPlatFormBaseSubstituet.Add(substitute);
                     }
                     this.MemberCollection.Add(lstPlatFormBaseSubstituet, true);
+                    ((DSCDaqMpSystem)this.DaqSystem)?.Dispose();
                     this.DaqSystem = new DSCDaqMpSystem(ExperimentName);
                     object objRefClock = null;
                     ((ISyncGroupMember)this.DaqSystem).getReferenceClock(ref objRefClock);

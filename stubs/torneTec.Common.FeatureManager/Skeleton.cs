@@ -87,7 +87,7 @@ namespace torneTec.Common.FeatureManager
     [Guid("6F1C2D3E-4A5B-4C6D-8E7F-9012A3B4C5D6")]
     public interface IDSFeatureManager
     {
-        object/*cast bool*/ GetFeatureValue(string arg0);
+        object GetFeatureValue(string arg0);
     }
 
 }

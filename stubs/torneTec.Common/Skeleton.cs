@@ -84,9 +84,9 @@ using torneTec.Visualization.PropertyGrid;
 
 namespace torneTec.Common
 {
-    public static class ErrorsCOM
+    public enum ErrorsCOM
     {
-        public static object/*cast int*/ S_OK { get; }
+        S_OK = 0
     }
 
 }

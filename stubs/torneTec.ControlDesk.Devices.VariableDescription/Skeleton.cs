@@ -86,10 +86,12 @@ namespace torneTec.ControlDesk.Devices.VariableDescription
 {
     public interface ISupportingSdfVariableDescription
     {
+        bool SupportVariableDescription(torneTec.Common.VariableFramework.VariableDescriptionModel.IVariableDescriptionContainer variableDescriptionContainer);
     }
 
     public interface ISupportingVariableDescription
     {
+        void PutVariableDescription(object variableDescription, object context);
     }
 
 }

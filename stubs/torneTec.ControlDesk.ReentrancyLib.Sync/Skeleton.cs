@@ -84,9 +84,21 @@ using torneTec.Visualization.PropertyGrid;
 
 namespace torneTec.ControlDesk.ReentrancyLib.Sync
 {
+    /// <summary>The lock that keeps tool automation calls from running into each other; released on Dispose.</summary>
     public static class ReentrancyLock
     {
-        public static IDisposable GetToolautomationLock() { throw new NotImplementedException(); }
+        private static readonly object ToolAutomation = new object();
+
+        public static IDisposable GetToolautomationLock()
+        {
+            System.Threading.Monitor.Enter(ToolAutomation);
+            return new Releaser();
+        }
+
+        private sealed class Releaser : IDisposable
+        {
+            public void Dispose() => System.Threading.Monitor.Exit(ToolAutomation);
+        }
     }
 
 }

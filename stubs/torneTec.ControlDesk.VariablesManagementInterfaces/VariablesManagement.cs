@@ -63,6 +63,49 @@ namespace torneTec.ControlDesk.VariablesManagementInterfaces
 
         public IVarDescWrapperConverter VarDescWrapperConverter => this;
 
+        /// <summary>
+        /// Makes a description as loading its files does and registers it: one part gives a single description,
+        /// more parts a group of descriptions, one a processor, with the real-time processor indexes in their order.
+        /// Each part gets the given rasters (name and sampling period in seconds).
+        /// </summary>
+        public VariableDescription CreateVariableDescription(string name, string sdfPlatformType, IList<string> partNames, IList<(string Name, double Rate)> rasters)
+        {
+            VariableDescriptionContainer container = new VariableDescriptionContainer();
+            VariableDescription description = new VariableDescription { Container = container };
+            VariableDescriptionGroupClass group = partNames.Count > 1 ? new VariableDescriptionGroupClass() : null;
+            if (group != null)
+            {
+                group.InformationData.Name = name;
+            }
+            for (int index = 0; index < partNames.Count; index++)
+            {
+                VariableDescriptionClass part = new VariableDescriptionClass();
+                part.InformationData.Name = group == null ? name : partNames[index];
+                foreach ((string rasterName, double rate) in rasters)
+                {
+                    part.Rasters.Add(new RasterInfoClass { Name = rasterName, Rate = rate, RasterID = part.Rasters.Count + 1 });
+                }
+                container.Add(new VDVariableDescription
+                {
+                    Name = partNames[index],
+                    Legacy = part,
+                    FormatSpecificData = new FormatSpecificData { SdfData = new SdfData { PlatformType = sdfPlatformType, ApplicationNumber = 1, RtpIndex = index } }
+                });
+                if (group != null)
+                {
+                    group.Add(part);
+                    description.Parts.Add(new VariableDescription { Container = container, VarDescWrapper = part });
+                }
+                else
+                {
+                    description.VarDescWrapper = part;
+                }
+            }
+            description.VarDescWrapper = group ?? description.VarDescWrapper;
+            Register(description);
+            return description;
+        }
+
         /// <summary>Makes a description known to the converter.</summary>
         public void Register(IVariableDescription description)
         {

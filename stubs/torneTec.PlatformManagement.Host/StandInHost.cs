@@ -8,8 +8,11 @@ using torneTec.COORDINAOTRINTERFACESLib2;
 using torneTec.Common.Configuration;
 using torneTec.Common.FeatureManager;
 using torneTec.ControlDesk.Infrastructure.ApplicationMessaging.Events;
+using torneTec.ControlDesk.Devices.VariableDescription;
 using torneTec.ControlDesk.ProductMode;
 using torneTec.ControlDesk.VariablesManagementInterfaces;
+using torneTec.ControlDesk.VariablesManagementInterfaces.Model;
+using torneTec.ControlDeskSequenceController.Enums;
 using torneTec.ControlDeskSequenceController.Interfaces;
 using torneTec.DAQServices;
 using torneTec.InterfaceDefinitions.PlatformManagement;
@@ -128,6 +131,23 @@ namespace torneTec.PlatformManagement.Host
         {
             Seeker.ApplyPlatformAssignment(null, platform);
             return (platform as IPlatformAssignment2)?.AssignedPlatform != null;
+        }
+
+        /// <summary>
+        /// Gives a platform a variable description (null takes it away) in a sequence of the given type, as adding or
+        /// reloading a description does: the platform is asked whether it supports it, then gets it. False when it
+        /// does not support it.
+        /// </summary>
+        public bool PutVariableDescription(IPlatformObject platform, VariableDescription description, SequenceTypes sequence = SequenceTypes.Reload)
+        {
+            if (description != null && !((ISupportingSdfVariableDescription)platform).SupportVariableDescription(description.Container))
+            {
+                return false;
+            }
+            VariablesManagement.ActiveExperiment.Platforms[platform.PoExperimentName] = new ExperimentPlatform { ActiveVariableDescription = description };
+            ((ISupportingVariableDescription)platform).PutVariableDescription(description, Tool.BeginSequence(sequence));
+            Tool.EndSequence();
+            return true;
         }
 
         /// <summary>The host goes online: the tool and then each platform of the experiment.</summary>
