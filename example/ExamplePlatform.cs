@@ -25,6 +25,9 @@ namespace torneTec.PlatformAdapterExample
             return sdfPlatformType == ProvidedPlatformType.ToString();
         }
 
+        /// <summary>The DAQ system of a multi-processor system's members, as the host shows it.</summary>
+        public torneTec.DAQServices.IDSDaqMPSystem MembersDaqSystem => DaqSystem;
+
         /// <summary>The substitutes of this platform: the single one, or the members of a multi-processor system.</summary>
         public IEnumerable<PlatformBaseSubstitute> Substitutes =>
             IsSingleSystem && SubstituteSingle != null ? new[] { SubstituteSingle } : MemberCollection.OfType<PlatformBaseSubstitute>();

@@ -11,10 +11,64 @@ namespace torneTec.PlatformAdapterExample
         static partial void AddVariableDescriptionCommands()
         {
             Commands["vardesc"] = PutVariableDescription;
+            Commands["rasterservice"] = RasterService;
+            Commands["raster"] = Raster;
+        }
+
+        /// <summary>rasterservice create|remove: the raster service of the platform's variable description.</summary>
+        private static void RasterService(string[] args)
+        {
+            IVDVariableDescription description = platform.LegacyVariableDescription as IVDVariableDescription;
+            if (Arg(args, 0, "create|remove") == "remove")
+            {
+                platform.RemoveRasterService(description);
+                return;
+            }
+            var context = host.Tool.BeginSequence(torneTec.ControlDeskSequenceController.Enums.SequenceTypes.Reload);
+            platform.CreateRasterService(description, context);
+            host.Tool.EndSequence();
+            Console.WriteLine("rasters: " + string.Join(", ", context.RasterService.Rasters.Select(r => r.Name + "@" + r.SamplingPeriod.ToString(CultureInfo.InvariantCulture))));
         }
 
         /// <summary>
-        /// vardesc &lt;name&gt; &lt;sdf platform type&gt; [part ...] [raster@seconds ...]: loads a variable description of one
+        /// raster &lt;member&gt; add|remove|signal|unsignal|config|unconfig &lt;raster&gt; [key|signal]: what the member's
+        /// measurement asks of its raster; the platform routes it to the DAQ system or the member's device.
+        /// </summary>
+        private static void Raster(string[] args)
+        {
+            string name = Arg(args, 0, "member");
+            PlatformBaseSubstitute member = platform.Substitutes.FirstOrDefault(s => s.PoDisplayName == name) ?? throw new ArgumentException("no member " + name);
+            string rasterName = Arg(args, 2, "raster");
+            int result;
+            string created = null;
+            switch (Arg(args, 1, "add|remove|signal|unsignal|config|unconfig"))
+            {
+                case "add":
+                    IVDRasterInfo raster = member.LegacyVariableDescription?.RasterInfos.Item(rasterName) ?? throw new ArgumentException("no raster " + rasterName);
+                    result = member.AddMeasurementRaster(raster, out created);
+                    break;
+                case "remove":
+                    result = member.RemoveMeasurementRaster(rasterName);
+                    break;
+                case "signal":
+                    result = member.AddMeasurementSignal(null, null, rasterName, Arg(args, 3, "key"), out created);
+                    break;
+                case "unsignal":
+                    result = member.RemoveMeasurementSignal(rasterName, Arg(args, 3, "signal"));
+                    break;
+                case "config":
+                    result = member.AddRasterConfiguration(rasterName, new object());
+                    break;
+                default:
+                    result = member.RemoveRasterConfiguration(rasterName);
+                    break;
+            }
+            Console.WriteLine("result " + result + (created == null ? string.Empty : ", name " + created)
+                + ", DAQ system rasters: " + (platform.MembersDaqSystem is torneTec.DAQServices.DSCDaqMpSystem daq ? string.Join(", ", daq.Rasters.Select(r => r.Key + "[" + string.Join(" ", r.Value) + "]")) : "no DAQ system"));
+        }
+
+        /// <summary>
+        /// vardesc &lt;name&gt; &lt;sdf platform type&gt; [part ...] [raster@seconds[@type] ...]: loads a variable description of one
         /// part (a single system) or several (one member each); vardesc - takes it away.
         /// </summary>
         private static void PutVariableDescription(string[] args)
@@ -26,9 +80,17 @@ namespace torneTec.PlatformAdapterExample
             else
             {
                 string[] parts = args.Skip(2).Where(a => !a.Contains("@")).DefaultIfEmpty(args[0]).ToArray();
-                var rasters = args.Skip(2).Where(a => a.Contains("@"))
-                    .Select(a => (a.Split('@')[0], double.Parse(a.Split('@')[1], CultureInfo.InvariantCulture))).ToList();
+                string[][] rasterSpecs = args.Skip(2).Where(a => a.Contains("@")).Select(a => a.Split('@')).ToArray();
+                var rasters = rasterSpecs.Select(r => (r[0], double.Parse(r[1], CultureInfo.InvariantCulture))).ToList();
                 var description = host.VariablesManagement.CreateVariableDescription(args[0], Arg(args, 1, "sdf platform type"), parts, rasters);
+                // A raster given as name@seconds@type has that raster type in every part.
+                foreach (string[] spec in rasterSpecs.Where(r => r.Length > 2))
+                {
+                    foreach (VariableDescriptionClass part in description.Container.VariableDescriptions.Select(p => p.Legacy))
+                    {
+                        part.RasterInfos.Item(spec[0]).RasterType = (VDRasterTypeConstants)Enum.Parse(typeof(VDRasterTypeConstants), spec[2]);
+                    }
+                }
                 Console.WriteLine("supported: " + host.PutVariableDescription(platform, description));
             }
             Console.WriteLine("variable description: " + (platform.LegacyVariableDescription as IVDVariableDescription)?.Information.Name
