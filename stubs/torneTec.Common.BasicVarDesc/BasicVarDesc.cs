@@ -47,7 +47,8 @@ namespace torneTec.Common.BasicVarDesc
         public VDRasterTypeConstants RasterType { get; set; }
         public double Rate { get; set; }
         public int RasterID { get; set; }
-        public double SamplingPeriod => Rate;
+        /// <summary>The rate in seconds: a power of ten below index 2, else minute, hour, day, week, month (30 days), year (365 days).</summary>
+        public double SamplingPeriod => Rate * ((int)UnitType < 2 ? System.Math.Pow(10, (int)UnitType) : new[] { 60, 3600, 86400, 604800, 2592000, 31536000 }[(int)UnitType - 2]);
         public int Temporary { get; set; }
     }
 
