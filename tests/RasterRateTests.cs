@@ -17,6 +17,8 @@ namespace PlatformAdapterObjects.Tests
         [InlineData(2, 0, 2)]
         [InlineData(3, 2, 180)]
         [InlineData(1, 4, 86400)]
+        [InlineData(1, 6, 2592000)]
+        [InlineData(2, 7, 63072000)]
         [InlineData(1, 8, 0)]
         public void RasterConfigurationRate_IsTheRateInSeconds(double rate, int unit, double seconds)
         {

@@ -272,7 +272,7 @@ namespace torneTec.PlatformAdapterObjects.Substitution
                         // Marks the base in this instance, not in the result, so this method
                         // changes its own contents.
                         this[tmpRaster.Key][first.Name].DoNotSubstitute = true;
-                        result[tmpRaster.Key].Add(new SimpleRasterInfo(base_name, first.ServiceId, first.Rate, first.Description, first.RasterType, first.UnitType, true /*substituted*/));
+                        result[tmpRaster.Key].Add(new SimpleRasterInfo(base_name, first.ServiceId, first.Rate, first.Description, first.RasterType, first.UnitType, true) { Substituted = true });
                     }
                 }
             }
@@ -602,12 +602,12 @@ namespace torneTec.PlatformAdapterObjects.Substitution
                             // Only an unsubstituted raster at exactly this rate may serve as the
                             // base.
                             SimpleRasterInfo baseRaster = cur.Value.First(raster => rate == raster.Rate && false == raster.Substituted);
-                            cur.Value.Add(new SimpleRasterInfo(commonName, baseRaster.ServiceId, baseRaster.Rate, baseRaster.Description, baseRaster.RasterType, baseRaster.UnitType, true /* Substituted */));
+                            cur.Value.Add(new SimpleRasterInfo(commonName, baseRaster.ServiceId, baseRaster.Rate, baseRaster.Description, baseRaster.RasterType, baseRaster.UnitType, true) { Substituted = true });
                         }
                         else if (cur.Value.isRateSubstitutable(rate))
                         {
                             SimpleRasterInfo baseRaster = cur.Value.getSubstitutionBase(rate);
-                            cur.Value.Add(new SimpleRasterInfo(commonName, baseRaster.ServiceId, baseRaster.Rate, baseRaster.Description, baseRaster.RasterType, baseRaster.UnitType, true /* Substituted */));
+                            cur.Value.Add(new SimpleRasterInfo(commonName, baseRaster.ServiceId, baseRaster.Rate, baseRaster.Description, baseRaster.RasterType, baseRaster.UnitType, true) { Substituted = true });
                         }
                     }
                 }

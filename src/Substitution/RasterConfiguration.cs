@@ -9,7 +9,7 @@ namespace torneTec.PlatformAdapterObjects.Substitution
         /// <summary>
         /// Seconds per unit for unit type indexes 2 to 7; indexes 0 and 1 are never read from here.
         /// </summary>
-        static double[] timeFactors = { 0, 0, 60, 3600, 86400, 604800, 18144000, 220752000 };
+        static double[] timeFactors = { 0, 0, 60, 3600, 86400, 604800, 2592000, 31536000 };
 
         private SimpleRasterInfo rasterInfo;
         private List<string> supportingMembers = new List<string>();

@@ -171,8 +171,7 @@ namespace torneTec.PlatformAdapterObjects.Substitution
 
             foreach (SimpleRasterInfo rasterOfOtherTask in ordered)
             {
-                // A raster with rate 0 in the list divides by zero; the double result is infinity
-                // or NaN and then fails the integer test.
+                // A raster with rate 0 in the list never passes the test.
                 if (rasterToSubstitute.isSubstitutable(rasterOfOtherTask))
                 {
                     rasterInfo = new SimpleRasterInfo(rasterToSubstitute.Name, rasterOfOtherTask.ServiceId, rasterOfOtherTask.Rate, rasterOfOtherTask.Description, rasterOfOtherTask.RasterType, rasterOfOtherTask.UnitType, true);

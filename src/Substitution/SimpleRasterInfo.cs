@@ -328,11 +328,9 @@ namespace torneTec.PlatformAdapterObjects.Substitution
         public bool isSubstitutable(SimpleRasterInfo substitutionBase)
         {
             // True when this rate is a whole multiple of the base rate; e.g. 0.01 / 0.005 is 2.
-            double result = (this.rate / substitutionBase.rate);
-
-            // Epsilon is the smallest positive double, so only an exact integer quotient passes;
-            // 0.3 / 0.1 gives 2.9999999999999996 and fails.
-            return double.Epsilon > Math.Abs(result - (int)(result + 0.5));
+            // Decimal division, as in canSubstitute, so 0.07 / 0.01 gives exactly 7; a zero base
+            // rate never passes.
+            return 0.0 != substitutionBase.rate && 0.0M == ((decimal)this.rate / (decimal)substitutionBase.rate) % 1;
         }
 
         /// <summary>
