@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using torneTec.Common.BasicVarDesc;
-using torneTec.Common.MeasurementConfiguration;
 using torneTec.PlatformAdapterObjects;
 using torneTec.PlatformAdapterObjects.Substitution;
 
@@ -23,7 +21,7 @@ namespace torneTec.PlatformAdapterExample
         /// substitute &lt;member&gt; &lt;member&gt; ...: each member is a comma-separated list of rasters
         /// <c>[name=]rate[:block][:temp]</c> (a rate with its unit, e.g. 10ms; the name defaults to the rate; variant
         /// rasters unless :block; :temp for a raster the host marks temporary). Runs the raster substitution over the
-        /// members' parts of a variable description and writes the multi-processor measurement configuration.
+        /// members' parts of a variable description and prints the measurement rasters of the multi-processor system.
         /// </summary>
         static void AddSubstitutionCommands()
         {
@@ -53,19 +51,11 @@ namespace torneTec.PlatformAdapterExample
                     rasters.Add(part.Information.Name, new SCRasterInfos(infos.Select(r => new SimpleRasterInfo(r.Name, (uint)r.RasterID, r.Rate, r.Description, r.RasterType, r.UnitType, false))));
                 }
 
-                WriteMeasurementConfig(platform, new RasterConfigurations(rasters));
-                MPPlatformConfig config = (MPPlatformConfig)host.Acquisition.Configuration.Item(platform.PoExperimentName);
-                foreach (MeasurementRaster raster in config.Rasters)
+                foreach (RasterConfiguration raster in new RasterConfigurations(rasters))
                 {
-                    Console.WriteLine("measurement raster " + raster.Name + ": " + raster.Rate.ToString("R", CultureInfo.InvariantCulture) + " s, " + raster.Selected + ", " + raster.RasterType + ", members " + string.Join(" ", raster.SupportingMembers));
+                    Console.WriteLine("measurement raster " + raster.Name + ": " + raster.Rate.ToString("R", CultureInfo.InvariantCulture) + " s, " + raster.Capabilities + ", members " + string.Join(" ", raster.SupportingMembers));
                 }
             };
-        }
-
-        /// <summary>What the platform writes for a multi-processor system (ExtensionNGBase.WriteMeasurementConfig, private to the base).</summary>
-        public static void WriteMeasurementConfig(ExtensionNGBase platform, RasterConfigurations configurations)
-        {
-            typeof(ExtensionNGBase).GetMethod("WriteMeasurementConfig", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(platform, new object[] { configurations });
         }
 
         private static RasterInfoClass ParseRaster(string text, int id)

@@ -13,6 +13,7 @@ namespace torneTec.PlatformAdapterExample
             Commands["vardesc"] = PutVariableDescription;
             Commands["rasterservice"] = RasterService;
             Commands["raster"] = Raster;
+            AddSubstitutionCommands();
         }
 
         /// <summary>rasterservice create|remove: the raster service of the platform's variable description.</summary>

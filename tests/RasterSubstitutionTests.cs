@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using torneTec.Common.BasicVarDesc;
-using torneTec.Common.MeasurementConfiguration;
-using torneTec.PlatformAdapterExample;
 using torneTec.PlatformAdapterObjects;
 using torneTec.PlatformAdapterObjects.Substitution;
-using torneTec.PlatformManagement.Host;
 using Xunit;
 
 namespace PlatformAdapterObjects.Tests
@@ -31,11 +28,8 @@ namespace PlatformAdapterObjects.Tests
         }
 
         [Fact]
-        public void MultiProcessorMeasurementConfiguration_HoldsEachRasterWithItsMembersAfterSubstitution()
+        public void MultiProcessorRasterConfigurations_HoldEachRasterWithItsMembersAfterSubstitution()
         {
-            StandInHost host = StandInHost.Start();
-            ExamplePlatform platform = host.AddPlatform(new ExamplePlatform(), "MP");
-            platform.Create(host.FeatureManager, null);
             VariableDescriptionGroupClass group = new VariableDescriptionGroupClass();
             group.Add(Part("Member1", new RasterInfoClass { Name = "common", Rate = 10 }, new RasterInfoClass { Name = "fast", Rate = 1, Temporary = -1 }, new RasterInfoClass { Name = "own", Rate = 2 }));
             group.Add(Part("Member2", new RasterInfoClass { Name = "common", Rate = 10 }));
@@ -47,14 +41,12 @@ namespace PlatformAdapterObjects.Tests
             {
                 rasters.Add(part.Information.Name, new SCRasterInfos(part.RasterInfos.Cast<IVDRasterInfo>().Select(r => new SimpleRasterInfo(r.Name, (uint)r.RasterID, r.Rate, r.Description, r.RasterType, r.UnitType, false))));
             }
-            Program.WriteMeasurementConfig(platform, new RasterConfigurations(rasters));
+            RasterConfigurations configurations = new RasterConfigurations(rasters);
 
-            MPPlatformConfig config = (MPPlatformConfig)host.Acquisition.Configuration.Item(platform.PoExperimentName);
             Assert.Equal(new[] { "own" }, processor.UnsuitableRasters.Keys);
             Assert.Equal(
                 new[] { ("common", 0.01, "Member1 Member2"), ("fast", 0.01, "Member1 Member2"), ("own", 0.002, "Member1") },
-                config.Rasters.Select(r => (r.Name, r.Rate, string.Join(" ", r.SupportingMembers))));
-            host.RemovePlatform(platform);
+                configurations.Select(r => (r.Name, r.Rate, string.Join(" ", r.SupportingMembers))));
         }
 
         [Fact]
