@@ -15,6 +15,7 @@ namespace torneTec.PlatformAdapterExample
         public ExamplePlatform()
         {
             SubstituteType = typeof(ExampleSubstitute);
+            RasterCapabilities = torneTec.Common.MeasurementConfiguration.RasterCapabilities.TriggerCapabilityDataAndTrigger;
         }
 
         public override PfmPlatformType ProvidedPlatformType => PfmPlatformType.DS1401;

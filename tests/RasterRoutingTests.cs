@@ -1,0 +1,54 @@
+using System.Linq;
+using torneTec.Common.BasicVarDesc;
+using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
+using torneTec.DAQServices;
+using torneTec.PlatformAdapterExample;
+using torneTec.PlatformAdapterObjects;
+using torneTec.PlatformManagement.Host;
+using Xunit;
+
+namespace PlatformAdapterObjects.Tests
+{
+    // J13: the raster service of a description, and the routing of the members' rasters to the DAQ system or their devices.
+    public class RasterRoutingTests
+    {
+        private readonly StandInHost host = StandInHost.Start();
+        private readonly ExamplePlatform platform;
+
+        public RasterRoutingTests()
+        {
+            platform = host.AddPlatform(new ExamplePlatform(), "Platform");
+            platform.Create(host.FeatureManager, null);
+            var description = host.VariablesManagement.CreateVariableDescription("Mp", "DS1401", new[] { "master", "slave" }, new[] { ("fast", 0.001), ("ptr", 0.01) });
+            foreach (VariableDescriptionClass part in description.Container.VariableDescriptions.Select(p => p.Legacy))
+            {
+                part.RasterInfos.Item("ptr").RasterType = VDRasterTypeConstants.dsVDDEFAULTPORTTASKRATE;
+            }
+            host.PutVariableDescription(platform, description);
+        }
+
+        [Fact]
+        public void RasterService_OffersTheTaskRastersAndPortTaskRastersOfAMultiProcessorSystemGoToTheDaqSystem()
+        {
+            var context = host.Tool.BeginSequence(torneTec.ControlDeskSequenceController.Enums.SequenceTypes.Reload);
+            platform.CreateRasterService((IVDVariableDescription)platform.LegacyVariableDescription, context);
+            Assert.Equal(new[] { "fast", "ptr", "OnChange", "HardwarePolling" }, context.RasterService.Rasters.Select(r => r.Name));
+
+            PlatformBaseSubstitute master = platform.Substitutes.First();
+            DSCDaqMpSystem daq = (DSCDaqMpSystem)platform.MembersDaqSystem;
+            StandInDevice device = (StandInDevice)master.ComDevice;
+            master.AddMeasurementRaster(master.LegacyVariableDescription.RasterInfos.Item("fast"), out string fast);
+            master.AddMeasurementRaster(master.LegacyVariableDescription.RasterInfos.Item("ptr"), out string ptr);
+            master.AddMeasurementSignal(null, null, ptr, "x", out string signal);
+            master.AddMeasurementSignal(null, null, fast, "y", out _);
+            Assert.Equal(new[] { "ptr" }, daq.Rasters.Keys);
+            Assert.Equal(new[] { signal }, daq.Rasters["ptr"]);
+            Assert.Equal(new[] { "y" }, device.Rasters["fast"]);
+            master.RemoveMeasurementRaster(ptr);
+            Assert.Empty(daq.Rasters);
+
+            platform.RemoveRasterService((IVDVariableDescription)platform.LegacyVariableDescription);
+            Assert.IsType<torneTec.LegacyRasterService.Events.RasterServiceRemovedEvent>(host.Events.Sent.Last());
+        }
+    }
+}
