@@ -895,9 +895,11 @@ namespace torneTec.PlatformAdapterObjects
             object obj;
             int iValue = 0;
 
-            // The value is read but not stored.
             punkSerialize.ReadData(ref propName, out obj);
-            // Don't set, readonly.
+            if (obj != null)
+            {
+                assignmentInfo.AliasName = obj.ToString();
+            }
 
             propName = "BoardName";
             obj = null;

@@ -772,17 +772,16 @@ namespace torneTec.PlatformAdapterObjects
                 // string.
                 ext.WriteData("AliasName",  AliasName == null ? string.Empty : AliasName);
                 ext.WriteData("BoardName", BoardName == null ? string.Empty : BoardName);
-                ext.WriteData("ConnectionType", (int)ConnectionType);
+                ext.WriteData("ConnectionType", ((int)ConnectionType).ToString());
                 ext.WriteData("MACAddress", MACAddress  == null ? string.Empty : MACAddress);
-                ext.WriteData("Mode", (int)Mode);
-                // The child count is written as a string while other ints are written as numbers.
+                ext.WriteData("Mode", ((int)Mode).ToString());
                 ext.WriteData("Children", Children.Count().ToString());
                 ext.WriteData("NetClient", NetClient == null ?  string.Empty : NetClient);
-                ext.WriteData("PlatformType", PlatformType);
-                ext.WriteData("PortAddress", PortAddress);
+                ext.WriteData("PlatformType", ((int)PlatformType).ToString());
+                ext.WriteData("PortAddress", PortAddress.ToString());
                 ext.WriteData("ProcessorName",ProcessorName == null ? string.Empty : ProcessorName);
                 ext.WriteData("SerialNumber", SerialNumber == null ? string.Empty : SerialNumber);
-                ext.WriteData("TopologyCheck", TopologyCheck);
+                ext.WriteData("TopologyCheck", TopologyCheck ? "1" : "0");
                 // The base writes the property list section; children themselves are not written
                 // here.
                 return base.Serialize(ext);
@@ -985,7 +984,7 @@ namespace torneTec.PlatformAdapterObjects
             {
                 string sectionAssignPropsName = "AssignmentProperties";
                 // A zero return means the section opened; any other value means it is absent, and
-                // the method returns false either way.
+                // the method returns false.
                 int ret = ext.OpenSection(ref sectionAssignPropsName);
                 if (ret == 0)
                 {
@@ -1077,11 +1076,10 @@ namespace torneTec.PlatformAdapterObjects
                         ret = ext.OpenSection(ref sectionAssignPropsName);
                     }
                     ext.CloseSection();
+                    return true;
                 }
             }
 
-            // Always returns false, even after a full read, so callers cannot use the result to
-            // detect success.
             return false;
         }
 

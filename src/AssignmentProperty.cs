@@ -115,9 +115,10 @@ namespace torneTec.PlatformAdapterObjects
         /// Serializes the assignment property.
         /// </summary>
         /// <param name="stream">Serializer to serialize to</param>
-        /// <returns>Always false</returns>
+        /// <returns>True when the property was written</returns>
         public bool Serialize(object stream)
         {
+            bool success = false;
             if (stream is IDSSerializeExt writer)
             {
                 string sectionTag = "AssignmentProperty";
@@ -130,11 +131,10 @@ namespace torneTec.PlatformAdapterObjects
                     writer.WriteData("Type", Type.ToString());
                     // The section is closed only when it was opened, keeping sections balanced.
                     writer.CloseSection();
+                    success = true;
                 }
             }
-            // The result does not reflect whether writing succeeded; callers cannot use it to
-            // detect failure.
-            return false;
+            return success;
         }
 
         public object Clone()

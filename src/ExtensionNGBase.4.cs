@@ -414,6 +414,7 @@ namespace torneTec.PlatformAdapterObjects
             if (stream != null && stream is IDSSerializeExt serializer)
             {
                 #region Properties section
+                var propertiesOpened = false;
                 try
                 {
                     // The current section name is read first and then overwritten, so only the
@@ -421,8 +422,8 @@ namespace torneTec.PlatformAdapterObjects
                     string sectionName = serializer.SectionName;
                     sectionName = SerializeSectionProperties;
                     // OpenSection reports success with 0; any other result skips the whole
-                    // Properties block, though the finally below still calls CloseSection once.
-                    var openSection = serializer.OpenSection(ref sectionName) == 0;
+                    // Properties block.
+                    var openSection = propertiesOpened = serializer.OpenSection(ref sectionName) == 0;
 
                     if (openSection)
                     {
@@ -492,8 +493,11 @@ namespace torneTec.PlatformAdapterObjects
                 }
                 finally
                 {
-                    // Closes the Properties section; this runs even when opening it failed.
-                    serializer.CloseSection();
+                    // Closes the Properties section where it was opened.
+                    if (propertiesOpened)
+                    {
+                        serializer.CloseSection();
+                    }
                 }
                 #endregion
                 #region memory segment section

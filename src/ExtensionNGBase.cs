@@ -1026,6 +1026,18 @@ namespace torneTec.PlatformAdapterObjects
                 bRetVal = this.AssignmentFacade.Deserialize(oSerializeExtStream);
                 oSerializeExtStream.CloseSection();
 
+                // Both names are read at the device section level, after the assignment section
+                // has been closed again, and before a single substitute takes them.
+                PoDisplayName = ReadPropertyValue(oSerializeExtStream, SerializeDisplayName);
+                PoExperimentName = ReadPropertyValue(oSerializeExtStream, SerializeDeviceName);
+
+                // An empty or missing display name falls back to the experiment name, so the
+                // platform always has a name to show.
+                if (string.IsNullOrEmpty(PoDisplayName))
+                {
+                    PoDisplayName = PoExperimentName;
+                }
+
                 //Applications without VariableDescription are read now
                 Dictionary<string, string> appsWithoutVd = DeserializeApplications(oSerializeExtStream);
                 bool addedNodes = false;
@@ -1072,20 +1084,6 @@ namespace torneTec.PlatformAdapterObjects
                         VaribleDescriptionChanged(this, args);
                     }
                 }
-
-
-                // Both names are read at the device section level, after the assignment section
-                // has been closed again.
-                PoDisplayName = ReadPropertyValue(oSerializeExtStream, SerializeDisplayName);
-                PoExperimentName = ReadPropertyValue(oSerializeExtStream, SerializeDeviceName);
-
-
-                // An empty or missing display name falls back to the experiment name, so the
-                // platform always has a name to show.
-                if (string.IsNullOrEmpty(PoDisplayName))
-                {
-                    PoDisplayName = PoExperimentName;
-                }
             }
             else
             {
@@ -1107,9 +1105,8 @@ namespace torneTec.PlatformAdapterObjects
 
                 // Extension specific properties serialization
                 sName = SerializeSubstituteFactory;
-                // The result is not checked: when this section is missing, the loop below runs one
-                // level higher.
-                oSerializeExtStream.OpenSection(ref sName);
+                // When this section is missing, the loop below runs one level higher.
+                bool factoryOpened = oSerializeExtStream.OpenSection(ref sName) == 0;
                 try
                 {
                     // A null name makes OpenSection open the next subsection in order and report
@@ -1191,10 +1188,11 @@ namespace torneTec.PlatformAdapterObjects
                 }
                 finally
                 {
-                        // Closes the SubstituteFactory section. This runs whether or not that
-                        // section could be opened, so the close count depends on the open above
-                        // having worked.
-                        oSerializeExtStream.CloseSection();
+                        // Closes the SubstituteFactory section where it was opened.
+                        if (factoryOpened)
+                        {
+                            oSerializeExtStream.CloseSection();
+                        }
                 }
                 #region Special items deserialization
                 // Lets a derived class read its own sections after the members. The result is

@@ -250,11 +250,12 @@ namespace torneTec.PlatformAdapterObjects
         /// <param name="stream"></param>
         public virtual void DeserializeOldExperiment(IDSSerializeExt stream)
         {
-            // The whole section walk is wrapped in try/finally, so CloseSection always runs once
-            // at the end, even when the properties section could not be opened.
+            // The whole section walk is wrapped in try/finally, so CloseSection runs once at the
+            // end when the properties section was opened.
             if (stream == null)
                 return;
 
+            bool opened = false;
             try
             {
                 string s = stream.SectionName;
@@ -262,7 +263,7 @@ namespace torneTec.PlatformAdapterObjects
                 s = SerializeSectionProperties;
                 // OpenSection takes the name by reference. A name set here opens that section, and
                 // null (as below) opens the next unnamed child and returns its name in s.
-                bool hr = stream.OpenSection(ref s) == 0;
+                bool hr = opened = stream.OpenSection(ref s) == 0;
                 if (hr)
                 {
 
@@ -316,7 +317,10 @@ namespace torneTec.PlatformAdapterObjects
             }
             finally
             {
-                stream.CloseSection();
+                if (opened)
+                {
+                    stream.CloseSection();
+                }
             }
         }
 
