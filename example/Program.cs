@@ -67,9 +67,9 @@ namespace torneTec.PlatformAdapterExample
                     {
                         throw new ArgumentException("unknown command; commands: " + string.Join(", ", Commands.Keys));
                     }
-                    if (platform == null && words[0] != "create")
+                    if (platform == null && !new[] { "create", "load", "hardware", "substitute" }.Contains(words[0]))
                     {
-                        throw new InvalidOperationException("no platform; begin with: create <name>");
+                        throw new InvalidOperationException("no platform; begin with: create <name> or load <file>");
                     }
                     command(words.Skip(1).ToArray());
                 }
