@@ -30,6 +30,7 @@ namespace torneTec.PlatformManagement.Host
             GlobalState = new GlobalStateProvider(Tool);
             OnlineCalibration = new OnlineCalibrationProvider(Tool);
             Seeker = new PlatformSeeker(HardwarePlatforms);
+            Navigator = new ExperimentNavigator(() => System.IO.Path.Combine(ProjectManager.ActiveProject.ProjectRoot ?? string.Empty, "Experiment"));
             ProjectManager.ActiveProject.ProjectRoot = projectRoot;
             FeatureManager.SetFeature(PlatformManagementConstants.s_FeatureProviderProjectExperimentSupport, Experiment);
             FeatureManager.SetFeature(PlatformManagementConstants.s_FeatureProviderGlobaleStateManager, GlobalState);
@@ -52,6 +53,7 @@ namespace torneTec.PlatformManagement.Host
         public XGridProvider XGrid { get; } = new XGridProvider();
         public FileDialog FileDialog { get; } = new FileDialog();
         public PlatformSeeker Seeker { get; }
+        public ExperimentNavigator Navigator { get; }
         public SequenceController Tool { get; }
         public ProductModeService ProductMode { get; } = new ProductModeService();
         public ProjectManager ProjectManager { get; } = new ProjectManager();

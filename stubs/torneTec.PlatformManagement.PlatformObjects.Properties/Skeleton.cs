@@ -86,8 +86,8 @@ namespace torneTec.PlatformManagement.PlatformObjects.Properties
 {
     public static class Resources
     {
-        public static string ID_ContextMenu_OfflineSimulationApplication { get; }
-        public static string ID_ContextMenu_RealTimeApplication { get; }
+        public static string ID_ContextMenu_OfflineSimulationApplication => "Offline Simulation Application";
+        public static string ID_ContextMenu_RealTimeApplication => "Real-Time Application";
     }
 
 }

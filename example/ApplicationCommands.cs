@@ -1,0 +1,134 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.InteropServices;
+using torneTec.Common.Serialization;
+using torneTec.InterfaceDefinitions.PlatformManagement;
+using torneTec.PlatformAdapterObjects;
+using torneTec.ToolAutomation.ControlDeskNG;
+
+namespace torneTec.PlatformAdapterExample
+{
+    /// <summary>J10, J11: the platform's applications and its experiment tree with the menus.</summary>
+    public static partial class Program
+    {
+        static partial void AddApplicationCommands()
+        {
+            Commands["loadapps"] = LoadApps;
+            Commands["apps"] = _ => PrintApps();
+            Commands["addapp"] = args => Automate(() => Print("added", Applications.Add(Arg(args, 0, "file"))));
+            Commands["activateapp"] = args => Automate(() => Print("active", App(args).Activate()));
+            Commands["removeapp"] = args => Automate(() => App(args).Remove());
+            Commands["reloadapp"] = _ => Console.WriteLine("reloaded: " + platform.ReloadApplication(platform.GetActiveApplication()));
+            Commands["replaceapp"] = args => Console.WriteLine("replaced: " + platform.ReplaceApplication(platform.GetActiveApplication(), Arg(args, 0, "file")));
+            Commands["menu"] = args => PrintMenu(Node(args).ContextMenu?.MenuItems, "| ");
+            Commands["invoke"] = Invoke;
+            Commands["find"] = args =>
+            {
+                string text = args.FirstOrDefault();
+                foreach (IExperimentNode node in platform.FindNodes(text == null ? null : (Predicate<IExperimentNode>)(n => NodeName(n).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)))
+                {
+                    Console.WriteLine(node.NodeType + ": " + NodeName(node) + " [" + node.Name + "]");
+                }
+            };
+        }
+
+        /// <summary>Runs an automation call; an error the library turns into a COM exception is printed with the count of applications after it.</summary>
+        private static void Automate(Action call)
+        {
+            try
+            {
+                call();
+            }
+            catch (COMException e)
+            {
+                Console.WriteLine("refused: " + e.Message);
+            }
+            Console.WriteLine("applications: " + Applications.Count);
+        }
+
+        private static IXaLoadableApplications Applications => (IXaLoadableApplications)platform.LoadableApplications;
+
+        /// <summary>loadapps &lt;configuration file&gt; &lt;application file&gt;...: saves a configuration of the platform (its names, no
+        /// assignment, and these applications, each an id and its file path) to the file, then loads the platform from it.</summary>
+        private static void LoadApps(string[] args)
+        {
+            DSSerializeExt written = new DSSerializeExt();
+            written.NewSection(ExtensionNGBase.SerializeSectionFactory);
+            written.NewSection(ExtensionNGBase.SerializeSectionDevice);
+            written.WriteData(ExtensionNGBase.SerializeDeviceName, platform.PoExperimentName);
+            written.WriteData(ExtensionNGBase.SerializeDisplayName, platform.PoDisplayName);
+            written.NewSection(ExtensionNGBase.SerializeSectionAssignment);
+            written.CloseSection();
+            written.NewSection("applications");
+            for (int i = 1; i < args.Length; i++)
+            {
+                written.NewSection("UniqueIDFilePathPair");
+                written.WriteData("UniqueID", i.ToString());
+                written.WriteData("FilePath", args[i]);
+                written.CloseSection();
+            }
+            written.Save(Arg(args, 0, "configuration file"));
+            DSSerializeExt read = DSSerializeExt.Load(args[0]);
+            string factory = ExtensionNGBase.SerializeSectionFactory, device = ExtensionNGBase.SerializeSectionDevice;
+            read.OpenSection(ref factory);
+            read.OpenSection(ref device);
+            bool loaded = platform.Deserialize(read);
+            host.Navigator.Show(platform);
+            Console.WriteLine("loaded: " + loaded + ", applications " + platform.GetAllApplications().Count());
+        }
+
+        private static void PrintApps()
+        {
+            Console.WriteLine("applications: " + Applications.Count);
+            IEnumerator apps = Applications.GetEnumerator();
+            while (apps.MoveNext())
+            {
+                IXaLoadableApplication app = (IXaLoadableApplication)apps.Current;
+                Console.WriteLine("  " + app.Name + ": " + app.FullName + ", source " + app.SourceFullName + ", date " + app.FileDateTime.ToString("u") + (app.Active ? ", active" : string.Empty));
+            }
+            Print("active", (IXaActiveLoadableApplication)platform.ActiveLoadableApplication);
+            Console.WriteLine("active needs reload: " + platform.ActiveApplicationNeedsToBeReloaded());
+        }
+
+        private static void Print(string what, IXaActiveLoadableApplication app)
+        {
+            Console.WriteLine(what + ": " + (app == null ? "none" : app.Name + " (" + app.FullName + ")"));
+        }
+
+        private static IXaLoadableApplication App(string[] args)
+        {
+            string name = Arg(args, 0, "application name");
+            return Applications.Item(int.TryParse(name, out int index) ? (object)index : name) ?? throw new ArgumentException("no application " + name);
+        }
+
+        private static string NodeName(IExperimentNode node) => string.IsNullOrEmpty(node.NodeDisplayText) ? node.Name : node.NodeDisplayText;
+
+        private static IExperimentNode Node(string[] args)
+        {
+            string name = Arg(args, 0, "node name");
+            return platform.FindNodes(n => NodeName(n).StartsWith(name, StringComparison.OrdinalIgnoreCase) || n.Name == name).FirstOrDefault()
+                ?? throw new ArgumentException("no node " + name);
+        }
+
+        /// <summary>invoke &lt;node name&gt; &lt;command id&gt;: the host invokes that item of the node's context menu.</summary>
+        private static void Invoke(string[] args)
+        {
+            IExperimentNode node = Node(args);
+            int id = int.Parse(Arg(args, 1, "command id"));
+            if (node.Source is IPlatformObject)
+            {
+                object result = platform.InvokeMenuCommand(node, id);
+                Console.WriteLine("result: " + (result is IDictionary values ? string.Join(", ", values.Keys.Cast<object>().Select(k => k + "=" + values[k])) : result ?? "none"));
+                return;
+            }
+            IExperimentNodeContextMenuItem item = Flatten(node.ContextMenu?.MenuItems).FirstOrDefault(i => i.CommandID == id) ?? throw new ArgumentException("no menu item " + id);
+            item.Invoke();
+            Console.WriteLine("invoked: " + item.DisplayText);
+        }
+
+        private static IEnumerable<IExperimentNodeContextMenuItem> Flatten(IEnumerable<IExperimentNodeContextMenuItem> items) =>
+            (items ?? Enumerable.Empty<IExperimentNodeContextMenuItem>()).SelectMany(i => new[] { i }.Concat(Flatten(i.SubItems)));
+    }
+}
