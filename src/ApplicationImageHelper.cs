@@ -155,7 +155,12 @@ namespace torneTec.PlatformAdapterObjects
             bool retVal = false;
             // The external path is the FilePath property and the experiment path is StoragePath
             // combined with Name. Reload is reported only when both files exist and their contents
-            // differ, so a missing file counts as "no reload".
+            // differ, so a missing file, or no node at all, counts as "no reload".
+            if (null == experimentNode)
+            {
+                return retVal;
+            }
+
             FileInfo fInfoExt = new FileInfo(GetExternalFilePath(experimentNode));
             FileInfo fInfoExp = new FileInfo(GetExperimentFilePath(experimentNode));
             if (fInfoExt.Exists && fInfoExp.Exists)

@@ -35,6 +35,7 @@ namespace torneTec.PlatformAdapterObjects
 
         public void AddMenuItem(ExperimentNodeContextMenuItem item)
         {
+            item.parentItem = this as ExperimentNodeContextMenuItem;
             this.MenuItemsInternal.Add(item);
         }
 

@@ -52,8 +52,8 @@ namespace torneTec.PlatformAdapterObjects
         public ExperimentNodeContextMenuItem(int commandID, ExperimentNodeContextMenuItem parent)
         {
             this.commandID = commandID;
-            // The parent is only stored here; adding an item to another menu does not set it, so
-            // it stays as the caller passed it, null for items made by the builder.
+            // Adding the item to a menu sets the parent again: the item it is added to, or null
+            // for a top-level menu.
             this.parentItem = parent;
         }
         #endregion
@@ -149,7 +149,7 @@ namespace torneTec.PlatformAdapterObjects
 
         private int commandID;
 
-        private ExperimentNodeContextMenuItem parentItem;
+        internal ExperimentNodeContextMenuItem parentItem;
         #endregion
     }
 }

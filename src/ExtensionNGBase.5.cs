@@ -601,14 +601,13 @@ namespace torneTec.PlatformAdapterObjects
         public virtual bool GetMenuItemEnabled(object source, int commandId)
         {
             bool retVal = false;
-            // The true set here for AddApplication is overwritten in the else branch below
-            // whenever the assigned platform callback and a processor node exist.
+            // AddApplication and UploadFlightRecorder are answered here; all other IDs go to the
+            // assigned platform.
             if (commandId == (int)EnumMenuItemCommandId.AddApplication)
             {
                 retVal = true;
             }
-
-            if (commandId == (int)EnumMenuItemCommandId.UploadFlightRecorder)
+            else if (commandId == (int)EnumMenuItemCommandId.UploadFlightRecorder)
             {
                 // Flight recorder upload requires a front-end platform with an assigned platform.
                 if (this.ProvidedPlatformType == PfmPlatformType.FrontEndPlatform && this.AssignedPlatformInternal != null)
@@ -714,15 +713,14 @@ namespace torneTec.PlatformAdapterObjects
 
             if (commandId == (int)EnumMenuItemCommandId.AddApplication)
             {
-                // Only the experiment that owns this platform adds an application. Because the
-                // upload check below fails for this ID, the command is also forwarded to the
-                // assigned platform.
+                // Only the experiment that owns this platform adds an application; the command is
+                // not forwarded to the assigned platform.
                 if (sourcePo.PoExperimentName.Equals(PoExperimentName))
                 {
                     AddApplication(null, false);
                 }
             }
-            if (commandId == (int)EnumMenuItemCommandId.UploadFlightRecorder && sourcePo.ProvidedPlatformType == PfmPlatformType.FrontEndPlatform)
+            else if (commandId == (int)EnumMenuItemCommandId.UploadFlightRecorder && sourcePo.ProvidedPlatformType == PfmPlatformType.FrontEndPlatform)
             {
                 if (((torneTec.InterfaceDefinitions.PlatformManagement.Assignment.IPlatformAssignment2)sourcePo).AssignedPlatform != null)
                 {

@@ -966,8 +966,8 @@ namespace torneTec.PlatformAdapterObjects
         /// <returns></returns>
         public IEnumerable<IExperimentNode> FindNodes(Predicate<IExperimentNode> nodeMatcher)
         {
-            // All nodes are collected depth-first, with the root first. A null matcher returns an
-            // empty list, not all nodes.
+            // All nodes are collected depth-first, with the root first. A null matcher returns all
+            // nodes.
             List<IExperimentNode> returnValue = new List<IExperimentNode>();
             List<IExperimentNode> foundNodes = new List<IExperimentNode>();
             
@@ -981,7 +981,7 @@ namespace torneTec.PlatformAdapterObjects
                         returnValue.Add(item);
                 }
             }
-            return returnValue;
+            return nodeMatcher == null ? foundNodes : returnValue;
         }
         /// <summary>
         /// This recurses once per tree level, so a very deep tree can exhaust the stack.
