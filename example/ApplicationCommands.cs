@@ -16,7 +16,7 @@ namespace torneTec.PlatformAdapterExample
         static partial void AddApplicationCommands()
         {
             Commands["loadapps"] = LoadApps;
-            Commands["apps"] = _ => PrintApps();
+            Commands["apps"] = _ => PrintApps(ShowTree());
             Commands["addapp"] = args => Automate(() => Print("added", Applications.Add(Arg(args, 0, "file"))));
             Commands["activateapp"] = args => Automate(() => Print("active", App(args).Activate()));
             Commands["removeapp"] = args => Automate(() => App(args).Remove());
@@ -27,7 +27,7 @@ namespace torneTec.PlatformAdapterExample
             Commands["find"] = args =>
             {
                 string text = args.FirstOrDefault();
-                foreach (IExperimentNode node in platform.FindNodes(text == null ? null : (Predicate<IExperimentNode>)(n => NodeName(n).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)))
+                foreach (IExperimentNode node in ShowTree().FindNodes(text == null ? null : (Predicate<IExperimentNode>)(n => NodeName(n).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)))
                 {
                     Console.WriteLine(node.NodeType + ": " + NodeName(node) + " [" + node.Name + "]");
                 }
@@ -75,11 +75,18 @@ namespace torneTec.PlatformAdapterExample
             read.OpenSection(ref factory);
             read.OpenSection(ref device);
             bool loaded = platform.Deserialize(read);
-            host.Navigator.Show(platform);
+            ShowTree();
             Console.WriteLine("loaded: " + loaded + ", applications " + platform.GetAllApplications().Count());
         }
 
-        private static void PrintApps()
+        /// <summary>The host shows the platform's tree (as after loading an experiment), which names its application nodes.</summary>
+        private static ExamplePlatform ShowTree()
+        {
+            host.Navigator.Show(platform);
+            return platform;
+        }
+
+        private static void PrintApps(ExamplePlatform platform)
         {
             Console.WriteLine("applications: " + Applications.Count);
             IEnumerator apps = Applications.GetEnumerator();
@@ -108,7 +115,7 @@ namespace torneTec.PlatformAdapterExample
         private static IExperimentNode Node(string[] args)
         {
             string name = Arg(args, 0, "node name");
-            return platform.FindNodes(n => NodeName(n).StartsWith(name, StringComparison.OrdinalIgnoreCase) || n.Name == name).FirstOrDefault()
+            return ShowTree().FindNodes(n => NodeName(n).StartsWith(name, StringComparison.OrdinalIgnoreCase) || n.Name == name).FirstOrDefault()
                 ?? throw new ArgumentException("no node " + name);
         }
 
