@@ -73,9 +73,6 @@ namespace torneTec.PlatformAdapterObjects
       if (extension != null)
       {
         IPlatformFacade platform = extension.AssignedPlatforms;
-        // Reads go through AssignedPlatforms, while SetValue writes through
-        // IPlatformAssignment2.AssignedPlatform. Both paths must refer to the same platform for an
-        // edited value to read back.
         return this.originalDescriptor.GetValue(platform);
       }
 
@@ -95,9 +92,7 @@ namespace torneTec.PlatformAdapterObjects
           System.Reflection.PropertyInfo propertyToCheck = this.obj.GetType().GetProperty(attribute.PropertyName);
           if (propertyToCheck != null)
           {
-            // The == operator compares object references, so boxed value types never match and the
-            // property is read-only unless the same instance is returned.
-            if (propertyToCheck.GetValue(obj) == attribute.PropertyValue)
+            if (object.Equals(propertyToCheck.GetValue(obj), attribute.PropertyValue))
             {
               return false;
             }
@@ -141,9 +136,8 @@ namespace torneTec.PlatformAdapterObjects
 
       if (extension != null)
       {
-        // The cast throws if the extension does not implement IPlatformAssignment2. Components
-        // that are not extensions are ignored without error.
-        this.originalDescriptor.SetValue(((IPlatformAssignment2)extension).AssignedPlatform, value);
+        // Components that are not extensions are ignored without error.
+        this.originalDescriptor.SetValue(extension.AssignedPlatforms, value);
       }
     }
 

@@ -114,6 +114,9 @@ namespace torneTec.PlatformAdapterObjects
         }
 
         [Browsable(false)]
+        public IPmPlatforms Platforms => new SubstituteCollectionAutomationFacade(MemberCollection, FeatureManager);
+
+        [Browsable(false)]
         public bool IsAssignable
         {
             get

@@ -264,6 +264,12 @@ namespace torneTec.PlatformAdapterObjects
                 }
             }
         }
+
+        /// <summary>
+        /// The assigned platform's grid object; ExperimentAdapterTypeconverter shows its properties in its place.
+        /// </summary>
+        [TypeConverter(typeof(ExpandableObjectConverter))]
+        public torneTec.InterfaceDefinitions.PlatformManagement.Internal.IPlatformFacade AssignedPlatformXGrid => AssignedPlatforms;
        
         public virtual void CheckIsPlatformDirty(string sNameValue, object sOldValue, object sNewValue)
         {

@@ -101,9 +101,8 @@ namespace torneTec.PlatformAdapterObjects
 
         public IEnumerator GetEnumerator()
         {
-            // The enumerator is always over a new empty list, so enumeration yields nothing even
-            // when Source holds platforms.
-            return ((IEnumerable<object>)new List<object>()).GetEnumerator();
+            // A null Source enumerates nothing.
+            return Source?.GetEnumerator() ?? ((IEnumerable<object>)new List<object>()).GetEnumerator();
         }
 
         public object Item(object index)

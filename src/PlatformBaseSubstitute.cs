@@ -994,6 +994,12 @@ namespace torneTec.PlatformAdapterObjects
         }
 
         /// <summary>
+        /// The assigned platform's grid object; SubstituteTypeconverter shows its properties in its place.
+        /// </summary>
+        [TypeConverter(typeof(ExpandableObjectConverter))]
+        public torneTec.InterfaceDefinitions.PlatformManagement.Internal.IPlatformFacade AssignedPlatformXGrid => AssignedPlatforms;
+
+        /// <summary>
         /// Compatibility.
         /// </summary>
         public void Connect()

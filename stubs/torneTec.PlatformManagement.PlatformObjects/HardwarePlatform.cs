@@ -11,6 +11,7 @@ using torneTec.InterfaceDefinitions.PlatformManagement.Internal;
 using torneTec.PlatformManagement.Foundation;
 using torneTec.PlatformManagement.PlatformObjects.DownloadManager;
 using torneTec.PlatformManagement.PlatformObjects.Utils;
+using torneTec.Visualization.PropertyGrid;
 
 namespace torneTec.PlatformManagement.PlatformObjects
 {
@@ -269,6 +270,7 @@ namespace torneTec.PlatformManagement.PlatformObjects
     public class HardwareNode : IHardwareNode
     {
         private readonly HardwarePlatform owner;
+        private HardwareNodeFacade facade;
 
         public HardwareNode(HardwarePlatform owner, string hardwareType)
         {
@@ -282,8 +284,37 @@ namespace torneTec.PlatformManagement.PlatformObjects
         public IHardwareProperty GetProperty(string propertyName) =>
             propertyName != null && Properties.TryGetValue(propertyName, out object value) ? new HardwareProperty(propertyName, value) : null;
 
-        /// <summary>The properties of a node are edited on its platform, so reads and writes meet the same object.</summary>
-        public object GetPropertyFacade(PropertyFacadeType facadeType) => owner;
+        /// <summary>The node's grid object, one per node, so reads and writes meet the same object.</summary>
+        public object GetPropertyFacade(PropertyFacadeType facadeType) => facade ?? (facade = new HardwareNodeFacade(this));
+    }
+
+    /// <summary>The grid object of a hardware node: the node's properties as the host's property grid shows and edits them.</summary>
+    public class HardwareNodeFacade : IPlatformFacade
+    {
+        private readonly HardwareNode node;
+
+        public HardwareNodeFacade(HardwareNode node)
+        {
+            this.node = node;
+        }
+
+        public string HardwareType => node.HardwareType;
+
+        public string PlatformType => node.Properties.TryGetValue(nameof(PlatformType), out object value) ? (string)value : null;
+
+        public bool ClockSynchronization
+        {
+            get => node.Properties.TryGetValue(nameof(ClockSynchronization), out object value) && (bool)value;
+            set => node.Properties[nameof(ClockSynchronization)] = value;
+        }
+
+        /// <summary>Editable only while the clock is synchronized.</summary>
+        [DependencyInvokeBinding(nameof(ClockSynchronization), true)]
+        public string TimeServer
+        {
+            get => node.Properties.TryGetValue(nameof(TimeServer), out object value) ? (string)value : null;
+            set => node.Properties[nameof(TimeServer)] = value;
+        }
     }
 
     public class HardwareProperty : IHardwareProperty

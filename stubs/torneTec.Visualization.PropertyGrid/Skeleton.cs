@@ -165,7 +165,9 @@ namespace torneTec.Visualization.PropertyGrid
         public string PropertyName { get; }
 
         public bool Value { get; }
-        public object/*cast object*/ PropertyValue { get; }
+
+        /// <summary>The value the named property must hold for the property to be editable.</summary>
+        public object PropertyValue => Value;
     }
 
     /// <summary>The grid's enum editor that offers only the values the object's IRestrictEnumeration allows.</summary>

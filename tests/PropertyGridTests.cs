@@ -1,0 +1,72 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
+using torneTec.InterfaceDefinitions.PlatformManagement;
+using torneTec.PlatformAdapterExample;
+using torneTec.PlatformManagement.Host;
+using torneTec.PlatformManagement.PlatformObjects;
+using Xunit;
+
+namespace PlatformAdapterObjects.Tests
+{
+    // J15: the property grid shows the assigned platform's grid object in the platform's place.
+    public class PropertyGridTests
+    {
+        private readonly StandInHost host = StandInHost.Start();
+        private readonly ExamplePlatform platform;
+        private readonly HardwarePlatform system;
+
+        public PropertyGridTests()
+        {
+            platform = host.AddPlatform(new ExamplePlatform(), "Platform");
+            platform.Create(host.FeatureManager, null);
+            host.PutVariableDescription(platform, host.VariablesManagement.CreateVariableDescription("Mp", "DS1401", new[] { "a", "b" }, new (string, double)[0]));
+            system = host.AddHardwarePlatform("mp", PfmPlatformType.DS1401);
+            system.AddNode("MpSystem");
+        }
+
+        private static PropertyDescriptorCollection Grid(object target) =>
+            TypeDescriptor.GetConverter(target).GetProperties(null, target, new Attribute[] { BrowsableAttribute.Yes });
+
+        private HardwareNodeFacade SystemFacade =>
+            (HardwareNodeFacade)system.FindNodes(n => n.HardwareType == "MpSystem").Single().GetPropertyFacade(PropertyFacadeType.Processor);
+
+        [Fact]
+        public void ThePlatformsGrid_LiftsTheAssignedSystemsProperties_AndAMembersGridDropsTheEntry()
+        {
+            Assert.Null(Grid(platform).Find("HardwareType", false));
+
+            platform.SetAssignedPlatform(system);
+            PropertyDescriptorCollection grid = Grid(platform);
+
+            Assert.Equal("MpSystem", grid.Find("HardwareType", false).GetValue(platform));
+            Assert.Null(grid.Find("PlatformType", false));
+            Assert.Null(grid.Find("AssignedPlatformXGrid", false));
+            object member = platform.Substitutes.First();
+            Assert.NotNull(TypeDescriptor.GetProperties(member).Find("AssignedPlatformXGrid", false));
+            Assert.Null(Grid(member).Find("AssignedPlatformXGrid", false));
+        }
+
+        [Fact]
+        public void SettingALiftedProperty_WritesTheObjectItIsReadFrom()
+        {
+            platform.SetAssignedPlatform(system);
+
+            Grid(platform).Find("ClockSynchronization", false).SetValue(platform, true);
+
+            Assert.True(SystemFacade.ClockSynchronization);
+            Assert.Equal(true, Grid(platform).Find("ClockSynchronization", false).GetValue(platform));
+        }
+
+        [Theory]
+        [InlineData(false, true)]
+        [InlineData(true, false)]
+        public void ABoundProperty_IsEditableOnlyWhileItsBindingHoldsTheBoundValue(bool synchronized, bool readOnly)
+        {
+            platform.SetAssignedPlatform(system);
+            SystemFacade.ClockSynchronization = synchronized;
+
+            Assert.Equal(readOnly, Grid(platform).Find("TimeServer", false).IsReadOnly);
+        }
+    }
+}
