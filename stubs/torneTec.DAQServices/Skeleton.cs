@@ -78,6 +78,7 @@ namespace torneTec.DAQServices
     {
         private readonly Dictionary<string, List<string>> rasters = new Dictionary<string, List<string>>();
         private readonly List<double> dataLoss = new List<double>();
+        private bool overflowPending, dataLost;
         private int rasterCount;
 
         public DSCDaqMpSystem(string name)
@@ -158,13 +159,14 @@ namespace torneTec.DAQServices
 
         public int StartMeasurement(string rasterName)
         {
+            dataLost = false;
             State = DAQMeasurementState.daqRunning;
             return 0;
         }
 
         public int StopMeasurement(out int status)
         {
-            status = dataLoss.Count > 0 ? (int)DaqStateValues.STATE_DATA_LOST : 0;
+            status = dataLost ? (int)DaqStateValues.STATE_DATA_LOST : 0;
             State = DAQMeasurementState.daqIdle;
             return 0;
         }
@@ -192,14 +194,24 @@ namespace torneTec.DAQServices
 
         public DAQMeasurementState getMeasurementState() => State;
 
-        /// <summary>Lets the stand-in report lost data at a time stamp, as a full buffer would.</summary>
-        public void ReportDataLoss(double timestamp) => dataLoss.Add(timestamp);
+        /// <summary>Lets the stand-in report lost data at a time stamp, as a full buffer would: the overflow is pending until reset.</summary>
+        public void ReportDataLoss(double timestamp)
+        {
+            dataLoss.Add(timestamp);
+            overflowPending = dataLost = true;
+        }
 
-        public bool isBufferOverflowPending() => dataLoss.Count > 0;
+        public bool isBufferOverflowPending() => overflowPending;
 
-        public void resetBufferOverflowPending() => dataLoss.Clear();
+        public void resetBufferOverflowPending() => overflowPending = false;
 
-        public ICollection<double> getDataLossTimestamps() => dataLoss.ToList();
+        /// <summary>The time stamps of the data lost since the last call.</summary>
+        public ICollection<double> getDataLossTimestamps()
+        {
+            List<double> timestamps = dataLoss.ToList();
+            dataLoss.Clear();
+            return timestamps;
+        }
 
         public int getReferenceClock(ref object referenceClock)
         {

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using torneTec.Common.FeatureManager;
+using torneTec.ControlDesk.StateChanges;
 using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
 using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.InterfaceDefinitions.PlatformManagement.Internal;
@@ -341,6 +342,7 @@ namespace torneTec.PlatformManagement.Host
             tool.IsOnline = true;
             (platform as IPrepareCalibrationMeasurement)?.PreparePlatform();
             (platform as IPlatformCalibration)?.StartCalibration();
+            (platform.PoInternalInterfaces as ICalibrationStateChanges)?.OnlineCalibrationStarted(null);
             Add(Online, platform);
         }
 
@@ -352,6 +354,7 @@ namespace torneTec.PlatformManagement.Host
                 StopMeasurement(platform);
             }
             (platform as IPlatformCalibration)?.StopCalibration();
+            (platform.PoInternalInterfaces as ICalibrationStateChanges)?.OnlineCalibrationStopped(null);
             Online.Remove(platform);
             tool.IsOnline = Online.Count > 0;
         }
@@ -370,6 +373,7 @@ namespace torneTec.PlatformManagement.Host
                 measurement.StartMeasurement(string.Empty);
                 measurement.PostStartMeasurement(null, string.Empty);
             }
+            (platform.PoInternalInterfaces as IMeasurementStateChanges)?.MeasurementStarted(null);
             Add(Measuring, platform);
         }
 
@@ -377,6 +381,7 @@ namespace torneTec.PlatformManagement.Host
         {
             Log.Add("stop measurement " + platform.PoDisplayName);
             (platform as IPlatformMeasurement)?.StopMeasurement(string.Empty);
+            (platform.PoInternalInterfaces as IMeasurementStateChanges)?.MeasurementStopped(null);
             Measuring.Remove(platform);
             tool.IsMeasuring = Measuring.Count > 0;
         }
