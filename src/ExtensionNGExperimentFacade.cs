@@ -127,12 +127,12 @@ public class ExtensionNGExperimentFacade : _Device,
             var childs = (Parent as torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces.IMultiprocessorPlatform)?.Platforms;
             if (childs != null)
             {
-                // Children are cast to the state-change interface directly, not through their
-                // ComDevice. Any entry that lacks the interface is skipped.
+                // Each child is notified through its ComDevice. Any entry whose device lacks the
+                // interface is skipped.
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as ICalibrationStateChanges;
+                    var childStateChanges = child?.ComDevice as ICalibrationStateChanges;
                     childStateChanges?.OnlineCalibrationStarted(context);
                 }
             }
@@ -280,7 +280,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as ICalibrationStateChanges;
+                    var childStateChanges = child?.ComDevice as ICalibrationStateChanges;
                     childStateChanges?.OnlineCalibrationStopped(context);
                 }
             }
@@ -2577,7 +2577,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as IMeasurementStateChanges;
+                    var childStateChanges = child?.ComDevice as IMeasurementStateChanges;
                     childStateChanges?.MeasurementStarted(context);
                 }
             }
@@ -2707,7 +2707,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as IMeasurementStateChanges;
+                    var childStateChanges = child?.ComDevice as IMeasurementStateChanges;
                     childStateChanges?.MeasurementStopped(context);
                 }
             }
