@@ -1,0 +1,91 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
+using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
+using torneTec.Common.MessageHandler;
+using torneTec.InterfaceDefinitions.PlatformManagement;
+using torneTec.PlatformAdapterExample;
+using torneTec.PlatformManagement.Automation;
+using torneTec.PlatformManagement.Host;
+using Xunit;
+
+namespace PlatformAdapterObjects.Tests
+{
+    // J7: the host takes an assigned platform online and offline; calibration memory images reach each processor.
+    public class CalibrationTests
+    {
+        private readonly StandInHost host = StandInHost.Start(Path.GetTempPath());
+        private readonly ExamplePlatform platform;
+
+        public CalibrationTests()
+        {
+            platform = host.AddPlatform(new ExamplePlatform(), "Platform");
+            platform.Create(host.FeatureManager, null);
+            platform.SetAssignedPlatform(host.AddHardwarePlatform("ds1401_1", PfmPlatformType.DS1401));
+            MessageLog.Clear();
+        }
+
+        private List<StandInDevice> Devices(params string[] parts)
+        {
+            host.PutVariableDescription(platform, host.VariablesManagement.CreateVariableDescription("App", "DS1401", parts, new[] { ("fast", 0.001) }));
+            return platform.Substitutes.Select(s => (StandInDevice)s.ComDevice).ToList();
+        }
+
+        [Theory]
+        [InlineData("App")]
+        [InlineData("master", "slave")]
+        public void GoOnlineAndOffline_CalibratesEachProcessor_AndMemoryImagesReachEachOne(params string[] parts)
+        {
+            List<StandInDevice> devices = Devices(parts);
+            int started = 0;
+            platform.PlatformOnlineCalibrationStarted += (s, e) => started++;
+
+            host.GoOnline();
+
+            Assert.Equal(1, started);
+            Assert.Equal(PlatformCalibrationState.Online, platform.GetCalibrationState());
+            // Each processor's device hears that the calibration started, through the facade.
+            Assert.All(devices, d => Assert.Equal(new object[] { 0x200, true }, new[] { d.States[3], d.Log.Contains("OnlineCalibrationStarted") }));
+
+            Assert.True(platform.AddMemoryImage(1, -1, out int id));
+            Assert.True(platform.LoadMemoryImage(id, "cal.hex", HexFileFormats.Motorola));
+            Assert.All(devices, d => Assert.Equal("cal.hex", d.Images.Single(i => i.Id == id).Path));
+            Assert.True(platform.RemoveMemoryImage(id));
+            Assert.All(devices, d => Assert.Empty(d.Images));
+
+            host.GoOffline();
+
+            Assert.Equal(PlatformCalibrationState.Offline, platform.GetCalibrationState());
+            Assert.All(devices, d => Assert.Equal(new object[] { (int)DeviceCalibrationStateValues.CAL_NotCalibrated, true },
+                new[] { d.States[3], d.Log.Contains("OnlineCalibrationStopped") }));
+        }
+
+        [Fact]
+        public void GoOnline_OutsideFullOrOperatorMode_IsRefusedWithTheNotAllowedMessage()
+        {
+            Devices("App");
+            int failed = 0;
+            platform.PlatformOnlineCalibrationStartingFailed += (s, e) => failed++;
+            host.ProductMode.Mode = ProductMode.Restricted;
+
+            host.GoOnline();
+
+            Assert.Contains(MessageLog.Messages, m => m.GetType().Name == "IDS_NOT_ALLOWED");
+            Assert.Equal(1, failed);
+            Assert.Equal(PlatformCalibrationState.Offline, platform.GetCalibrationState());
+            Assert.Equal(0, platform.StatePlatform);
+        }
+
+        [Fact]
+        public void PredefinedOnlineTransition_PutsTheCalibrationOnline_UnderTheUpdateCalMemoryProgress()
+        {
+            List<StandInDevice> devices = Devices("master", "slave");
+
+            platform.PredefinedOnlineTransition();
+
+            Assert.All(devices, d => Assert.Equal((int)DeviceCalibrationStateValues.CAL_Calibrated, d.States[3]));
+            Assert.Equal(2, host.Progress.Log.Count(l => l.StartsWith("step #") && l.Contains("UpdateCalMemory")));
+        }
+    }
+}
