@@ -152,7 +152,7 @@ namespace torneTec.PlatformAdapterExample
                     Run(() => measurement.SetMeasurementState(Arg(args, 1, "active|pending") == "active" ? MeasurementState.Active : MeasurementState.Inactive));
                     break;
                 case "lose":
-                    DSCDaqMpSystem daq = ((IPlatformSyncGroupMember)platform).getReferenceClock() as DSCDaqMpSystem
+                    DSCDaqMpSystem daq = platform.MembersDaqSystem as DSCDaqMpSystem
                         ?? throw new InvalidOperationException("no DAQ system: the platform is not a multi-processor one");
                     daq.ReportDataLoss(double.Parse(Arg(args, 1, "time stamp"), System.Globalization.CultureInfo.InvariantCulture));
                     Console.WriteLine("data lost at " + args[1]);
