@@ -29,6 +29,11 @@ namespace torneTec.PlatformAdapterExample
         public IEnumerable<PlatformBaseSubstitute> Substitutes =>
             IsSingleSystem && SubstituteSingle != null ? new[] { SubstituteSingle } : MemberCollection.OfType<PlatformBaseSubstitute>();
 
+        /// <summary>The application container (.rta) of the platform's variable description, as a product reads it from the description's files.</summary>
+        public string ApplicationFile { get; set; } = string.Empty;
+
+        protected override string GetApplicationFileModern() => ApplicationFile;
+
         /// <summary>Connects each substitute's device while a platform is assigned.</summary>
         protected override void ManageCOMDeviceConnection(bool throwOnConnectFailure = true)
         {

@@ -621,8 +621,7 @@ namespace torneTec.PlatformAdapterObjects
                 }
 
                 // Derived classes read the identifier from the freshly stored description. The
-                // base version clears it, and MakeJSONConfiguration later saves under that
-                // identifier.
+                // base version clears it.
                 GetIDFromVarDesc();
 
                 // Membership follows the description: having one registers this member with the
@@ -1522,11 +1521,11 @@ namespace torneTec.PlatformAdapterObjects
           
             jsonConfigurator.MakeConfiguration(DataLoggerTemplateConfiguration, configurationID, templateFileName);
 
-            // The configuration is saved under the current identifier only when an application
-            // path is set. It is built in memory either way.
+            // The configuration is saved under the application's service id, by which it is read
+            // back, only when an application path is set. It is built in memory either way.
             if (ApplicationPath != string.Empty)
             {
-                jsonConfigurator.SaveConfiguration(identifier, ApplicationPath);
+                jsonConfigurator.SaveConfiguration(LegacyVariableDescription.DeviceInfos.Item(0).ServiceID.ToString(), ApplicationPath);
             }
         }
 

@@ -284,7 +284,9 @@ namespace torneTec.PlatformAdapterObjects.DataLogger
                     }
                 }
 
-                if (!rtaDoc.GetCommand<ISaveCommand>().Execute())
+                var saveCommand = rtaDoc.GetCommand<ISaveCommand>();
+                saveCommand.ContainerPath = rtaFile;
+                if (!saveCommand.Execute())
                 {
                     throw new InvalidOperationException("Could not execute ISaveCommand for " + rtaFile);
                 }
