@@ -129,9 +129,9 @@ namespace torneTec.PlatformAdapterExample
                 }
             }
             loggerConfiguration = platform.ConfigureDataLogger(logger);
-            foreach (string[] words in settings)
+            foreach (string[] words in loggerConfiguration == null ? new List<string[]>() : settings)
             {
-                IDataLoggerRasterConfiguration raster = loggerConfiguration?.DataLoggerRasterConfigurations.FirstOrDefault(r => r.Raster.Name == words.ElementAtOrDefault(1))
+                IDataLoggerRasterConfiguration raster = loggerConfiguration.DataLoggerRasterConfigurations.FirstOrDefault(r => r.Raster.Name == words.ElementAtOrDefault(1))
                     ?? throw new ArgumentException("no configured raster for: " + string.Join(" ", words));
                 if (words[0] == "duration")
                 {
