@@ -113,8 +113,8 @@ namespace torneTec.PlatformAdapterObjects
                     portAddress = source.PortAddress;
                     serialNumber = source.SerialNumber;
                     processorName = source.ProcessorName;
-                    // Topology check and platform type are not copied here, so they stay at false
-                    // and the default platform type.
+                    topologyCheck = source.TopologyCheck;
+                    platformType = source.PlatformType;
                     aliasName = source.AliasName;
                 }  
             }
@@ -505,7 +505,7 @@ namespace torneTec.PlatformAdapterObjects
         /// <value>
         /// The parent.
         /// </value>
-        public AssignmentInfo Parent { get; set; }
+        internal AssignmentInfo Parent { get; set; }
 
         /// <summary>
         /// Any property change in a child is reported as a change of Children, so listeners on the
@@ -595,14 +595,13 @@ namespace torneTec.PlatformAdapterObjects
                 platformType = platformType,
                 aliasName = aliasName != null ? (string)aliasName.Clone() : null
             };
-            // Appends copies of this instance's properties after the defaults, so the clone's list
-            // can hold two entries with the same name; name lookups then find the default one
-            // first.
+            // The clone's default entries are replaced by copies of this instance's properties.
+            clone.Clear();
             Clone(clone);
             if (children != null)
             {
-                // The clone shares the child objects; only the list itself is new.
-                clone.children = new List<IAssignmentInfo>(children);
+                // The clone gets clones of the children, so editing one side leaves the other alone.
+                clone.children = children.Select(child => (IAssignmentInfo)child.Clone()).ToList();
             }
             if (propertyMap != null)
             {

@@ -174,7 +174,7 @@ namespace torneTec.PlatformAdapterObjects
 
         /// <summary>
         /// Returns false only when an assignment was applied but no platform got assigned. It
-        /// returns true when not connected or when no seeker exists, because nothing had to be
+        /// returns true when already connected or when no seeker exists, because nothing had to be
         /// applied in those cases.
         /// </summary>
         protected bool ApplyAssignment()
@@ -183,7 +183,7 @@ namespace torneTec.PlatformAdapterObjects
 
             // do we have to apply an assignment, i.e. that substitutes are attached/created
             // corresponding to physical devices?
-            if (((ConnectionState.Connected).Equals((ConnectionState)state)))
+            if (((ConnectionState.Idle).Equals((ConnectionState)state)))
             {
                 IPlatformSeeker seeker = AssignmentHelper.GetSeeker(this, FeatureManager);
 

@@ -224,6 +224,7 @@ namespace torneTec.PlatformAdapterObjects
                 case PlatformInformation.PlatformType:
                 case PlatformInformation.ConnectionState:
                 case PlatformInformation.SerialNumber:
+                case PlatformInformation.PfmInfoLocation:
                     // These values come from the assigned platform; without one the method returns
                     // null.
                     if (AssignedPlatformInternal != null)

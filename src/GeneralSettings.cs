@@ -176,7 +176,8 @@ namespace torneTec.PlatformAdapterObjects
                 DisplayStatusInformationInternal = this.DisplayStatusInformationInternal,
                 ResumeOnlineCalibrationBehaviorInternal = this.ResumeOnlineCalibrationBehaviorInternal,
                 DynamicProperties = this.DynamicProperties,
-                AutomaticReconnectBehaviorInternal = this.AutomaticReconnectBehaviorInternal
+                AutomaticReconnectBehaviorInternal = this.AutomaticReconnectBehaviorInternal,
+                ModelIsExecutedInRealTimeInternal = this.ModelIsExecutedInRealTime
             };
         }
 
@@ -185,10 +186,11 @@ namespace torneTec.PlatformAdapterObjects
         /// </summary>
         public virtual void RestoreGeneralSettingsFromCopy(GeneralSettings copyGeneralSettings)
         {
-            // Resynchronization and force-host state are not restored, while the EnablePlatform
+            // The force-host state is not restored, while the EnablePlatform
             // and DynamicProperties setters push the values to the device and its children when
             // disconnected.
             this.StartCalibrationBehavior = copyGeneralSettings.StartCalibrationBehavior;
+            this.EnableResynchronizePlatformInternal = copyGeneralSettings.EnableResynchronizePlatformInternal;
             this.DisplayStatusInformationInternal = copyGeneralSettings.DisplayStatusInformationInternal;
             this.EnablePlatform = copyGeneralSettings.EnablePlatform;
             this.ResumeOnlineCalibrationBehaviorInternal = copyGeneralSettings.ResumeOnlineCalibrationBehaviorInternal;
