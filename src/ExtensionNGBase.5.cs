@@ -410,11 +410,10 @@ namespace torneTec.PlatformAdapterObjects
 
         public virtual void SetMeasurementState(Automation.MeasurementState measurementState)
         {
-            // The state is set on PoInternalInterfaces, not on the device, so it is sent once per
-            // member. With an empty collection nothing is sent, and the last member's value wins.
+            // Each member is set by itself; with an empty collection nothing is sent.
             foreach (_Device device in MemberCollection)
             {            
-                IDeviceState2 DeviceState = PoInternalInterfaces as IDeviceState2;
+                IDeviceState2 DeviceState = device as IDeviceState2;
                 if (DeviceState != null)
                 {
                     int ret;

@@ -127,12 +127,12 @@ public class ExtensionNGExperimentFacade : _Device,
             var childs = (Parent as torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces.IMultiprocessorPlatform)?.Platforms;
             if (childs != null)
             {
-                // Children are cast to the state-change interface directly, not through their
-                // ComDevice. Any entry that lacks the interface is skipped.
+                // Each child's ComDevice is told; an entry whose device lacks the interface is
+                // skipped.
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as ICalibrationStateChanges;
+                    var childStateChanges = child?.ComDevice as ICalibrationStateChanges;
                     childStateChanges?.OnlineCalibrationStarted(context);
                 }
             }
@@ -169,7 +169,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as ICalibrationStateChanges;
+                    var childStateChanges = child?.ComDevice as ICalibrationStateChanges;
                     childStateChanges?.OnlineCalibrationStartImminent(context);
                 }
             }
@@ -198,7 +198,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as ICalibrationStateChanges;
+                    var childStateChanges = child?.ComDevice as ICalibrationStateChanges;
                     childStateChanges?.OnlineCalibrationStarting(context);
                 }
             }
@@ -227,7 +227,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as ICalibrationStateChanges;
+                    var childStateChanges = child?.ComDevice as ICalibrationStateChanges;
                     childStateChanges?.OnlineCalibrationStartingFailed(context);
                 }
             }
@@ -253,7 +253,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as ICalibrationStateChanges;
+                    var childStateChanges = child?.ComDevice as ICalibrationStateChanges;
                     childStateChanges?.OnlineCalibrationStopImminent(context);
                 }
             }
@@ -280,7 +280,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as ICalibrationStateChanges;
+                    var childStateChanges = child?.ComDevice as ICalibrationStateChanges;
                     childStateChanges?.OnlineCalibrationStopped(context);
                 }
             }
@@ -306,7 +306,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as ICalibrationStateChanges;
+                    var childStateChanges = child?.ComDevice as ICalibrationStateChanges;
                     childStateChanges?.OnlineCalibrationStopping(context);
                 }
             }
@@ -332,7 +332,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as ICalibrationStateChanges;
+                    var childStateChanges = child?.ComDevice as ICalibrationStateChanges;
                     childStateChanges?.PerformPresynchronization(context);
                 }
             }
@@ -358,7 +358,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as ICalibrationStateChanges;
+                    var childStateChanges = child?.ComDevice as ICalibrationStateChanges;
                     childStateChanges?.TerminateTimestampSynchronization(context);
                 }
             }
@@ -1533,8 +1533,8 @@ public class ExtensionNGExperimentFacade : _Device,
     }
 
     /// <summary>
-    /// Always reports false. The substitutes are still queried so that their getters run, but their
-    /// answers are discarded.
+    /// Reports what the single substitute's device answers, or whether any member's device asks for
+    /// it; false without a variable description.
     /// </summary>
     public bool MustDisconnectBeforeVariableDescriptionReplacement
     {
@@ -1547,7 +1547,7 @@ public class ExtensionNGExperimentFacade : _Device,
                     PlatformBaseSubstitute substitute = Parent.SubstituteSingle;
                     if (substitute != null)
                     {
-                        _ = (substitute.ComDevice as IDevicePrerequisites).MustDisconnectBeforeVariableDescriptionReplacement;
+                        return (substitute.ComDevice as IDevicePrerequisites).MustDisconnectBeforeVariableDescriptionReplacement;
                     }
                 }
                 else // multi proc usecase
@@ -1560,7 +1560,7 @@ public class ExtensionNGExperimentFacade : _Device,
                             // A child whose ComDevice does not implement IDevicePrerequisites
                             // throws InvalidCastException. That exception is swallowed below, and
                             // Any stops at the first true value.
-                            _ = childs.FindAll(p => true).Any(p => ((IDevicePrerequisites)((PlatformBaseSubstitute)p).ComDevice).MustDisconnectBeforeVariableDescriptionReplacement);
+                            return childs.FindAll(p => true).Any(p => ((IDevicePrerequisites)((PlatformBaseSubstitute)p).ComDevice).MustDisconnectBeforeVariableDescriptionReplacement);
                         }
                         catch (System.InvalidCastException)
                         {
@@ -2551,7 +2551,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as IMeasurementStateChanges;
+                    var childStateChanges = child?.ComDevice as IMeasurementStateChanges;
                     childStateChanges?.FinalizePresynchronization(context);
                 }
             }
@@ -2577,7 +2577,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as IMeasurementStateChanges;
+                    var childStateChanges = child?.ComDevice as IMeasurementStateChanges;
                     childStateChanges?.MeasurementStarted(context);
                 }
             }
@@ -2603,7 +2603,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as IMeasurementStateChanges;
+                    var childStateChanges = child?.ComDevice as IMeasurementStateChanges;
                     childStateChanges?.MeasurementStartFailed(context);
                 }
             }
@@ -2629,7 +2629,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as IMeasurementStateChanges;
+                    var childStateChanges = child?.ComDevice as IMeasurementStateChanges;
                     childStateChanges?.MeasurementStartImminent(context);
                 }
             }
@@ -2655,7 +2655,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as IMeasurementStateChanges;
+                    var childStateChanges = child?.ComDevice as IMeasurementStateChanges;
                     childStateChanges?.MeasurementStarting(context);
                 }
             }
@@ -2681,7 +2681,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as IMeasurementStateChanges;
+                    var childStateChanges = child?.ComDevice as IMeasurementStateChanges;
                     childStateChanges?.MeasurementStopImminent(context);
                 }
             }
@@ -2707,7 +2707,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as IMeasurementStateChanges;
+                    var childStateChanges = child?.ComDevice as IMeasurementStateChanges;
                     childStateChanges?.MeasurementStopped(context);
                 }
             }
@@ -2733,7 +2733,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as IMeasurementStateChanges;
+                    var childStateChanges = child?.ComDevice as IMeasurementStateChanges;
                     childStateChanges?.MeasurementStopping(context);
                 }
             }
@@ -2763,7 +2763,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as IProjectExperimentStateChanges;
+                    var childStateChanges = child?.ComDevice as IProjectExperimentStateChanges;
                     childStateChanges?.OnCloseExperiment(context);
                 }
             }
@@ -2789,7 +2789,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as IProjectExperimentStateChanges;
+                    var childStateChanges = child?.ComDevice as IProjectExperimentStateChanges;
                     childStateChanges?.OnCloseProject(context);
                 }
             }
@@ -2815,7 +2815,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as IProjectExperimentStateChanges;
+                    var childStateChanges = child?.ComDevice as IProjectExperimentStateChanges;
                     childStateChanges?.OnLoadExperiment(context);
                 }
             }
@@ -2841,7 +2841,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as IProjectExperimentStateChanges;
+                    var childStateChanges = child?.ComDevice as IProjectExperimentStateChanges;
                     childStateChanges?.OnLoadProject(context);
                 }
             }
@@ -2867,7 +2867,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as IProjectExperimentStateChanges;
+                    var childStateChanges = child?.ComDevice as IProjectExperimentStateChanges;
                     childStateChanges?.OnPostCloseExperiment(context);
                 }
             }
@@ -2893,7 +2893,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as IProjectExperimentStateChanges;
+                    var childStateChanges = child?.ComDevice as IProjectExperimentStateChanges;
                     childStateChanges?.OnPostCloseProject(context);
                 }
             }
@@ -2919,7 +2919,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as IProjectExperimentStateChanges;
+                    var childStateChanges = child?.ComDevice as IProjectExperimentStateChanges;
                     childStateChanges?.OnPostLoadExperiment(context);
                 }
             }
@@ -2945,7 +2945,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as IProjectExperimentStateChanges;
+                    var childStateChanges = child?.ComDevice as IProjectExperimentStateChanges;
                     childStateChanges?.OnPostLoadProject(context);
                 }
             }
@@ -2971,7 +2971,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as IProjectExperimentStateChanges;
+                    var childStateChanges = child?.ComDevice as IProjectExperimentStateChanges;
                     childStateChanges?.OnPreCloseExperiment(context);
                 }
             }
@@ -2997,7 +2997,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as IProjectExperimentStateChanges;
+                    var childStateChanges = child?.ComDevice as IProjectExperimentStateChanges;
                     childStateChanges?.OnPreCloseProject(context);
                 }
             }
@@ -3023,7 +3023,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as IProjectExperimentStateChanges;
+                    var childStateChanges = child?.ComDevice as IProjectExperimentStateChanges;
                     childStateChanges?.OnPreLoadExperiment(context);
                 }
             }
@@ -3050,7 +3050,7 @@ public class ExtensionNGExperimentFacade : _Device,
                 foreach (object childObject in childs)
                 {
                     var child = childObject as torneTec.PlatformAdapterObjects.PlatformBaseSubstitute;
-                    var childStateChanges = child as IProjectExperimentStateChanges;
+                    var childStateChanges = child?.ComDevice as IProjectExperimentStateChanges;
                     childStateChanges?.OnPreLoadProject(context);
                 }
             }
