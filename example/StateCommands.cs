@@ -44,20 +44,21 @@ namespace torneTec.PlatformAdapterExample
 
         private static void PrintStates()
         {
-            foreach (PlatformStates state in new[] { PlatformStates.PS_Connection, PlatformStates.PS_Calibration, PlatformStates.PS_Measurement,
-                PlatformStates.PS_Plugged, PlatformStates.PS_ProposedCalibration, PlatformStates.PS_HealthStatus })
+            string[] names = { "calibration", "measurement", "connection", "plugged", "proposed calibration", "health" };
+            for (int state = 0; state < names.Length; state++)
             {
                 try
                 {
-                    Console.WriteLine(state + ": " + (platform.GetPlatformState(state) ?? "(none)"));
+                    Console.WriteLine(names[state] + ": " + (platform.GetPlatformState((PlatformStates)state) ?? "(none)"));
                 }
                 catch (Exception e)
                 {
-                    Console.WriteLine(state + ": error: " + e.GetType().Name);
+                    Console.WriteLine(names[state] + ": error: " + e.GetType().Name);
                 }
             }
             Console.WriteLine("ConnectionState: " + platform.ConnectionState + ", CalibrationState: " + platform.CalibrationState
-                + ", enabled: " + platform.PlatformEnabled() + ", editable: " + platform.EnablePlatformEditable);
+                + ", enabled: " + platform.PlatformEnabled() + ", editable: " + platform.EnablePlatformEditable
+                + ", must disconnect before a new variable description: " + platform.ExperimentFacade.MustDisconnectBeforeVariableDescriptionReplacement);
         }
     }
 }

@@ -114,7 +114,7 @@ namespace torneTec.PlatformAdapterObjects
                     serialNumber = source.SerialNumber;
                     processorName = source.ProcessorName;
                     topologyCheck = source.TopologyCheck;
-                    platformType = source.PlatformType;
+                    // The platform type is not copied here; the callers set it after the copy.
                     aliasName = source.AliasName;
                 }  
             }
