@@ -21,7 +21,7 @@ namespace torneTec.PlatformAdapterExample
             ["create"] = Create,
             ["tree"] = _ => PrintNode(platform.Root, string.Empty),
             ["dispose"] = _ => Dispose(),
-            ["hardware"] = args => host.AddHardwarePlatform(Arg(args, 0, "name"), PfmPlatformType.DS1401, args.ElementAtOrDefault(1), args.ElementAtOrDefault(2), args.ElementAtOrDefault(3)),
+            ["hardware"] = args => host.AddHardwarePlatform(Arg(args, 0, "name"), PfmPlatformType.DS1401, args.ElementAtOrDefault(2), args.ElementAtOrDefault(1), args.ElementAtOrDefault(3)),
             ["assign"] = Assign,
         };
 
@@ -67,7 +67,7 @@ namespace torneTec.PlatformAdapterExample
                     {
                         throw new ArgumentException("unknown command; commands: " + string.Join(", ", Commands.Keys));
                     }
-                    if (platform == null && !new[] { "create", "load", "hardware", "substitute" }.Contains(words[0]))
+                    if (platform == null && !new[] { "create", "load", "hardware", "mphardware", "hostsetting", "substitute" }.Contains(words[0]))
                     {
                         throw new InvalidOperationException("no platform; begin with: create <name> or load <file>");
                     }
