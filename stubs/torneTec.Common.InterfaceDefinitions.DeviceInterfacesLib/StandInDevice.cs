@@ -19,7 +19,7 @@ using ProposedState = torneTec.PlatformManagement.Automation.PlatformProposedCal
 namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
 {
     /// <summary>
-    /// A device that answers with what was put into it and returns 0 from every int-returning method.
+    /// A device that answers with what was put into it and returns 0 from every int-returning method (a call named in Failures fails).
     /// States are kept by id; enum values are stored as int, as a COM VARIANT carries them. Each state starts
     /// idle: measurement (2) data collection done, calibration (3) not calibrated, proposed page (4) not proposed,
     /// tool state (6) offline, plug state (7) unplugged. ActivateCalibrationConcept, command 384 and
@@ -44,6 +44,11 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
         public List<string> Log { get; } = new List<string>();
 
         private int Note(string entry) { Log.Add(entry); return 0; }
+
+        /// <summary>Calls (by name) that fail: each answers with a new message stack holding the message, as a device that lost its board reports.</summary>
+        public Dictionary<string, Common.MessageHandler.BaseMessage> Failures { get; } = new Dictionary<string, Common.MessageHandler.BaseMessage>();
+
+        private int Run(string call, Func<int> action) => Failures.TryGetValue(call, out Common.MessageHandler.BaseMessage failure) ? Common.DSERRORMODULEWRAPPERLib3.MessageStacks.Push(failure) : action();
 
         private static int Get<TKey>(Dictionary<TKey, object> store, TKey key, out object value)
         {
@@ -191,13 +196,13 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
             => Note($"{nameof(PerformGlobalNotification)} {id}");
 
         public int DeviceIsPlugged(bool plugged) => SetState(7, plugged ? Plugged : Unplugged);
-        public int ReconnectPlugged() => SetState(7, Plugged);
-        public int ReconnectUnplugged() => SetState(7, Unplugged);
+        public int ReconnectPlugged() => Run(nameof(ReconnectPlugged), () => SetState(7, Plugged));
+        public int ReconnectUnplugged() => Run(nameof(ReconnectUnplugged), () => SetState(7, Unplugged));
         public object ResumeCalibrationBehaviour { get; private set; }
 
-        public int ResumeCalibration(object behaviour) { ResumeCalibrationBehaviour = behaviour; return SetState(3, Online); }
+        public int ResumeCalibration(object behaviour) => Run(nameof(ResumeCalibration), () => { ResumeCalibrationBehaviour = behaviour; return SetState(3, Online); });
 
-        public int ResumeMeasurement() => SetState(2, Measuring);
+        public int ResumeMeasurement() => Run(nameof(ResumeMeasurement), () => SetState(2, Measuring));
 
         #endregion
 
@@ -610,7 +615,7 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
 
         public int StartMeasurement(string raster) => SetState(2, Measuring);
 
-        public int PostStartMeasurement(object startTime, string raster) { MeasurementStartTime = startTime; return 0; }
+        public int PostStartMeasurement(object startTime, string raster) => Run(nameof(PostStartMeasurement), () => { MeasurementStartTime = startTime; return 0; });
 
         public int StopMeasurement(string raster) => SetState(2, MeasurementIdle);
         public int FetchData() => Note(nameof(FetchData));
@@ -630,8 +635,8 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
 
         public int RemoveSignalFromObserver(string signal) { ObserverSignals.Remove(signal); return 0; }
 
-        public int StartVariableObserver() => Observe(true);
-        public int StopVariableObserver() => Observe(false);
+        public int StartVariableObserver() => Run(nameof(StartVariableObserver), () => Observe(true));
+        public int StopVariableObserver() => Run(nameof(StopVariableObserver), () => Observe(false));
         public int FetchDataFromObserver() => Note(nameof(FetchDataFromObserver));
 
         private int Observe(bool running) { ObserverRunning = running; return 0; }

@@ -5,6 +5,7 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement.Internal
 {
     public enum ProgressSupportActivity
     {
+        Download
     }
 
     public enum DownloadResult

@@ -15,10 +15,10 @@ using torneTec.Visualization.PropertyGrid;
 
 namespace torneTec.PlatformManagement.PlatformObjects
 {
-    /// <summary>A real-time hardware platform the host knows; Plug, Unplug and Reboot raise its events.</summary>
+    /// <summary>A real-time hardware platform the host knows; Plug, Unplug and Reboot raise its events; a download reports its progress.</summary>
     public class HardwarePlatform : BasePlatformNG, IPlatformInformation, IConnectionEvents2, IRTPEvents, IMultipleConnectionEvents,
         IContextMenuCallback, IHardwareTree, IRTApplicationSupportingPlatform, INonControllableRTApplicationSupportingPlatform,
-        IPlatformRegister, IDownloadSteererFactory, IPlatformFacade
+        IPlatformRegister, IDownloadSteererFactory, IPlatformFacade, IProgressSupport
     {
         public const int PropertiesCommand = 10, LoadApplicationCommand = 20, StopApplicationCommand = 22, RebootCommand = 31;
 
@@ -29,6 +29,7 @@ namespace torneTec.PlatformManagement.PlatformObjects
         private readonly List<HardwareNode> nodes = new List<HardwareNode>();
         private readonly RealTimeApplications applications = new RealTimeApplications();
         private readonly PfmPlatformType platformType;
+        private readonly Dictionary<ProgressSupportActivity, ProgressSupportActivityHandler> progressHandlers = new Dictionary<ProgressSupportActivity, ProgressSupportActivityHandler>();
 
         public HardwarePlatform(string name, PfmPlatformType platformType, string serialNumber, string ipAddress, string macAddress)
         {
@@ -147,9 +148,11 @@ namespace torneTec.PlatformManagement.PlatformObjects
             {
                 Remove(application);
             }
+            ReportProgress(ProgressSupportActivity.Download, 25, "Downloading " + Path.GetFileName(fullPath));
             ApplicationParts.TryGetValue(fullPath, out List<string> parts);
             RealTimeApplication created = new RealTimeApplication(this, fullPath, File.GetLastWriteTime(fullPath), parts ?? new List<string>());
             applications.Items.Add(created);
+            ReportProgress(ProgressSupportActivity.Download, 75, "Starting " + Path.GetFileName(fullPath));
             RealTimeApplicationLoaded?.Invoke(this, new RTPEventArgs(created));
             RealTimeApplicationStarted?.Invoke(this, new RTPEventArgs(created));
             return created;
@@ -170,6 +173,25 @@ namespace torneTec.PlatformManagement.PlatformObjects
             }
             application = LoadRTApplication(fullPath, LoadOption.Online);
             return application == null ? DownloadResult.drError : DownloadResult.drDownloaded;
+        }
+
+        public void RegisterActivityHandler(ProgressSupportActivityHandler handler, ProgressSupportActivity activity)
+        {
+            progressHandlers.TryGetValue(activity, out ProgressSupportActivityHandler handlers);
+            progressHandlers[activity] = handlers + handler;
+        }
+
+        public void UnregisterActivityHandler(ProgressSupportActivityHandler handler, ProgressSupportActivity activity)
+        {
+            progressHandlers.TryGetValue(activity, out ProgressSupportActivityHandler handlers);
+            progressHandlers[activity] = handlers - handler;
+        }
+
+        /// <summary>Tells the handlers of an activity how far it is (percent of the whole).</summary>
+        private void ReportProgress(ProgressSupportActivity activity, int percent, string description)
+        {
+            progressHandlers.TryGetValue(activity, out ProgressSupportActivityHandler handlers);
+            handlers?.Invoke(this, new ProgressSupportEventArgs(percent, description));
         }
 
         public bool StopRtp()
