@@ -507,7 +507,7 @@ namespace torneTec.PlatformAdapterObjects
             }
             else
             {
-                doForMP(
+                error = doForMP(
                     subste => { return this.ReconnectPlugged(subste); },
                     daqSys => { return ((IDeviceReconnect)daqSys).ReconnectPlugged(); }
                    );
@@ -536,7 +536,7 @@ namespace torneTec.PlatformAdapterObjects
             }
             else
             {
-                doForMP(subste => { return this.ReconnectUnplugged(subste); },
+                error = doForMP(subste => { return this.ReconnectUnplugged(subste); },
            daqSys => { return ((IDeviceReconnect)daqSys).ReconnectUnplugged(); }
           );
             }
@@ -562,7 +562,7 @@ namespace torneTec.PlatformAdapterObjects
             }
             else
             {
-                doForMP(subste => { return this.ResumeCalibration(subste, calibrationBehaviour); }, daqSys => { return ((IDeviceReconnect)daqSys).ResumeCalibration(calibrationBehaviour); });
+                error = doForMP(subste => { return this.ResumeCalibration(subste, calibrationBehaviour); }, daqSys => { return ((IDeviceReconnect)daqSys).ResumeCalibration(calibrationBehaviour); });
             }
             return error;
         }
@@ -585,7 +585,7 @@ namespace torneTec.PlatformAdapterObjects
             }
             else
             {
-                doForMP(subste => { return this.ResumeMeasurement(subste); }, daqSys => { return ((IDeviceReconnect)daqSys).ResumeMeasurement(); });
+                error = doForMP(subste => { return this.ResumeMeasurement(subste); }, daqSys => { return ((IDeviceReconnect)daqSys).ResumeMeasurement(); });
             }
             return error;
         }
@@ -610,7 +610,7 @@ namespace torneTec.PlatformAdapterObjects
             {
                 // Observers exist only on sub-platforms, so the data acquisition system call is a
                 // no-op that returns 0.
-                doForMP(subste => this.StopObserver(subste), daqSys => 0);
+                error = doForMP(subste => this.StopObserver(subste), daqSys => 0);
             }
             return error;
         }
@@ -635,7 +635,7 @@ namespace torneTec.PlatformAdapterObjects
             }
             else
             {
-                doForMP(subste => this.StartObserver(subste), daqSys => 0);
+                error = doForMP(subste => this.StartObserver(subste), daqSys => 0);
             }
             return error;
         }
@@ -660,7 +660,7 @@ namespace torneTec.PlatformAdapterObjects
             {
                 // Unlike start and stop of the observer, a restart also reaches the data
                 // acquisition system.
-                this.doForMP(subste => this.RestartMeasurement(subste), daqSys => daqSys.RestartMeasurement());
+                error = this.doForMP(subste => this.RestartMeasurement(subste), daqSys => daqSys.RestartMeasurement());
             }
             return error;
         }

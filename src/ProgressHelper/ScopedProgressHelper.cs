@@ -139,12 +139,12 @@ namespace torneTec.PlatformAdapterObjects.ProgressHelper
         /// <param name="iSteps">The number of steps.</param>
         public void Step(int iSteps)
         {
-            // Only rising values are forwarded, and the value passed on is the new total. Reports
-            // of 20, 20, 10 and 50 forward 20, then 50.
+            // Only rising values are forwarded, and the value passed on is the rise since the last
+            // one. Reports of 20, 20, 10 and 50 forward 20, then 30.
             if (iSteps > this.iCurrentSteps)
             {
+                this.ProgressHelper.StepSubActivityProgress(this.SubActivity, iSteps - this.iCurrentSteps);
                 this.iCurrentSteps = iSteps;
-                this.ProgressHelper.StepSubActivityProgress(this.SubActivity, this.iCurrentSteps);
             }
         }
 
