@@ -4,7 +4,9 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
 using torneTec.InterfaceDefinitions.PlatformManagement;
+using torneTec.InterfaceDefinitions.PlatformManagement.Internal;
 using torneTec.PlatformAdapterObjects;
+using torneTec.PlatformAdapterObjects.ProgressHelper;
 using torneTec.PlatformManagement.PlatformObjects;
 
 namespace torneTec.PlatformAdapterExample
@@ -19,6 +21,9 @@ namespace torneTec.PlatformAdapterExample
         }
 
         public override PfmPlatformType ProvidedPlatformType => PfmPlatformType.DS1401;
+
+        /// <summary>The reconnect concept the platform uses, as a platform product sets it.</summary>
+        public torneTec.PlatformAdapterObjects.ReconnectConcepts.AutomaticReconnectConcept Reconnect { get => ReconnectConcept; set => ReconnectConcept = value; }
 
         /// <summary>Takes the descriptions made for its own board type, of one or more processors.</summary>
         public override bool MatchesSdfPlatformType(string sdfPlatformType, int numberOfSubVariableDescriptions)
@@ -55,12 +60,15 @@ namespace torneTec.PlatformAdapterExample
             }
         }
 
-        /// <summary>Loads the application onto the assigned platform.</summary>
+        /// <summary>Loads the application onto the assigned platform, reporting the download's progress.</summary>
         public override void HandleApplication(string applicationpath)
         {
             if (AssignedPlatformInternal is BasePlatformNG hardware && !string.IsNullOrEmpty(applicationpath))
             {
-                hardware.LoadRealTimeApplication(applicationpath, new ExtensionNGBaseDownloadSteerer(this), out _);
+                using (new ScopedProgressHelper(ProgressedSubActivities.LoadApplication, ProgressHelper, hardware, ProgressSupportActivity.Download))
+                {
+                    hardware.LoadRealTimeApplication(applicationpath, new ExtensionNGBaseDownloadSteerer(this), out _);
+                }
             }
         }
     }

@@ -36,6 +36,7 @@ namespace torneTec.PlatformAdapterExample
             AddApplicationCommands();           // J10, J11
             AddDataLoggingCommands();           // J12
             AddMemberCommands();                // J14, J15
+            AddReconnectCommands();
         }
 
         static partial void AddVariableDescriptionCommands();

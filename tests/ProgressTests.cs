@@ -1,0 +1,71 @@
+using System.IO;
+using System.Linq;
+using torneTec.Common.MessageHandler;
+using torneTec.InterfaceDefinitions.PlatformManagement;
+using torneTec.PlatformAdapterExample;
+using torneTec.PlatformManagement.Host;
+using Xunit;
+
+namespace PlatformAdapterObjects.Tests
+{
+    // J16: the host's progress bar during prepare and the application's load.
+    public class ProgressTests
+    {
+        private readonly StandInHost host = StandInHost.Start();
+        private readonly ExamplePlatform platform;
+
+        public ProgressTests()
+        {
+            platform = host.AddPlatform(new ExamplePlatform(), "Platform");
+            platform.Create(host.FeatureManager, null);
+            platform.SetAssignedPlatform(host.AddHardwarePlatform("ds1401_1", PfmPlatformType.DS1401));
+            MessageLog.Clear();
+        }
+
+        private void Put(string name)
+        {
+            host.PutVariableDescription(platform, name == null ? null : host.VariablesManagement.CreateVariableDescription(name, "DS1401", new[] { name }, new[] { ("fast", 0.001) }));
+        }
+
+        /// <summary>The steps the bar of an activity showed on the platform's (MPU) component, in order.</summary>
+        private int[] Steps(string activity) =>
+            host.Progress.Log.Where(l => l.StartsWith("step ") && l.Contains(" " + activity + " (activity 339"))
+                .Select(l => int.Parse(l.Split(')')[1].Trim().Split('/')[0])).ToArray();
+
+        [Fact]
+        public void Prepare_FillsThePrepareBarOfPlatformAndProcessor()
+        {
+            Put("App");
+
+            platform.PreparePlatform();
+
+            var prepare = host.Progress.Activities.Where(a => a.Name == "Prepare").ToList();
+            Assert.Equal(new[] { 339, 100 }, prepare.Select(a => a.GlobalActivity));
+            Assert.All(prepare, a => Assert.Equal((100, "Prepare..."), (a.Steps, a.Description)));
+        }
+
+        [Fact]
+        public void TheLoadBar_FollowsTheBoardsReports_AndEndsFull()
+        {
+            string application = Path.GetTempFileName();
+            platform.ApplicationFile = application;
+            Put("App");
+
+            platform.PreparePlatform();
+            File.Delete(application);
+
+            Assert.Equal(new[] { 25, 75, 100 }, Steps("Load"));
+        }
+
+        [Fact]
+        public void ClearingTheVariableDescription_DetachesTheActivities()
+        {
+            Put("App");
+
+            Put(null);
+
+            Assert.Equal(6, host.Progress.Activities.Count);
+            Assert.All(host.Progress.Activities, a => Assert.False(a.Attached));
+        }
+    }
+}
