@@ -130,13 +130,18 @@ namespace PlatformAdapterObjects.Tests
         }
 
         [Theory]
-        [InlineData(true, true)]
-        [InlineData(false, false)]
-        public void TheReactivateBaseConcept_ResumesAPlugOnlyAfterTheUnplugItSaw(bool unplugFirst, bool resumed)
+        [InlineData(true, false, true)]
+        [InlineData(true, true, true)]
+        [InlineData(false, false, false)]
+        public void TheReactivateBaseConcept_ResumesAPlugOnlyAfterTheUnplugItSaw(bool unplugFirst, bool measuring, bool resumed)
         {
             Put("App");
             platform.Reconnect = new ReactivateCalibrationMeasurementConceptBase(platform, true);
             host.GoOnline();
+            if (measuring)
+            {
+                host.StartMeasurement();
+            }
             if (unplugFirst)
             {
                 hardware.Unplug();
@@ -145,8 +150,9 @@ namespace PlatformAdapterObjects.Tests
 
             hardware.Plug();
 
-            Assert.Equal(resumed, Messages.Contains(typeof(IDS_RESUMED_CALIBRATION)));
+            Assert.Equal(resumed && !measuring, Messages.Contains(typeof(IDS_RESUMED_CALIBRATION)));
             Assert.Equal(resumed, Device.ObserverRunning);
+            Assert.Equal(resumed && measuring, Messages.Contains(typeof(IDS_RESUMED_MEASUREMENT)));
         }
 
         [Fact]

@@ -382,8 +382,8 @@ namespace torneTec.PlatformManagement.Host
             Log.Add("stop measurement " + platform.PoDisplayName);
             (platform as IPlatformMeasurement)?.StopMeasurement(string.Empty);
             (platform.PoInternalInterfaces as IMeasurementStateChanges)?.MeasurementStopped(null);
+            // The tool stays in measuring mode until the host stops it (StandInHost.StopMeasurement).
             Measuring.Remove(platform);
-            tool.IsMeasuring = Measuring.Count > 0;
         }
 
         private static void Add(List<IPlatformObject> list, IPlatformObject platform)
