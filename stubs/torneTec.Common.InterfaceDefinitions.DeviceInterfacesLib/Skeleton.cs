@@ -1,4 +1,4 @@
-// Stand-in for host types of torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib (skeleton; members are added as the library uses them).
+// Stand-in for host types of torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib: the members the library uses.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -86,70 +86,70 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
 {
     public interface ICaptureCapabilities
     {
-        CaptureCapabilities CaptureCapabilities { get; } /*impl ExtensionNGExperimentFacade*/
+        CaptureCapabilities CaptureCapabilities { get; }
     }
 
     public interface IDeviceCalibration
     {
-        int ExportMemoryImage(int lImageId, string bstrPathName, HexFileFormats hefifoFileFormat); /*impl ExtensionNGExperimentFacade*/
-        int GetActiveMemoryImage(out int plImageId); /*impl ExtensionNGExperimentFacade*/
-        int GetMemoryImageId(int lImageType, out int plImageId); /*impl ExtensionNGExperimentFacade*/
-        int Read(object punkVDERead, ref object ppunkVSReadData); /*impl ExtensionNGExperimentFacade*/
-        int RemoveMemoryImage(int lImageId); /*impl ExtensionNGExperimentFacade*/
+        int ExportMemoryImage(int lImageId, string bstrPathName, HexFileFormats hefifoFileFormat);
+        int GetActiveMemoryImage(out int plImageId);
+        int GetMemoryImageId(int lImageType, out int plImageId);
+        int Read(object punkVDERead, ref object ppunkVSReadData);
+        int RemoveMemoryImage(int lImageId);
     }
 
     public interface IDeviceCalibration2
     {
-        int AddMemoryImage(MemoryImageType meimtyType, int lSourceImage, out int plImageId); /*impl ExtensionNGExperimentFacade*/
-        int GetMemoryImageAttribute(int lImageId, int lAttribute, out object pvaAttribute); /*impl ExtensionNGExperimentFacade*/
-        int LoadMemoryImage(int lImageId, string bstrPathName, HexFileFormats hefifoFormat); /*impl ExtensionNGExperimentFacade*/
+        int AddMemoryImage(MemoryImageType meimtyType, int lSourceImage, out int plImageId);
+        int GetMemoryImageAttribute(int lImageId, int lAttribute, out object pvaAttribute);
+        int LoadMemoryImage(int lImageId, string bstrPathName, HexFileFormats hefifoFormat);
     }
 
     public interface IDeviceCalibration3
     {
-        int ReadFromImage(int lImageId, object punkVDERead, ref object ppunkVSReadData); /*impl ExtensionNGExperimentFacade*/
+        int ReadFromImage(int lImageId, object punkVDERead, ref object ppunkVSReadData);
     }
 
     public interface IDeviceCalibration4
     {
-        int ActivateCalibrationConcept(); /*impl ExtensionNGExperimentFacade*/
-        int AddMemoryImage(MemoryImageType meimtyType, int lSourceImage, out int plImageId); /*impl ExtensionNGExperimentFacade*/
-        int ApplyAdjustment(int lImageId); /*impl ExtensionNGExperimentFacade*/
-        int CalculateCheckSum(int lMemoryImage, CheckSumAlgorithm chsualCheckAlgorithm); /*impl ExtensionNGExperimentFacade*/
-        int CalculateSegmentCheckSum(int lMemoryImage, object punkSegment, int lCheckAlgorithm, out object pvaResult); /*impl ExtensionNGExperimentFacade*/
-        int CancelAdjustment(int lImageId); /*impl ExtensionNGExperimentFacade*/
-        int CheckConsistency(ref object pvaResult); /*impl ExtensionNGExperimentFacade*/
-        int DeactivateCalibrationConcept(); /*impl ExtensionNGExperimentFacade*/
-        int DeleteCacheFile(int lImageId); /*impl ExtensionNGExperimentFacade*/
-        int Download(); /*impl ExtensionNGExperimentFacade*/
-        int DownloadMemoryImage(int lImageId, ref object pvaInfo); /*impl ExtensionNGExperimentFacade*/
-        int DownloadVariableFromImage(int lImageId, object punkVDE, object punkVS); /*impl ExtensionNGExperimentFacade*/
-        int ExportMemoryImage(int lImageId, string bstrPathName, HexFileFormats hefifoFileFormat); /*impl ExtensionNGExperimentFacade*/
-        int GetActiveMemoryImage(out int plImageId); /*impl ExtensionNGExperimentFacade*/
-        int GetMemoryImage(int lImageId, ref object ppmemimIMemoryImage); /*impl ExtensionNGExperimentFacade*/
-        int GetMemoryImageAttribute(int lImageId, int lAttribute, out object pvaAttribute); /*impl ExtensionNGExperimentFacade*/
-        int GetMemoryImageCount(out int plImageCount); /*impl ExtensionNGExperimentFacade*/
-        int GetMemoryImageId(int lImageType, out int plImageId); /*impl ExtensionNGExperimentFacade*/
-        int LoadHexFile(string bstrPathName, HexFileFormats hefifoFormat = HexFileFormats.File_UnknownFormat); /*impl ExtensionNGExperimentFacade*/
-        int LoadMemoryImage(int lImageId, string bstrPathName, HexFileFormats hefifoFormat); /*impl ExtensionNGExperimentFacade*/
-        int Read(object punkVDERead, ref object ppunkVSReadData); /*impl ExtensionNGExperimentFacade*/
-        int ReadDirect(ref object pvaMemoryContentArray); /*impl ExtensionNGExperimentFacade*/
-        int ReadFromImage(int lImageId, object punkVDERead, ref object ppunkVSReadData); /*impl ExtensionNGExperimentFacade*/
-        int ReadFromImageDirect(int lImageId, ref object ppunkMemoryContent); /*impl ExtensionNGExperimentFacade*/
-        int RemoveMemoryImage(int lImageId); /*impl ExtensionNGExperimentFacade*/
-        int RequestPermission(int lRequestType, int lParameter); /*impl ExtensionNGExperimentFacade*/
-        int ReturnPermission(int lRequestType, int lParameter); /*impl ExtensionNGExperimentFacade*/
-        int SaveMemoryImage(int lImageId, ref string pbstrPathName, HexFileFormats hefifoFileFormat); /*impl ExtensionNGExperimentFacade*/
-        int SetActiveMemoryImage(int lImageId); /*impl ExtensionNGExperimentFacade*/
-        int SetConnections(object punkVDEs, out object punkStates, out object punkPurposeStrings, object vaAllConnections); /*impl ExtensionNGExperimentFacade*/
-        int SetMemoryImageAttribute(int lImageId, int lAttribute, object vaAttribute); /*impl ExtensionNGExperimentFacade*/
-        int Upload(); /*impl ExtensionNGExperimentFacade*/
-        int UploadMemoryImage(int lImageId, ref object pvaInfo); /*impl ExtensionNGExperimentFacade*/
-        int UploadVariableToImage(int lImageId, object punkVDE, object punkVS); /*impl ExtensionNGExperimentFacade*/
-        int Write(object punkVDEWrite, object punkVSWrite); /*impl ExtensionNGExperimentFacade*/
-        int WriteDirect(object vaMemoryContentArray); /*impl ExtensionNGExperimentFacade*/
-        int WriteToImage(int lImageId, object punkVDEWrite, object ppunkVSWrite); /*impl ExtensionNGExperimentFacade*/
-        int WriteToImageDirect(int lImageId, object punkMemoryContent); /*impl ExtensionNGExperimentFacade*/
+        int ActivateCalibrationConcept();
+        int AddMemoryImage(MemoryImageType meimtyType, int lSourceImage, out int plImageId);
+        int ApplyAdjustment(int lImageId);
+        int CalculateCheckSum(int lMemoryImage, CheckSumAlgorithm chsualCheckAlgorithm);
+        int CalculateSegmentCheckSum(int lMemoryImage, object punkSegment, int lCheckAlgorithm, out object pvaResult);
+        int CancelAdjustment(int lImageId);
+        int CheckConsistency(ref object pvaResult);
+        int DeactivateCalibrationConcept();
+        int DeleteCacheFile(int lImageId);
+        int Download();
+        int DownloadMemoryImage(int lImageId, ref object pvaInfo);
+        int DownloadVariableFromImage(int lImageId, object punkVDE, object punkVS);
+        int ExportMemoryImage(int lImageId, string bstrPathName, HexFileFormats hefifoFileFormat);
+        int GetActiveMemoryImage(out int plImageId);
+        int GetMemoryImage(int lImageId, ref object ppmemimIMemoryImage);
+        int GetMemoryImageAttribute(int lImageId, int lAttribute, out object pvaAttribute);
+        int GetMemoryImageCount(out int plImageCount);
+        int GetMemoryImageId(int lImageType, out int plImageId);
+        int LoadHexFile(string bstrPathName, HexFileFormats hefifoFormat = HexFileFormats.File_UnknownFormat);
+        int LoadMemoryImage(int lImageId, string bstrPathName, HexFileFormats hefifoFormat);
+        int Read(object punkVDERead, ref object ppunkVSReadData);
+        int ReadDirect(ref object pvaMemoryContentArray);
+        int ReadFromImage(int lImageId, object punkVDERead, ref object ppunkVSReadData);
+        int ReadFromImageDirect(int lImageId, ref object ppunkMemoryContent);
+        int RemoveMemoryImage(int lImageId);
+        int RequestPermission(int lRequestType, int lParameter);
+        int ReturnPermission(int lRequestType, int lParameter);
+        int SaveMemoryImage(int lImageId, ref string pbstrPathName, HexFileFormats hefifoFileFormat);
+        int SetActiveMemoryImage(int lImageId);
+        int SetConnections(object punkVDEs, out object punkStates, out object punkPurposeStrings, object vaAllConnections);
+        int SetMemoryImageAttribute(int lImageId, int lAttribute, object vaAttribute);
+        int Upload();
+        int UploadMemoryImage(int lImageId, ref object pvaInfo);
+        int UploadVariableToImage(int lImageId, object punkVDE, object punkVS);
+        int Write(object punkVDEWrite, object punkVSWrite);
+        int WriteDirect(object vaMemoryContentArray);
+        int WriteToImage(int lImageId, object punkVDEWrite, object ppunkVSWrite);
+        int WriteToImageDirect(int lImageId, object punkMemoryContent);
     }
 
     public interface IDeviceDataSink
@@ -170,79 +170,79 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
 
     public interface IDeviceMeasurement
     {
-        int AddMeasurementRaster(object vauniraRate, out string pbstrRasterName); /*impl ExtensionNGExperimentFacade*/
-        int AddMeasurementRasterXAxis(object punkVOCallback, string bstrRasterName, out string pbstrSignalName); /*impl ExtensionNGExperimentFacade*/
-        int AddMeasurementSignal(object punkVDE, object punkVOCallback, string bstrRasterName, string bstrKey, out string pbstrSignalName); /*impl ExtensionNGExperimentFacade*/
-        int InitializeMeasurement(); /*impl ExtensionNGExperimentFacade*/
-        int RemoveMeasurementRaster(string bstrRasterName); /*impl ExtensionNGExperimentFacade*/
-        int RemoveMeasurementSignal(string bstrRasterName, string bstrSignalName); /*impl ExtensionNGExperimentFacade*/
-        int Synchronize(); /*impl ExtensionNGExperimentFacade*/
+        int AddMeasurementRaster(object vauniraRate, out string pbstrRasterName);
+        int AddMeasurementRasterXAxis(object punkVOCallback, string bstrRasterName, out string pbstrSignalName);
+        int AddMeasurementSignal(object punkVDE, object punkVOCallback, string bstrRasterName, string bstrKey, out string pbstrSignalName);
+        int InitializeMeasurement();
+        int RemoveMeasurementRaster(string bstrRasterName);
+        int RemoveMeasurementSignal(string bstrRasterName, string bstrSignalName);
+        int Synchronize();
     }
 
     public interface IDeviceMeasurement2
     {
-        int FetchData(); /*impl ExtensionNGExperimentFacade*/
-        int PostStartMeasurement(object vaStartTime, string bstrRasterName); /*impl ExtensionNGExperimentFacade*/
-        int PreStartMeasurement(string bstrRasterName); /*impl ExtensionNGExperimentFacade*/
-        int StartMeasurement(string bstrRasterName); /*impl ExtensionNGExperimentFacade*/
-        int StopMeasurement(string bstrRasterName); /*impl ExtensionNGExperimentFacade*/
-        int Synchronize(); /*impl ExtensionNGExperimentFacade*/
+        int FetchData();
+        int PostStartMeasurement(object vaStartTime, string bstrRasterName);
+        int PreStartMeasurement(string bstrRasterName);
+        int StartMeasurement(string bstrRasterName);
+        int StopMeasurement(string bstrRasterName);
+        int Synchronize();
     }
 
     public interface IDeviceMeasurement3
     {
-        int VOCOnNewVardescHandlingFinished(); /*impl ExtensionNGExperimentFacade*/
+        int VOCOnNewVardescHandlingFinished();
     }
 
     public interface IDeviceMemorySegments
     {
-        bool EnableMemorySegmentBasedEcuImageCreation { get; set; } /*impl ExtensionNGExperimentFacade*/
-        int AddMemorySegment(string bstrSegmnetName, object punkUnknown); /*impl ExtensionNGExperimentFacade*/
-        int GetMemorySegment(string bstrSegmentName, out object ppunkSegment); /*impl ExtensionNGExperimentFacade*/
-        int GetSegmentCount(out int plVal); /*impl ExtensionNGExperimentFacade*/
-        int NewMemorySegment(string bstrSegmentName, out object ppunkSegment); /*impl ExtensionNGExperimentFacade*/
-        int RemoveMemorySegment(string bstrSegmentName); /*impl ExtensionNGExperimentFacade*/
-        int VerifyMemorySegments(out int plValid, string bstrSegmentParent, string bstrSegmentInclusion); /*impl ExtensionNGExperimentFacade*/
-        object GetMemorySegments(int lAttribute); /*impl ExtensionNGExperimentFacade*/
+        bool EnableMemorySegmentBasedEcuImageCreation { get; set; }
+        int AddMemorySegment(string bstrSegmnetName, object punkUnknown);
+        int GetMemorySegment(string bstrSegmentName, out object ppunkSegment);
+        int GetSegmentCount(out int plVal);
+        int NewMemorySegment(string bstrSegmentName, out object ppunkSegment);
+        int RemoveMemorySegment(string bstrSegmentName);
+        int VerifyMemorySegments(out int plValid, string bstrSegmentParent, string bstrSegmentInclusion);
+        object GetMemorySegments(int lAttribute);
     }
 
     public interface IDevicePlatformNG
     {
-        int DeviceIsPlugged(bool bPlugged); /*impl ExtensionNGExperimentFacade*/
+        int DeviceIsPlugged(bool bPlugged);
     }
 
     public interface IDevicePrerequisites
     {
-        bool MustDisconnectBeforeVariableDescriptionReplacement { get; } /*impl ExtensionNGExperimentFacade*/
+        bool MustDisconnectBeforeVariableDescriptionReplacement { get; }
     }
 
     public interface IDeviceProperties
     {
-        int AddProperty(string bstrPropertyName, object vaValue); /*impl ExtensionNGExperimentFacade*/
-        int GetProperty(string bstrPropertyName, out object vaValue); /*impl ExtensionNGExperimentFacade*/
-        int GetPropertyAttribute(string bstrPropertyName, int lPropertyAttribute, out object pvaAttribute); /*impl ExtensionNGExperimentFacade*/
-        int GetPropertyAttributeByIndex(int lPropertyIndex, int lPropertyAttribute, out object pvaAttribute); /*impl ExtensionNGExperimentFacade*/
-        int GetPropertyByIndex(int lPropertyIndex, out object pvaValue); /*impl ExtensionNGExperimentFacade*/
-        int GetPropertyCount(out int plVal); /*impl ExtensionNGExperimentFacade*/
-        int GetPropertyPageInfo(int lPageType, object punkPage, out string pbstrCaption, out object ppunkPropertyNames, out int plCookie); /*impl ExtensionNGExperimentFacade*/
-        int GetPropertyVisualisation(string bstrPropertyName, int lPropertyVisualisation, out object pvaValue); /*impl ExtensionNGExperimentFacade*/
-        int RemoveProperty(string bstrPropertyName); /*impl ExtensionNGExperimentFacade*/
-        int SetProperty(string bstrPropertyName, object vaValue); /*impl ExtensionNGExperimentFacade*/
-        int SetPropertyAttribute(string bstrPropertyName, int lPropertyAttribute, object vaAttribute); /*impl ExtensionNGExperimentFacade*/
-        int SetPropertyAttributeByIndex(int lPropertyIndex, int lPropertyAttribute, object vaAttribute); /*impl ExtensionNGExperimentFacade*/
-        int SetPropertyByIndex(int lPropertyIndex, object vaValue); /*impl ExtensionNGExperimentFacade*/
-        int SetPropertyVisualisation(string bstrPropertyName, int lPropertyVisualisation, object vaValue); /*impl ExtensionNGExperimentFacade*/
-        int UnadvicePropertyPageInfo(int lCookie); /*impl ExtensionNGExperimentFacade*/
+        int AddProperty(string bstrPropertyName, object vaValue);
+        int GetProperty(string bstrPropertyName, out object vaValue);
+        int GetPropertyAttribute(string bstrPropertyName, int lPropertyAttribute, out object pvaAttribute);
+        int GetPropertyAttributeByIndex(int lPropertyIndex, int lPropertyAttribute, out object pvaAttribute);
+        int GetPropertyByIndex(int lPropertyIndex, out object pvaValue);
+        int GetPropertyCount(out int plVal);
+        int GetPropertyPageInfo(int lPageType, object punkPage, out string pbstrCaption, out object ppunkPropertyNames, out int plCookie);
+        int GetPropertyVisualisation(string bstrPropertyName, int lPropertyVisualisation, out object pvaValue);
+        int RemoveProperty(string bstrPropertyName);
+        int SetProperty(string bstrPropertyName, object vaValue);
+        int SetPropertyAttribute(string bstrPropertyName, int lPropertyAttribute, object vaAttribute);
+        int SetPropertyAttributeByIndex(int lPropertyIndex, int lPropertyAttribute, object vaAttribute);
+        int SetPropertyByIndex(int lPropertyIndex, object vaValue);
+        int SetPropertyVisualisation(string bstrPropertyName, int lPropertyVisualisation, object vaValue);
+        int UnadvicePropertyPageInfo(int lCookie);
     }
 
     public interface IDeviceProperties2
     {
-        int AddProperty(string bstrPropertyName, object vaValue); /*impl ExtensionNGExperimentFacade*/
-        int GetProperty(string bstrPropertyName, out object vaValue); /*impl ExtensionNGExperimentFacade*/
-        int IsDirty(); /*impl ExtensionNGExperimentFacade*/
-        int IsProperty(string bstrPropertyName); /*impl ExtensionNGExperimentFacade*/
-        int SetProperty(string bstrPropertyName, object vaValue); /*impl ExtensionNGExperimentFacade*/
-        void SetDirty(bool value); /*impl ExtensionNGExperimentFacade*/
+        int AddProperty(string bstrPropertyName, object vaValue);
+        int GetProperty(string bstrPropertyName, out object vaValue);
+        int IsDirty();
+        int IsProperty(string bstrPropertyName);
+        int SetProperty(string bstrPropertyName, object vaValue);
+        void SetDirty(bool value);
     }
 
     public interface IDeviceRealtimeApplication
@@ -251,27 +251,27 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
 
     public interface IDeviceState
     {
-        int GetState(int lStateId, out object pvaStateValue); /*impl ExtensionNGExperimentFacade*/
-        int GetStateDescription(int lStateId, out string pbstrStateDescription, out object pvaStateValue); /*impl ExtensionNGExperimentFacade*/
-        int NotifyGlobalState(int lGlobalState, int lNewValue, int lOldValue, object vaParam1, object vaParam2, object vaParam3); /*impl ExtensionNGExperimentFacade*/
-        int PerformGlobalNotification(int lNotificationId, object vaParam1, object vaParam2, object vaParam3); /*impl ExtensionNGExperimentFacade*/
-        int PostNotifyGlobalState(int lGlobalState, int lNewValue, int lOldValue, object vaParam1, object vaParam2, object vaParam3); /*impl ExtensionNGExperimentFacade*/
-        int PreNotifyGlobalState(int lGlobalState, int lNewValue, int lOldValue, object vaParam1, object vaParam2, object vaParam3); /*impl ExtensionNGExperimentFacade*/
-        int SetState(int lStateId, object vaStateValue); /*impl ExtensionNGExperimentFacade*/
+        int GetState(int lStateId, out object pvaStateValue);
+        int GetStateDescription(int lStateId, out string pbstrStateDescription, out object pvaStateValue);
+        int NotifyGlobalState(int lGlobalState, int lNewValue, int lOldValue, object vaParam1, object vaParam2, object vaParam3);
+        int PerformGlobalNotification(int lNotificationId, object vaParam1, object vaParam2, object vaParam3);
+        int PostNotifyGlobalState(int lGlobalState, int lNewValue, int lOldValue, object vaParam1, object vaParam2, object vaParam3);
+        int PreNotifyGlobalState(int lGlobalState, int lNewValue, int lOldValue, object vaParam1, object vaParam2, object vaParam3);
+        int SetState(int lStateId, object vaStateValue);
     }
 
     public interface IDeviceState2
     {
-        int GetState(int lStateId, out object pvaStateValue); /*impl ExtensionNGExperimentFacade*/
-        int GetStateAttribute(int lStateId, int lStateAttribute, out object pvaAttribute); /*impl ExtensionNGExperimentFacade*/
-        int SetState(int lStateId, object vaStateValue); /*impl ExtensionNGExperimentFacade*/
-        int SetStateAttribute(int lStateId, int lStateAttribute, object vaAttribute); /*impl ExtensionNGExperimentFacade*/
+        int GetState(int lStateId, out object pvaStateValue);
+        int GetStateAttribute(int lStateId, int lStateAttribute, out object pvaAttribute);
+        int SetState(int lStateId, object vaStateValue);
+        int SetStateAttribute(int lStateId, int lStateAttribute, object vaAttribute);
     }
 
     public interface IMeasurementConfiguration
     {
-        int AddRasterConfiguration(string bstrRasterName, object punkRasterConfiguration); /*impl ExtensionNGExperimentFacade*/
-        int RemoveRasterConfiguration(string bstrRasterName); /*impl ExtensionNGExperimentFacade*/
+        int AddRasterConfiguration(string bstrRasterName, object punkRasterConfiguration);
+        int RemoveRasterConfiguration(string bstrRasterName);
     }
 
     public interface IMeasurementDeviceEvents
@@ -296,10 +296,10 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
 
     public interface IStateTransitionSupervision
     {
-        bool IsMeasurementThreadRunning { get; } /*impl ExtensionNGExperimentFacade*/
-        bool IsResynchronizationThreadRunning { get; } /*impl ExtensionNGExperimentFacade*/
-        void ShutdownZombifiedMeasurementThread(); /*impl ExtensionNGExperimentFacade*/
-        void ShutdownZombifiedResynchronizationThread(); /*impl ExtensionNGExperimentFacade*/
+        bool IsMeasurementThreadRunning { get; }
+        bool IsResynchronizationThreadRunning { get; }
+        void ShutdownZombifiedMeasurementThread();
+        void ShutdownZombifiedResynchronizationThread();
     }
 
     public interface ITimeStampConverter
@@ -316,13 +316,13 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
 
     public interface IVariableObserver
     {
-        int AddSignalToObserver(object punkVDE, object punkVOCallback, string bstrKey, out string pbstrSignalName); /*impl ExtensionNGExperimentFacade*/
-        int AddXAxisToObserver(object punkVOCallback, out string pbstrSignalName); /*impl ExtensionNGExperimentFacade*/
-        int FetchDataFromObserver(); /*impl ExtensionNGExperimentFacade*/
-        int ObserverEnabled { get; set; } /*impl ExtensionNGExperimentFacade*/
-        int RemoveSignalFromObserver(string bstrSignalName); /*impl ExtensionNGExperimentFacade*/
-        int StartVariableObserver(); /*impl ExtensionNGExperimentFacade*/
-        int StopVariableObserver(); /*impl ExtensionNGExperimentFacade*/
+        int AddSignalToObserver(object punkVDE, object punkVOCallback, string bstrKey, out string pbstrSignalName);
+        int AddXAxisToObserver(object punkVOCallback, out string pbstrSignalName);
+        int FetchDataFromObserver();
+        int ObserverEnabled { get; set; }
+        int RemoveSignalFromObserver(string bstrSignalName);
+        int StartVariableObserver();
+        int StopVariableObserver();
     }
 
     public class MultipleConnectionEventArgs : EventArgs
@@ -340,25 +340,25 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
     public interface _Device
     {
         string DisplayName { get; set; }
-        int ConnectDevice(); /*impl ExtensionNGExperimentFacade*/
-        int ConnectSmartDevice(); /*impl ExtensionNGExperimentFacade*/
-        int CreateSmartDeviceHandle(); /*impl ExtensionNGExperimentFacade*/
-        int Destroy(); /*impl ExtensionNGExperimentFacade*/
-        int DetectDevice(ref object Parameter1, ref object Parameter2, ref object Parameter3, ref object Parameter4); /*impl ExtensionNGExperimentFacade*/
-        int ExecuteCommand(int CommandId, ref object Parameter1, ref object Parameter2, ref object Parameter3, ref object Parameter4); /*impl ExtensionNGExperimentFacade*/
-        int InsertDeviceInfo(ref object ppunkVarDesc); /*impl ExtensionNGExperimentFacade*/
-        int PostStartMeasurement(object vaStartTime, string bstrRasterName); /*impl ExtensionNGExperimentFacade*/
-        int PrepareDevice(); /*impl ExtensionNGExperimentFacade*/
-        int PreStartMeasurement(string bstrRasterName); /*impl ExtensionNGExperimentFacade*/
-        int PutVariableDescription(object variableDescription, object context); /*impl ExtensionNGExperimentFacade*/
-        int SetState(int lStateId, object vaStateValue); /*impl ExtensionNGExperimentFacade*/
-        int StartMeasurement(string bstrRasterName); /*impl ExtensionNGExperimentFacade*/
-        int StopMeasurement(string bstrRasterName); /*impl ExtensionNGExperimentFacade*/
-        int SwitchTransportLayer(object context); /*impl ExtensionNGExperimentFacade*/
-        int Verify(); /*impl ExtensionNGExperimentFacade*/
-        object AddInManager { get; } /*impl ExtensionNGExperimentFacade*/
-        object VariableDescription { get; } /*impl ExtensionNGExperimentFacade*/
-        string DeviceName { get; set; } /*impl ExtensionNGExperimentFacade*/
+        int ConnectDevice();
+        int ConnectSmartDevice();
+        int CreateSmartDeviceHandle();
+        int Destroy();
+        int DetectDevice(ref object Parameter1, ref object Parameter2, ref object Parameter3, ref object Parameter4);
+        int ExecuteCommand(int CommandId, ref object Parameter1, ref object Parameter2, ref object Parameter3, ref object Parameter4);
+        int InsertDeviceInfo(ref object ppunkVarDesc);
+        int PostStartMeasurement(object vaStartTime, string bstrRasterName);
+        int PrepareDevice();
+        int PreStartMeasurement(string bstrRasterName);
+        int PutVariableDescription(object variableDescription, object context);
+        int SetState(int lStateId, object vaStateValue);
+        int StartMeasurement(string bstrRasterName);
+        int StopMeasurement(string bstrRasterName);
+        int SwitchTransportLayer(object context);
+        int Verify();
+        object AddInManager { get; }
+        object VariableDescription { get; }
+        string DeviceName { get; set; }
     }
 
     public interface IDataLoggingConfiguration_Device

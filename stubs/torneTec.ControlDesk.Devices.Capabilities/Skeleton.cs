@@ -1,4 +1,4 @@
-// Stand-in for host types of torneTec.ControlDesk.Devices.Capabilities (skeleton; members are added as the library uses them).
+// Stand-in for host types of torneTec.ControlDesk.Devices.Capabilities: the members the library uses.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -86,7 +86,7 @@ namespace torneTec.ControlDesk.Devices.Capabilities
 {
     public interface ICalibrationCapabilities
     {
-        bool CanReadViaCalibrationInterface(IVDVariable variable); /*impl ExtensionNGExperimentFacade*/
+        bool CanReadViaCalibrationInterface(IVDVariable variable);
     }
 
 }

@@ -1,4 +1,4 @@
-// Stand-in for host types of torneTec.ControlDesk.Devices.NavigatorItem (skeleton; members are added as the library uses them).
+// Stand-in for host types of torneTec.ControlDesk.Devices.NavigatorItem: the members the library uses.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -86,7 +86,7 @@ namespace torneTec.ControlDesk.Devices.NavigatorItem
 {
     public interface IVariableDescriptionNavigatorItemProvider
     {
-        IDSNavigatorItem7 GetParentNavigatorItemForVariableDescription(IVariableDescriptionContainer variableDescription); /*impl ExtensionNGBase*/
+        IDSNavigatorItem7 GetParentNavigatorItemForVariableDescription(IVariableDescriptionContainer variableDescription);
     }
 
 }

@@ -1,4 +1,4 @@
-// Stand-in for host types of torneTec.ControlDesk.Devices.VariableDescription (skeleton; members are added as the library uses them).
+// Stand-in for host types of torneTec.ControlDesk.Devices.VariableDescription: the members the library uses.
 using System;
 using System.Collections;
 using System.Collections.Generic;

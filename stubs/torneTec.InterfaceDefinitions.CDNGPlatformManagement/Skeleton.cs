@@ -1,4 +1,4 @@
-// Stand-in for host types of torneTec.InterfaceDefinitions.CDNGPlatformManagement (skeleton; members are added as the library uses them).
+// Stand-in for host types of torneTec.InterfaceDefinitions.CDNGPlatformManagement: the members the library uses.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -86,12 +86,12 @@ namespace torneTec.InterfaceDefinitions.CDNGPlatformManagement
 {
     public interface IPlatformApplicationImageAccess
     {
-        bool ReloadApplication(object item); /*impl ExtensionNGBase*/
-        bool ReplaceApplication(object node, string fileName); /*impl ExtensionNGBase*/
-        IEnumerable<object> GetAllApplications(); /*impl ExtensionNGBase*/
-        object AddApplication(string filePath, bool suppressDialog = false); /*impl ExtensionNGBase*/
-        void ActivateApplication(object item); /*impl ExtensionNGBase*/
-        void RemoveApplication(object item); /*impl ExtensionNGBase*/
+        bool ReloadApplication(object item);
+        bool ReplaceApplication(object node, string fileName);
+        IEnumerable<object> GetAllApplications();
+        object AddApplication(string filePath, bool suppressDialog = false);
+        void ActivateApplication(object item);
+        void RemoveApplication(object item);
     }
 
     public interface IPlatformSpecificFileDialogWrapper
@@ -109,7 +109,7 @@ namespace torneTec.InterfaceDefinitions.CDNGPlatformManagement
     {
         bool IsSystemMember(IPlatformObject owner);
         bool IsSystemReloadNeeded(IPlatformObject owner);
-        object/*arg?*/ GetAccordingSystem(IPlatformObject owner);
+        object GetAccordingSystem(IPlatformObject owner);
         void Reload(object arg0);
     }
 

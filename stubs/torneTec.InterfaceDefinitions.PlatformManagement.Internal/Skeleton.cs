@@ -1,4 +1,4 @@
-// Stand-in for host types of torneTec.InterfaceDefinitions.PlatformManagement.Internal (skeleton; members are added as the library uses them).
+// Stand-in for host types of torneTec.InterfaceDefinitions.PlatformManagement.Internal: the members the library uses.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -92,8 +92,8 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement.Internal
 
     public interface IEnablePlatformProperty
     {
-        bool EnablePlatform { get; set; } /*impl ExtensionNGBase*/
-        bool EnablePlatformEditable { get; } /*impl ExtensionNGBase*/
+        bool EnablePlatform { get; set; }
+        bool EnablePlatformEditable { get; }
     }
 
     public interface IPlatformFacade

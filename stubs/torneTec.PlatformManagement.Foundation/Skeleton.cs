@@ -1,4 +1,4 @@
-// Stand-in for host types of torneTec.PlatformManagement.Foundation (skeleton; members are added as the library uses them).
+// Stand-in for host types of torneTec.PlatformManagement.Foundation: the members the library uses.
 using System;
 using System.Linq;
 using System.Collections;
