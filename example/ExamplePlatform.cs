@@ -23,6 +23,7 @@ namespace torneTec.PlatformAdapterExample
         public override PfmPlatformType ProvidedPlatformType => PfmPlatformType.DS1401;
 
         /// <summary>The reconnect concept the platform uses, as a platform product sets it.</summary>
+        [System.ComponentModel.Browsable(false)]
         public torneTec.PlatformAdapterObjects.ReconnectConcepts.AutomaticReconnectConcept Reconnect { get => ReconnectConcept; set => ReconnectConcept = value; }
 
         /// <summary>Takes the descriptions made for its own board type, of one or more processors.</summary>
@@ -32,13 +33,16 @@ namespace torneTec.PlatformAdapterExample
         }
 
         /// <summary>The DAQ system of a multi-processor system's members, as the host shows it.</summary>
+        [System.ComponentModel.Browsable(false)]
         public torneTec.DAQServices.IDSDaqMPSystem MembersDaqSystem => DaqSystem;
 
         /// <summary>The substitutes of this platform: the single one, or the members of a multi-processor system.</summary>
+        [System.ComponentModel.Browsable(false)]
         public IEnumerable<PlatformBaseSubstitute> Substitutes =>
             IsSingleSystem && SubstituteSingle != null ? new[] { SubstituteSingle } : MemberCollection.OfType<PlatformBaseSubstitute>();
 
         /// <summary>The application container (.rta) of the platform's variable description, as a product reads it from the description's files.</summary>
+        [System.ComponentModel.Browsable(false)]
         public string ApplicationFile { get; set; } = string.Empty;
 
         protected override string GetApplicationFileModern() => ApplicationFile;

@@ -23,9 +23,11 @@ namespace torneTec.PlatformManagement.PlatformObjects
         public event EventHandler<EventArgs> Disposing;
 
         /// <summary>The experiment platform this platform is assigned to, if any.</summary>
+        [System.ComponentModel.Browsable(false)]
         public object AssociatedExtension { get; set; }
 
         /// <summary>The platform's processor node; null while the platform has none.</summary>
+        [System.ComponentModel.Browsable(false)]
         public IHardwareNode PlatformNode { get; private set; }
 
         /// <summary>A new automation facade of this platform.</summary>
@@ -67,12 +69,16 @@ namespace torneTec.PlatformManagement.PlatformObjects
         /// <summary>Raised when a value of the platform that is saved with the experiment changes.</summary>
         public event EventHandler<PlatformDirtyEventArgs> OnPlatformDirty;
 
+        [System.ComponentModel.Browsable(false)]
         public IFeatureManager FeatureManager { get; protected set; }
 
+        [System.ComponentModel.Browsable(false)]
         public MessageWrapperBase MessageWrapper { get; protected set; }
 
+        [System.ComponentModel.Browsable(false)]
         public VerificationHelper VerificationHelper { get; } = new VerificationHelper();
 
+        [System.ComponentModel.Browsable(false)]
         public PhsDownloadManager DownloadManager { get; } = new PhsDownloadManager();
 
         public virtual string PoName { get; set; }
@@ -112,6 +118,7 @@ namespace torneTec.PlatformManagement.PlatformObjects
         {
         }
 
+        [System.ComponentModel.Browsable(false)]
         public virtual PfmCapabilities PoCapabilities => PfmCapabilities.None;
     }
 }

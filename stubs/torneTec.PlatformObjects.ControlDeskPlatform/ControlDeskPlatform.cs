@@ -15,6 +15,7 @@ namespace torneTec.PlatformObjects.ControlDeskPlatform
         {
         }
 
+        [System.ComponentModel.Browsable(false)]
         public bool Disposed { get; private set; }
 
         public virtual string PlatformName => PoName;
@@ -23,6 +24,7 @@ namespace torneTec.PlatformObjects.ControlDeskPlatform
 
         public virtual IPlatformRegistrationInfo RegistrationInfo => null;
 
+        [System.ComponentModel.Browsable(false)]
         public virtual IPlatformTree PlatformTree => null;
 
         /// <summary>Keeps the feature manager the host hands in; the platform reaches the host's services through it.</summary>

@@ -10,6 +10,7 @@ namespace torneTec.PlatformObjects
         }
 
         /// <summary>The node types and context menus this platform's tree offers.</summary>
+        [System.ComponentModel.Browsable(false)]
         public PlatformXmlParser XmlParser { get; } = new PlatformXmlParser();
     }
 }
