@@ -1,5 +1,4 @@
 // Stand-in for the host's enums of torneTec.Common.CorePlatformManagement.Operations; members that mean the same state share one value.
-using System;
 
 namespace torneTec.Common.CorePlatformManagement.Operations
 {

@@ -1,6 +1,5 @@
 // Stand-in for the host's service access and object factories (torneTec.Common.Types.Utilities).
 using System;
-using torneTec.Common.ServiceProviderInterfaces;
 
 namespace torneTec.Common.Types.Utilities
 {

@@ -1,6 +1,5 @@
 // Stand-in for the host's application events (torneTec.ControlDesk.Infrastructure.ApplicationMessaging.Events):
 // events sent to the rest of the host; the stand-in records and prints them.
-using System;
 using System.Collections.Generic;
 
 namespace torneTec.ControlDesk.Infrastructure.ApplicationMessaging.Events

@@ -8,7 +8,6 @@ using System.Runtime.InteropServices;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
 using torneTec.InterfaceDefinitions.PlatformManagement.Internal;
-using torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces;
 using torneTec.PlatformManagement.Automation;
 
 namespace torneTec.InterfaceDefinitions.PlatformManagement

@@ -1,8 +1,5 @@
 // Stand-in for the host's platform types (torneTec.InterfaceDefinitions.PlatformManagement).
-using System;
 using System.Collections.Generic;
-using torneTec.InterfaceDefinitions.PlatformManagement.Internal;
-using torneTec.PlatformManagement.Foundation;
 
 namespace torneTec.InterfaceDefinitions.PlatformManagement
 {

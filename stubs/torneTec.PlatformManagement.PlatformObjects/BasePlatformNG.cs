@@ -1,7 +1,6 @@
 // Stand-in for the host's platform object base classes (torneTec.PlatformManagement.PlatformObjects): what every
 // platform of the host's platform management has, kept in memory.
 using System;
-using System.Collections.Generic;
 using torneTec.Common.Automation;
 using torneTec.Common.MessageHandler;
 using torneTec.Common.MessageHandler.MessageWrapper;
