@@ -17,8 +17,7 @@ namespace torneTec.PlatformAdapterExample
             Commands["assignment"] = _ => PrintAssignment(platform.AssignmentInfo, string.Empty);
             Commands["registerinfo"] = args =>
             {
-                string name = Arg(args, 0, "hardware name");
-                var hardware = host.HardwarePlatforms.FirstOrDefault(h => h.PoName == name) ?? throw new ArgumentException("no hardware platform " + name);
+                var hardware = Hardware(Arg(args, 0, "hardware name"));
                 platform.AssignFromRegisterInfo((PfmAssignmentMode)Enum.Parse(typeof(PfmAssignmentMode), args.ElementAtOrDefault(1) ?? "Online", true), hardware.RegisterInfo);
                 PrintAssignment(platform.AssignmentInfo, string.Empty);
             };

@@ -26,9 +26,6 @@ namespace torneTec.PlatformAdapterExample
         /// <summary>A number is a position, anything else a name.</summary>
         private static object Index(string arg) => int.TryParse(arg, out int index) ? (object)index : arg;
 
-        private static HardwarePlatform Hardware(string name) =>
-            host.HardwarePlatforms.FirstOrDefault(h => h.PoName == name) ?? throw new ArgumentException("no hardware platform " + name);
-
         /// <summary>members: each member by position, as the host's collection and automation give it.</summary>
         private static void ListMembers()
         {

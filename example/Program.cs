@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.PlatformManagement.Host;
+using torneTec.PlatformManagement.PlatformObjects;
 
 namespace torneTec.PlatformAdapterExample
 {
@@ -122,9 +123,13 @@ namespace torneTec.PlatformAdapterExample
         private static void Assign(string[] args)
         {
             string name = Arg(args, 0, "hardware name");
-            platform.SetAssignedPlatform(name == "-" ? null : host.HardwarePlatforms.FirstOrDefault(h => h.PoName == name) ?? throw new ArgumentException("no hardware platform " + name));
+            platform.SetAssignedPlatform(name == "-" ? null : Hardware(name));
             Console.WriteLine("assigned platform: " + platform.AssignedPlatformInternal?.PoName);
         }
+
+        /// <summary>A hardware platform the host knows, by name.</summary>
+        private static HardwarePlatform Hardware(string name) =>
+            host.HardwarePlatforms.FirstOrDefault(h => h.PoName == name) ?? throw new ArgumentException("no hardware platform " + name);
 
         private static void PrintNode(IExperimentNode node, string indent)
         {

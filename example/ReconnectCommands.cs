@@ -16,9 +16,9 @@ namespace torneTec.PlatformAdapterExample
         {
             Commands["prepare"] = _ => Report("prepared", platform.PreparePlatform);
             Commands["resume"] = Resume;
-            Commands["plug"] = args => Report("plugged", () => Hardware(args).Plug(args.ElementAtOrDefault(1) == "reboot"));
-            Commands["unplug"] = args => Report("unplugged", Hardware(args).Unplug);
-            Commands["reboot"] = args => Report("rebooted", Hardware(args).Reboot);
+            Commands["plug"] = args => Report("plugged", () => Hardware(Arg(args, 0, "hardware name")).Plug(args.ElementAtOrDefault(1) == "reboot"));
+            Commands["unplug"] = args => Report("unplugged", Hardware(Arg(args, 0, "hardware name")).Unplug);
+            Commands["reboot"] = args => Report("rebooted", Hardware(Arg(args, 0, "hardware name")).Reboot);
             Commands["reconnect"] = args => Result("reconnect", Arg(args, 0, "plugged|unplugged") == "plugged" ? platform.ReconnectPlugged()
                 : args[0] == "unplugged" ? platform.ReconnectUnplugged() : throw new ArgumentException("plugged or unplugged"));
             Commands["observer"] = args => Result("observer", Arg(args, 0, "start|stop") == "start" ? platform.StartObserver()
@@ -34,12 +34,6 @@ namespace torneTec.PlatformAdapterExample
         {
             host.Progress.Log.Skip(progressShown).ToList().ForEach(line => Console.WriteLine("  " + line));
             progressShown = host.Progress.Log.Count;
-        }
-
-        private static HardwarePlatform Hardware(string[] args)
-        {
-            string name = Arg(args, 0, "hardware name");
-            return host.HardwarePlatforms.FirstOrDefault(h => h.PoName == name) ?? throw new ArgumentException("no hardware platform " + name);
         }
 
         /// <summary>resume [calibration|measurement]: resumes the platform, or its calibration or measurement on the devices.</summary>
