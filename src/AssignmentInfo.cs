@@ -771,16 +771,17 @@ namespace torneTec.PlatformAdapterObjects
                 // string.
                 ext.WriteData("AliasName",  AliasName == null ? string.Empty : AliasName);
                 ext.WriteData("BoardName", BoardName == null ? string.Empty : BoardName);
-                ext.WriteData("ConnectionType", ((int)ConnectionType).ToString());
+                ext.WriteData("ConnectionType", (int)ConnectionType);
                 ext.WriteData("MACAddress", MACAddress  == null ? string.Empty : MACAddress);
-                ext.WriteData("Mode", ((int)Mode).ToString());
+                ext.WriteData("Mode", (int)Mode);
+                // The child count is written as a string while other ints are written as numbers.
                 ext.WriteData("Children", Children.Count().ToString());
                 ext.WriteData("NetClient", NetClient == null ?  string.Empty : NetClient);
-                ext.WriteData("PlatformType", ((int)PlatformType).ToString());
-                ext.WriteData("PortAddress", PortAddress.ToString());
+                ext.WriteData("PlatformType", PlatformType);
+                ext.WriteData("PortAddress", PortAddress);
                 ext.WriteData("ProcessorName",ProcessorName == null ? string.Empty : ProcessorName);
                 ext.WriteData("SerialNumber", SerialNumber == null ? string.Empty : SerialNumber);
-                ext.WriteData("TopologyCheck", TopologyCheck ? "1" : "0");
+                ext.WriteData("TopologyCheck", TopologyCheck ? 1 : 0);
                 // The base writes the property list section; children themselves are not written
                 // here.
                 return base.Serialize(ext);

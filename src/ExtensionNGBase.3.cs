@@ -585,7 +585,7 @@ namespace torneTec.PlatformAdapterObjects
                             // subsection, holding its ID and file path. DeserializeApplications
                             // reads this layout back.
                             punkSerialize.NewSection(sectionNameNew);
-                            punkSerialize.WriteData("UniqueID", guid.ToString());
+                            punkSerialize.WriteData("UniqueID", guid);
                             punkSerialize.WriteData("FilePath", filepath);
                             punkSerialize.CloseSection();
                         }

@@ -772,13 +772,14 @@ namespace torneTec.PlatformAdapterObjects
             IDSSerializeExt serializer = stream as IDSSerializeExt;
             if (serializer != null)
             {
-                serializer.WriteData(SerializeValuesStartOCB, ((int)this.StartCalibrationBehavior).ToString());
-                // The reader parses every value as an integer string; booleans are written as 1 or 0.
-                serializer.WriteData("DeviceEnableResynchonisation", this.EnableResynchronizePlatformInternal == true ? "1" : "0");
-                serializer.WriteData(SerializeValuesMeasurementService, ((int)this.MeasurementServiceType).ToString());
-                serializer.WriteData(SerializeValuesResumeOnlineCalibrationBehavior, ((int)this.ResumeOnlineCalibrationBehaviorInternal).ToString());
-                serializer.WriteData(SerializeValuesDispalyStatusInformation, this.DisplayStatusInformationInternal ? "1" : "0");
-                serializer.WriteData(SerializeValuesDisplayAutomaticReconnectBehavior, ((int)this.AutomaticReconnectBehaviorInternal).ToString());
+                serializer.WriteData(SerializeValuesStartOCB, this.StartCalibrationBehavior);
+                // Booleans are written as 1 or 0; the reader parses every value as an integer
+                // string.
+                serializer.WriteData("DeviceEnableResynchonisation", this.EnableResynchronizePlatformInternal == true ? 1 : 0);
+                serializer.WriteData(SerializeValuesMeasurementService, this.MeasurementServiceType);
+                serializer.WriteData(SerializeValuesResumeOnlineCalibrationBehavior, this.ResumeOnlineCalibrationBehaviorInternal);
+                serializer.WriteData(SerializeValuesDispalyStatusInformation, this.DisplayStatusInformationInternal ? 1 : 0);
+                serializer.WriteData(SerializeValuesDisplayAutomaticReconnectBehavior, this.AutomaticReconnectBehaviorInternal);
 
                 bool enablePlatform = true;
                 // The parent is cast without a null check, so serializing a parentless copy throws
@@ -793,7 +794,7 @@ namespace torneTec.PlatformAdapterObjects
                     enablePlatform = (bool)propertyValue;
                 }
 
-                serializer.WriteData("EnablePlatform", enablePlatform == true ? "1" : "0");
+                serializer.WriteData("EnablePlatform", enablePlatform == true ? 1 : 0);
 
                 serialized = true;
             }

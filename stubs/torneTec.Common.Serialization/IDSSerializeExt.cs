@@ -1,5 +1,5 @@
-// Stand-in for the host's section stream (torneTec.Common.Serialization): nested named sections of keyed values,
-// kept in memory and saved to or loaded from an XML file.
+// Stand-in for the host's section stream (torneTec.Common.Serialization): nested named sections of keyed values kept
+// as text, in memory, saved to or loaded from an XML file.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -19,7 +19,7 @@ namespace torneTec.Common.Serialization
         /// <summary>Returns to the parent section. 0 on success.</summary>
         int CloseSection();
 
-        /// <summary>Reads the value of a key of the open section. 0 when the key is there.</summary>
+        /// <summary>Reads the value of a key of the open section, as its text. 0 when the key is there.</summary>
         int ReadData(ref string key, out object value);
 
         /// <summary>Writes a value under a key of the open section. 0 on success.</summary>
@@ -28,8 +28,8 @@ namespace torneTec.Common.Serialization
         string SectionName { get; }
     }
 
-    /// <summary>The section stream; a COM stream holds variants, so an enum is kept as its number. A new stream is
-    /// written, a loaded one is read.</summary>
+    /// <summary>The section stream; as the host's, it keeps each value as its invariant text (an enum as its number)
+    /// and hands that text back. A new stream is written, a loaded one is read.</summary>
     public class DSSerializeExt : IDSSerializeExt
     {
         private const int Failed = unchecked((int)0x80004005);
@@ -45,7 +45,7 @@ namespace torneTec.Common.Serialization
             public string Name { get; }
             public Section Parent { get; }
             public List<Section> Children { get; } = new List<Section>();
-            public List<KeyValuePair<string, object>> Values { get; } = new List<KeyValuePair<string, object>>();
+            public List<KeyValuePair<string, string>> Values { get; } = new List<KeyValuePair<string, string>>();
             public int WalkIndex { get; set; }
         }
 
@@ -123,12 +123,9 @@ namespace torneTec.Common.Serialization
             {
                 return Failed;
             }
-            if (value is Enum)
-            {
-                value = Convert.ToInt32(value, CultureInfo.InvariantCulture);
-            }
+            string text = value is Enum number ? number.ToString("D") : value == null ? null : Convert.ToString(value, CultureInfo.InvariantCulture);
             int index = current.Values.FindIndex(v => v.Key == key);
-            KeyValuePair<string, object> entry = new KeyValuePair<string, object>(key, value);
+            KeyValuePair<string, string> entry = new KeyValuePair<string, string>(key, text);
             if (index < 0)
             {
                 current.Values.Add(entry);
@@ -157,12 +154,10 @@ namespace torneTec.Common.Serialization
         private static XElement ToXml(Section section)
         {
             XElement element = new XElement("Section", new XAttribute("Name", section.Name));
-            foreach (KeyValuePair<string, object> value in section.Values)
+            foreach (KeyValuePair<string, string> value in section.Values)
             {
-                element.Add(new XElement("Value",
-                    new XAttribute("Key", value.Key),
-                    new XAttribute("Type", value.Value?.GetType().FullName ?? string.Empty),
-                    Convert.ToString(value.Value, CultureInfo.InvariantCulture)));
+                // A null value has no text; the Null attribute tells it from an empty one.
+                element.Add(new XElement("Value", new XAttribute("Key", value.Key), value.Value ?? (object)new XAttribute("Null", true)));
             }
             element.Add(section.Children.Select(ToXml));
             return element;
@@ -172,10 +167,8 @@ namespace torneTec.Common.Serialization
         {
             foreach (XElement value in element.Elements("Value"))
             {
-                string typeName = (string)value.Attribute("Type");
-                object data = typeName.Length == 0 ? null
-                    : Convert.ChangeType(value.Value, Type.GetType(typeName, true), CultureInfo.InvariantCulture);
-                section.Values.Add(new KeyValuePair<string, object>((string)value.Attribute("Key"), data));
+                string text = value.Attribute("Null") == null ? value.Value : null;
+                section.Values.Add(new KeyValuePair<string, string>((string)value.Attribute("Key"), text));
             }
             foreach (XElement child in element.Elements("Section"))
             {
