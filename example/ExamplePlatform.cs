@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
+using torneTec.Common.BasicVarDesc;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
 using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.InterfaceDefinitions.PlatformManagement.Internal;
@@ -77,7 +78,7 @@ namespace torneTec.PlatformAdapterExample
         }
     }
 
-    /// <summary>The smallest member substitute: its device and platform type.</summary>
+    /// <summary>The smallest member substitute: its device, platform type and identifier.</summary>
     public class ExampleSubstitute : PlatformBaseSubstitute
     {
         public override void CreateComDevice()
@@ -86,5 +87,12 @@ namespace torneTec.PlatformAdapterExample
         }
 
         public override PfmPlatformType ProvidedPlatformType => PfmPlatformType.DS1401;
+
+        /// <summary>Takes the identifier from the description: the service id its device wrote into it (none without a description).</summary>
+        protected override void GetIDFromVarDesc()
+        {
+            IVDDeviceInfos infos = LegacyVariableDescription?.DeviceInfos;
+            Identifier = infos != null && infos.Count > 0 ? infos.Item(0).ServiceID.ToString() : string.Empty;
+        }
     }
 }

@@ -65,7 +65,8 @@ namespace torneTec.PlatformAdapterExample
                     break;
             }
             Console.WriteLine("result " + result + (created == null ? string.Empty : ", name " + created)
-                + ", DAQ system rasters: " + (platform.MembersDaqSystem is torneTec.DAQServices.DSCDaqMpSystem daq ? string.Join(", ", daq.Rasters.Select(r => r.Key + "[" + string.Join(" ", r.Value) + "]")) : "no DAQ system"));
+                + ", DAQ system rasters: " + (platform.MembersDaqSystem is torneTec.DAQServices.DSCDaqMpSystem daq ? string.Join(", ", daq.Rasters.Select(r => r.Key + "[" + string.Join(" ", r.Value) + "]"))
+                + "; members: " + string.Join(", ", daq.Members.Select(m => "'" + m.Key + "' " + m.Value)) : "no DAQ system"));
         }
 
         /// <summary>

@@ -625,7 +625,8 @@ namespace torneTec.PlatformAdapterObjects
                 }
 
                 // Derived classes read the identifier from the freshly stored description. The
-                // base version clears it.
+                // base version clears it, and MakeJSONConfiguration later saves under that
+                // identifier.
                 GetIDFromVarDesc();
 
                 // Membership follows the description: having one registers this member with the
@@ -1531,11 +1532,11 @@ namespace torneTec.PlatformAdapterObjects
           
             jsonConfigurator.MakeConfiguration(DataLoggerTemplateConfiguration, configurationID, templateFileName);
 
-            // The configuration is saved under the application's service id, by which it is read
-            // back, only when an application path is set. It is built in memory either way.
+            // The configuration is saved under the current identifier only when an application
+            // path is set. It is built in memory either way.
             if (ApplicationPath != string.Empty)
             {
-                jsonConfigurator.SaveConfiguration(LegacyVariableDescription.DeviceInfos.Item(0).ServiceID.ToString(), ApplicationPath);
+                jsonConfigurator.SaveConfiguration(identifier, ApplicationPath);
             }
         }
 

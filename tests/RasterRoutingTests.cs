@@ -36,6 +36,8 @@ namespace PlatformAdapterObjects.Tests
 
             PlatformBaseSubstitute master = platform.Substitutes.First();
             DSCDaqMpSystem daq = (DSCDaqMpSystem)platform.MembersDaqSystem;
+            // Each member is in the DAQ system under its own identifier.
+            Assert.Equal(2, daq.Members.Count);
             StandInDevice device = (StandInDevice)master.ComDevice;
             master.AddMeasurementRaster(master.LegacyVariableDescription.RasterInfos.Item("fast"), out string fast);
             master.AddMeasurementRaster(master.LegacyVariableDescription.RasterInfos.Item("ptr"), out string ptr);
