@@ -284,9 +284,7 @@ namespace torneTec.PlatformAdapterObjects.DataLogger
                     }
                 }
 
-                var saveCommand = rtaDoc.GetCommand<ISaveCommand>();
-                saveCommand.ContainerPath = rtaFile;
-                if (!saveCommand.Execute())
+                if (!rtaDoc.GetCommand<ISaveCommand>().Execute())
                 {
                     throw new InvalidOperationException("Could not execute ISaveCommand for " + rtaFile);
                 }

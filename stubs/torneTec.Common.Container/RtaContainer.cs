@@ -182,7 +182,10 @@ namespace torneTec.Common.Container.Foundation
 
             public string ContainerPath { get; set; }
 
-            public bool CanExecute(bool silent) => !string.IsNullOrEmpty(ContainerPath);
+            /// <summary>Where the document goes: the path set on the command, or else the document's own.</summary>
+            private string Target => string.IsNullOrEmpty(ContainerPath) ? document.Path : ContainerPath;
+
+            public bool CanExecute(bool silent) => !string.IsNullOrEmpty(Target);
 
             public bool Execute()
             {
@@ -190,7 +193,7 @@ namespace torneTec.Common.Container.Foundation
                 {
                     return false;
                 }
-                new XDocument(document.Write()).Save(ContainerPath);
+                new XDocument(document.Write()).Save(Target);
                 return true;
             }
         }
