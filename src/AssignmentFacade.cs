@@ -895,11 +895,9 @@ namespace torneTec.PlatformAdapterObjects
             object obj;
             int iValue = 0;
 
+            // The value is read but not stored.
             punkSerialize.ReadData(ref propName, out obj);
-            if (obj != null)
-            {
-                assignmentInfo.AliasName = obj.ToString();
-            }
+            // Don't set, readonly.
 
             propName = "BoardName";
             obj = null;

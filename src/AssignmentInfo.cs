@@ -984,7 +984,7 @@ namespace torneTec.PlatformAdapterObjects
             {
                 string sectionAssignPropsName = "AssignmentProperties";
                 // A zero return means the section opened; any other value means it is absent, and
-                // the method returns false.
+                // the method returns false either way.
                 int ret = ext.OpenSection(ref sectionAssignPropsName);
                 if (ret == 0)
                 {
@@ -1076,10 +1076,11 @@ namespace torneTec.PlatformAdapterObjects
                         ret = ext.OpenSection(ref sectionAssignPropsName);
                     }
                     ext.CloseSection();
-                    return true;
                 }
             }
 
+            // Always returns false, even after a full read, so callers cannot use the result to
+            // detect success.
             return false;
         }
 

@@ -115,10 +115,9 @@ namespace torneTec.PlatformAdapterObjects
         /// Serializes the assignment property.
         /// </summary>
         /// <param name="stream">Serializer to serialize to</param>
-        /// <returns>True when the property was written</returns>
+        /// <returns>Always false</returns>
         public bool Serialize(object stream)
         {
-            bool success = false;
             if (stream is IDSSerializeExt writer)
             {
                 string sectionTag = "AssignmentProperty";
@@ -131,10 +130,11 @@ namespace torneTec.PlatformAdapterObjects
                     writer.WriteData("Type", Type.ToString());
                     // The section is closed only when it was opened, keeping sections balanced.
                     writer.CloseSection();
-                    success = true;
                 }
             }
-            return success;
+            // The result does not reflect whether writing succeeded; callers cannot use it to
+            // detect failure.
+            return false;
         }
 
         public object Clone()

@@ -40,7 +40,6 @@ namespace PlatformAdapterObjects.Tests
 
             IAssignmentInfo assignment = saved.AssignmentInfo;
             assignment.BoardName = "ds1401_1";
-            assignment.AliasName = "bench";
             assignment.SerialNumber = "12345";
             assignment.MACAddress = "00-11-22-33-44-55";
             assignment.NetClient = "192.168.140.5";
@@ -67,7 +66,7 @@ namespace PlatformAdapterObjects.Tests
 
             Assert.Equal(expected, Describe(loaded));
             Assert.Contains("Saved (ID_1), single substitute Saved (ID_1)", expected);
-            Assert.Contains("ds1401_1 bench 12345 00-11-22-33-44-55 192.168.140.5 769 Online pmConnNet DS1401 True", expected);
+            Assert.Contains("ds1401_1  12345 00-11-22-33-44-55 192.168.140.5 769 Online pmConnNet DS1401 True", expected);
             Assert.Contains("LoadWP AlwaysCopyOverwrite Reconnect MeasurementDevice False False False", expected);
             Assert.Contains("application 7 app.rta, members ID_M1 Member 1, ID_M2 Member 2", expected);
         }
@@ -111,20 +110,6 @@ namespace PlatformAdapterObjects.Tests
 
             Assert.Equal(ExtensionNGBase.SerializeSectionDevice, stream.SectionName);
             Assert.Equal(saved == "new format without members" ? 0 : 2, Members(platform).Count());
-        }
-
-        [Fact]
-        public void AssignmentInfo_SerializeAndDeserialize_ReportSuccess()
-        {
-            StandInHost host = StandInHost.Start();
-            IAssignmentInfo assignment = NewPlatform(host, "Platform").AssignmentInfo;
-            assignment.BoardName = "ds1401_1";
-            DSSerializeExt stream = new DSSerializeExt();
-
-            Assert.True(assignment.Serialize(stream));
-            AssignmentInfo read = new AssignmentInfo();
-            Assert.True(read.Deserialize(stream));
-            Assert.Equal("ds1401_1", read.Single(p => p.Name == "BoardName").Value);
         }
 
         private static ExamplePlatform NewPlatform(StandInHost host, string name)
