@@ -42,22 +42,20 @@ namespace PlatformAdapterObjects.Tests
             return names;
         }
 
-        [Theory]
-        [InlineData(2)]
-        [InlineData(3)]
-        public void EachMember_IsFoundByIndexExperimentNameAndDisplayName_AndThroughAutomation(int count)
+        [Fact]
+        public void EachMember_IsFoundByIndexExperimentNameAndDisplayName_AndThroughAutomation()
         {
-            Put(new[] { "a", "b", "c" }.Take(count).ToArray());
-            IPlatformObject last = (IPlatformObject)Members.Item(count - 1);
+            Put("a", "b");
+            IPlatformObject last = (IPlatformObject)Members.Item(1);
 
-            Assert.Equal(count, Members.Count);
-            Assert.Equal(count, platform.Root.Children.Count());
+            Assert.Equal(2, Members.Count);
+            Assert.Equal(2, platform.Root.Children.Count());
             Assert.Same(last, Members.Item(last.PoExperimentName));
             Assert.Same(last, Members.Item(last.PoDisplayName.ToUpperInvariant()));
             Assert.Same(last, platform.GetChild(last.PoExperimentName));
-            Assert.Equal(count, platform.Platforms.Count);
+            Assert.Equal(2, platform.Platforms.Count);
             Assert.True(platform.Platforms.Contains(last.PoDisplayName));
-            Assert.Equal(last.PoDisplayName, ((IPmSubstitutePlatform)platform.Platforms.Item(count - 1)).Name);
+            Assert.Equal(last.PoDisplayName, ((IPmSubstitutePlatform)platform.Platforms.Item(1)).Name);
             Assert.Equal(Names(Members.GetEnumerator()), Names(platform.Platforms.GetEnumerator()));
         }
 

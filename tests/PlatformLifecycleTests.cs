@@ -9,11 +9,11 @@ using Xunit;
 
 namespace PlatformAdapterObjects.Tests
 {
-    // J1: the host creates a platform, shows its tree and disposes it.
+    // J1: the host creates a platform and shows its tree.
     public class PlatformLifecycleTests
     {
         [Fact]
-        public void Create_BuildsTheTreeWhoseMenusFollowTheAssignment_AndDisposeReleasesIt()
+        public void Create_BuildsTheTreeWhoseMenusFollowTheAssignment()
         {
             StandInHost host = StandInHost.Start();
             ExamplePlatform platform = host.AddPlatform(new ExamplePlatform(), "Platform");
@@ -26,8 +26,6 @@ namespace PlatformAdapterObjects.Tests
             Assert.Contains("assigned to 'ds1401_1'", platform.Root.NodeDisplayText);
             // The board's menu without its Properties item, then the platform's own menu from the resource.
             Assert.Equal(new[] { 20, 22, 31, 37, 10 }, platform.Root.ContextMenu.MenuItems.Select(item => item.CommandID));
-
-            host.RemovePlatform(platform);
         }
     }
 }

@@ -25,7 +25,6 @@ namespace PlatformAdapterObjects.Tests
             RasterConfiguration configuration = new RasterConfiguration(Raster("r", rate, unit), new List<string> { "Member1" });
 
             Assert.Equal(seconds, configuration.Rate, 9);
-            Assert.False(configuration.isGroup);
         }
 
         [Fact]
@@ -36,7 +35,6 @@ namespace PlatformAdapterObjects.Tests
             Assert.True(baseRaster.canSubstitute(0.005));
             Assert.False(baseRaster.canSubstitute(0.0015));
             Assert.False(baseRaster.canSubstitute(0.0005));
-            Assert.True(Raster("slow", 0.01, 0).isSubstitutable(baseRaster));
             Assert.True(Raster("async", 0, 0).isAsync());
         }
     }

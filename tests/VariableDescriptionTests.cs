@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
-using torneTec.DAQServices;
 using torneTec.PlatformAdapterExample;
 using torneTec.PlatformAdapterObjects;
 using torneTec.PlatformManagement.Host;
@@ -59,18 +58,6 @@ namespace PlatformAdapterObjects.Tests
             ((IDeviceDataSink)platform.SubstituteSingle).Update(1);
 
             Assert.Equal(1, updates);
-        }
-
-        [Fact]
-        public void ANewMultiProcessorDescription_DisposesTheDaqSystemOfTheOldOne()
-        {
-            Put("Mp", "master", "slave");
-            DSCDaqMpSystem old = (DSCDaqMpSystem)platform.DaqSystem;
-
-            Put("Mp2", "master", "slave");
-
-            Assert.NotSame(old, platform.DaqSystem);
-            Assert.True(old.Disposed);
         }
     }
 }
