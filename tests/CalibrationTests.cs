@@ -62,6 +62,20 @@ namespace PlatformAdapterObjects.Tests
         }
 
         [Fact]
+        public void UploadAndDownload_CopyEachMembersMemoryIntoItsActiveImageAndBack()
+        {
+            List<StandInDevice> devices = Devices("master", "slave");
+            Assert.True(platform.AddMemoryImage(1, -1, out int id));
+            devices.ForEach(d => { d.SetActiveMemoryImage(id); d.Memory["speed"] = devices.IndexOf(d) + 1; });
+
+            platform.Upload();
+            devices.ForEach(d => d.Memory["speed"] = 0);
+            platform.Download();
+
+            Assert.Equal(new object[] { 1, 2 }, devices.Select(d => d.Memory["speed"]));
+        }
+
+        [Fact]
         public void GoOnline_OutsideFullOrOperatorMode_IsRefusedWithTheNotAllowedMessage()
         {
             Devices("App");
