@@ -50,6 +50,8 @@ namespace PlatformAdapterObjects.Tests
             // Each processor's device measures and hears that the measurement started, through the facade.
             Assert.All(devices, d => Assert.Equal(new object[] { (int)DeviceMeasurementStateValues.DEV_InMeasurement, true },
                 new[] { d.States[2], d.Log.Contains("MeasurementStarted") }));
+            // Synchronizing reaches the single processor's device, or the DAQ system of a multi-processor one.
+            Assert.Equal(1, platform.DaqSystem is DSCDaqMpSystem daq ? daq.Resynchronizations : devices.Single().Log.Count(l => l == "Synchronize"));
 
             host.StopMeasurement();
 

@@ -100,6 +100,7 @@ namespace torneTec.DAQServices
         public bool UseTimeStampRounding { get; set; }
         public object MasterReferenceClock { get; private set; }
         public bool ResynchronizationEnabled { get; private set; }
+        public int Resynchronizations { get; private set; }
 
         /// <summary>The signals of each raster.</summary>
         public IReadOnlyDictionary<string, List<string>> Rasters => rasters;
@@ -180,7 +181,11 @@ namespace torneTec.DAQServices
 
         public int FetchData() => 0;
 
-        public int Resynchronize() => 0;
+        public int Resynchronize()
+        {
+            Resynchronizations++;
+            return 0;
+        }
 
         public void StartSynchronize(long startTime)
         {
