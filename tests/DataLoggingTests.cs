@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using torneTec.Common.BasicVarDesc;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
 using torneTec.Common.MeasurementConfiguration;
@@ -49,7 +50,6 @@ namespace PlatformAdapterObjects.Tests
         [Fact]
         public void Logger_FinalizedIntoTheContainer_IsFoundByItsId_RunsAndIsDeactivated()
         {
-            Assert.True(platform.CheckIfDataLoggingIsSupported(out _, out _, out bool supported) && supported);
             ConfigureAndPrepare();
 
             Assert.True(platform.FinalizeDataLoggerActivation("cfg-1"));
@@ -63,6 +63,17 @@ namespace PlatformAdapterObjects.Tests
             Assert.True(platform.DeactivateDataLogger());
             Assert.Equal((false, string.Empty), platform.GetConfigurationIDinRTA());
             Assert.Equal((false, string.Empty), platform.GetConfigurationIDonPlatform());
+        }
+
+        [Fact]
+        public void DataLogging_OfAMultiProcessorSystem_IsSupportedOnlyAsFarAsEachMemberSupportsIt()
+        {
+            ExamplePlatform mp = host.AddPlatform(new ExamplePlatform(), "Mp");
+            mp.Create(host.FeatureManager, null);
+            host.PutVariableDescription(mp, host.VariablesManagement.CreateVariableDescription("Mp", "DS1401", new[] { "master", "slave" }, new[] { ("fast", 0.001) }));
+            ((StandInDevice)mp.Substitutes.First().ComDevice).DataLoggingSupport = (true, false, false);
+
+            Assert.Equal((true, true, false, false), (mp.CheckIfDataLoggingIsSupported(out bool type, out bool ready, out bool supports), type, ready, supports));
         }
 
         [Fact]

@@ -673,9 +673,12 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
         public string LoggerHexFile { get; private set; }
         public bool LoggersRunning { get; private set; }
 
+        /// <summary>The device's three answers to CheckIfDataLoggingIsSupported.</summary>
+        public (bool TypeSupports, bool Ready, bool Supports) DataLoggingSupport { get; set; } = (true, true, true);
+
         public bool CheckIfDataLoggingIsSupported(out bool typeSupports, out bool ready, out bool supports)
         {
-            typeSupports = ready = supports = true;
+            (typeSupports, ready, supports) = DataLoggingSupport;
             return true;
         }
 
