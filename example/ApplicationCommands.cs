@@ -20,8 +20,8 @@ namespace torneTec.PlatformAdapterExample
             Commands["addapp"] = args => Automate(() => Print("added", Applications.Add(Arg(args, 0, "file"))));
             Commands["activateapp"] = args => Automate(() => Print("active", App(args).Activate()));
             Commands["removeapp"] = args => Automate(() => App(args).Remove());
-            Commands["reloadapp"] = _ => Console.WriteLine("reloaded: " + platform.ReloadApplication(platform.GetActiveApplication()));
-            Commands["replaceapp"] = args => Console.WriteLine("replaced: " + platform.ReplaceApplication(platform.GetActiveApplication(), Arg(args, 0, "file")));
+            Commands["reloadapp"] = args => Automate(() => ActiveApp(args.ElementAtOrDefault(0)).Reload());
+            Commands["replaceapp"] = args => Automate(() => ActiveApp(args.ElementAtOrDefault(1)).Replace(Arg(args, 0, "file")));
             Commands["menu"] = args => PrintMenu(Node(args).ContextMenu?.MenuItems, "| ");
             Commands["invoke"] = Invoke;
             Commands["find"] = args =>
@@ -102,6 +102,21 @@ namespace torneTec.PlatformAdapterExample
         private static void Print(string what, IXaActiveLoadableApplication app)
         {
             Console.WriteLine(what + ": " + (app == null ? "none" : app.Name + " (" + app.FullName + ")"));
+        }
+
+        /// <summary>
+        /// The automation wrapper of the active application; of the named one (name or index) the wrapper the platform gives
+        /// an active application, since the licence lets none become active.
+        /// </summary>
+        private static IXaActiveLoadableApplication ActiveApp(string name)
+        {
+            if (name == null)
+            {
+                return (IXaActiveLoadableApplication)platform.ActiveLoadableApplication ?? throw new InvalidOperationException("no active application; name one");
+            }
+            IExperimentNode[] nodes = platform.GetAllApplications().Cast<IExperimentNode>().ToArray();
+            IExperimentNode node = int.TryParse(name, out int index) ? nodes.ElementAtOrDefault(index) : nodes.FirstOrDefault(n => n.Name == name);
+            return new XaActiveLoadableApplication(platform, node ?? throw new ArgumentException("no application " + name));
         }
 
         private static IXaLoadableApplication App(string[] args)
