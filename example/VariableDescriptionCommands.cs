@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using torneTec.Common.BasicVarDesc;
+using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
 using torneTec.PlatformAdapterObjects;
 
 namespace torneTec.PlatformAdapterExample
@@ -33,12 +35,15 @@ namespace torneTec.PlatformAdapterExample
 
         /// <summary>
         /// raster &lt;member&gt; add|remove|signal|unsignal|config|unconfig &lt;raster&gt; [key|signal]: what the member's
-        /// measurement asks of its raster; the platform routes it to the DAQ system or the member's device.
+        /// measurement asks of its raster; the platform routes it to the DAQ system or the member's device (a single system's
+        /// through the platform's experiment facade).
         /// </summary>
         private static void Raster(string[] args)
         {
             string name = Arg(args, 0, "member");
             PlatformBaseSubstitute member = platform.Substitutes.FirstOrDefault(s => s.PoDisplayName == name) ?? throw new ArgumentException("no member " + name);
+            // The host addresses a single system through the platform's device, the experiment facade.
+            IDeviceMeasurement measurement = platform.IsSingleSystem ? platform.ExperimentFacade : (IDeviceMeasurement)member;
             string rasterName = Arg(args, 2, "raster");
             int result;
             string created = null;
@@ -46,27 +51,32 @@ namespace torneTec.PlatformAdapterExample
             {
                 case "add":
                     IVDRasterInfo raster = member.LegacyVariableDescription?.RasterInfos.Item(rasterName) ?? throw new ArgumentException("no raster " + rasterName);
-                    result = member.AddMeasurementRaster(raster, out created);
+                    result = measurement.AddMeasurementRaster(raster, out created);
                     break;
                 case "remove":
-                    result = member.RemoveMeasurementRaster(rasterName);
+                    result = measurement.RemoveMeasurementRaster(rasterName);
                     break;
                 case "signal":
-                    result = member.AddMeasurementSignal(null, null, rasterName, Arg(args, 3, "key"), out created);
+                    result = measurement.AddMeasurementSignal(null, null, rasterName, Arg(args, 3, "key"), out created);
                     break;
                 case "unsignal":
-                    result = member.RemoveMeasurementSignal(rasterName, Arg(args, 3, "signal"));
+                    result = measurement.RemoveMeasurementSignal(rasterName, Arg(args, 3, "signal"));
                     break;
                 case "config":
-                    result = member.AddRasterConfiguration(rasterName, new object());
+                    result = ((IMeasurementConfiguration)measurement).AddRasterConfiguration(rasterName, new object());
                     break;
                 default:
-                    result = member.RemoveRasterConfiguration(rasterName);
+                    result = ((IMeasurementConfiguration)measurement).RemoveRasterConfiguration(rasterName);
                     break;
             }
+            StandInDevice device = (StandInDevice)member.ComDevice;
             Console.WriteLine("result " + result + (created == null ? string.Empty : ", name " + created)
-                + ", DAQ system rasters: " + (platform.MembersDaqSystem is torneTec.DAQServices.DSCDaqMpSystem daq ? string.Join(", ", daq.Rasters.Select(r => r.Key + "[" + string.Join(" ", r.Value) + "]")) : "no DAQ system"));
+                + ", DAQ system rasters: " + (platform.MembersDaqSystem is torneTec.DAQServices.DSCDaqMpSystem daq ? Rasters(daq.Rasters) : "no DAQ system")
+                + ", device rasters: " + Rasters(device.Rasters) + ", configured: " + string.Join(" ", device.RasterConfigurations.Keys));
         }
+
+        private static string Rasters(IEnumerable<KeyValuePair<string, List<string>>> rasters) =>
+            string.Join(", ", rasters.Select(r => r.Key + "[" + string.Join(" ", r.Value) + "]"));
 
         /// <summary>
         /// vardesc &lt;name&gt; &lt;sdf platform type&gt; [part ...] [raster@seconds[@type] ...]: loads a variable description of one
