@@ -47,15 +47,17 @@ namespace torneTec.PlatformAdapterExample
 
         protected override string GetApplicationFileModern() => ApplicationFile;
 
-        /// <summary>Connects each substitute's device while a platform is assigned.</summary>
+        /// <summary>Connects each substitute's device while a platform is assigned and tells it the board's plug state.</summary>
         protected override void ManageCOMDeviceConnection(bool throwOnConnectFailure = true)
         {
             if (AssignedPlatformInternal == null)
             {
                 return;
             }
+            bool plugged = Equals((AssignedPlatformInternal as IPlatformInformation)?.GetPlatformInformation(PlatformInformation.IsConnectedToEcu), true);
             foreach (PlatformBaseSubstitute substitute in Substitutes.Where(s => s.ComDevice != null))
             {
+                substitute.DeviceIsPlugged(plugged);
                 int result = substitute.ComDevice.ConnectDevice();
                 if (result != 0 && throwOnConnectFailure)
                 {
