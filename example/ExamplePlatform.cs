@@ -11,6 +11,11 @@ using torneTec.PlatformManagement.PlatformObjects;
 
 namespace torneTec.PlatformAdapterExample
 {
+    /// <summary>The smallest device extension a platform product derives from ExtensionBase; the host asks it which initial data files it takes.</summary>
+    public class ExampleExtension : ExtensionBase
+    {
+    }
+
     /// <summary>The smallest platform a platform product makes: the members the base leaves to it.</summary>
     public class ExamplePlatform : ExtensionNGBase
     {

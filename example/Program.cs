@@ -38,6 +38,7 @@ namespace torneTec.PlatformAdapterExample
             AddDataLoggingCommands();           // J12
             AddMemberCommands();                // J14, J15
             AddReconnectCommands();
+            AddInitialDataCommands();           // J17
         }
 
         static partial void AddVariableDescriptionCommands();
@@ -69,7 +70,7 @@ namespace torneTec.PlatformAdapterExample
                     {
                         throw new ArgumentException("unknown command; commands: " + string.Join(", ", Commands.Keys));
                     }
-                    if (platform == null && !new[] { "create", "load", "hardware", "mphardware", "hostsetting", "substitute" }.Contains(words[0]))
+                    if (platform == null && !new[] { "create", "load", "hardware", "mphardware", "hostsetting", "substitute", "initialdata" }.Contains(words[0]))
                     {
                         throw new InvalidOperationException("no platform; begin with: create <name> or load <file>");
                     }
