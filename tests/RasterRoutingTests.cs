@@ -50,5 +50,20 @@ namespace PlatformAdapterObjects.Tests
             platform.RemoveRasterService((IVDVariableDescription)platform.LegacyVariableDescription);
             Assert.IsType<torneTec.LegacyRasterService.Events.RasterServiceRemovedEvent>(host.Events.Sent.Last());
         }
+
+        [Fact]
+        public void OnASingleSystem_TheExperimentFacadeHandsARasterConfigurationToTheDevice()
+        {
+            ExamplePlatform single = host.AddPlatform(new ExamplePlatform(), "Single");
+            single.Create(host.FeatureManager, null);
+            host.PutVariableDescription(single, host.VariablesManagement.CreateVariableDescription("Sp", "DS1401", new[] { "Sp" }, new[] { ("fast", 0.001) }));
+            StandInDevice device = (StandInDevice)single.Substitutes.Single().ComDevice;
+            object configuration = new object();
+
+            Assert.Equal(0, single.ExperimentFacade.AddRasterConfiguration("fast", configuration));
+            Assert.Same(configuration, device.RasterConfigurations["fast"]);
+            Assert.Equal(0, single.ExperimentFacade.RemoveRasterConfiguration("fast"));
+            Assert.Empty(device.RasterConfigurations);
+        }
     }
 }
