@@ -111,5 +111,13 @@ namespace PlatformAdapterObjects.Tests
             Assert.Equal((int)DeviceMeasurementStateValues.DEVICE_MEASUREMENT_RUNNING, devices[0].States[(int)DeviceStateType.MEASUREMENTSTATUS]);
             Assert.Equal((int)DeviceMeasurementStateValues.DEVICE_MEASUREMENT_INVALID, devices[1].States[(int)DeviceStateType.MEASUREMENTSTATUS]);
         }
+
+        [Fact]
+        public void ADeviceMadeAfterTheAssignment_IsToldThatTheBoardIsPlugged()
+        {
+            platform.SetAssignedPlatform(hardware);
+            host.PutVariableDescription(platform, host.VariablesManagement.CreateVariableDescription("Sp", "DS1401", new[] { "Sp" }, new[] { ("fast", 0.001) }));
+            Assert.Equal(PfmPlugState.PFM_Plugged, platform.GetPlatformState(PlatformStates.PS_Plugged));
+        }
     }
 }
