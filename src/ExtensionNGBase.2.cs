@@ -917,7 +917,7 @@ namespace torneTec.PlatformAdapterObjects
                             object objState;
 
                             int hr = comState.GetState(4, out objState);
-                            if (typeof(int) == objState.GetType())
+                            if (objState is int)
                             {
                                 // Any value other than this one is reported as not proposed.
                                 if ((int)objState == 2097152)

@@ -48,6 +48,12 @@ namespace PlatformAdapterObjects.Tests
         }
 
         [Fact]
+        public void ProposedCalibration_WithoutAVariableDescription_IsNoState()
+        {
+            Assert.Null(platform.GetPlatformState(PlatformStates.PS_ProposedCalibration));
+        }
+
+        [Fact]
         public void Connect_AfterDisconnect_AppliesTheAssignmentAgain()
         {
             platform.SetAssignedPlatform(hardware);
