@@ -171,7 +171,7 @@ namespace torneTec.PlatformAdapterObjects
             {
                 StartCalibrationBehavior = this.StartCalibrationBehavior,
                 MeasurementServiceType = this.MeasurementServiceType,
-                EnableResynchronizePlatform = this.EnableResynchronizePlatformInternal,
+                EnableResynchronizePlatformInternal = this.EnableResynchronizePlatformInternal,
                 EnablePlatform = this.EnablePlatform,
                 DisplayStatusInformationInternal = this.DisplayStatusInformationInternal,
                 ResumeOnlineCalibrationBehaviorInternal = this.ResumeOnlineCalibrationBehaviorInternal,

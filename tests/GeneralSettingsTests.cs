@@ -105,5 +105,17 @@ namespace PlatformAdapterObjects.Tests
 
             Assert.False(settings.EnableResynchronizePlatform);
         }
+
+        [Fact]
+        public void CancellingTheWizard_WhileAssigned_KeepsResynchronizationOff()
+        {
+            GeneralSettings settings = Create();
+            settings.EnableResynchronizePlatform = false;
+            platform.SetAssignedPlatform(host.AddHardwarePlatform("ds1401_1", PfmPlatformType.DS1401));
+
+            RunWizard(() => { }, finish: false);
+
+            Assert.False(settings.EnableResynchronizePlatform);
+        }
     }
 }
