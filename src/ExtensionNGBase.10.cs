@@ -604,6 +604,7 @@ namespace torneTec.PlatformAdapterObjects
                     {
                         if (PlatformAllowed() == true)
                         {
+                            IsStartOnlineCalibrationAllowed = IsMeasuringAllowed = true;
                             #region CR3010: Online Calibration during Automatic Reconnect: Variant 2: Stop, reconnect, download, resume
 
                             // This must run before HandleApplication so that crashed applications

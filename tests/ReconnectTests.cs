@@ -64,6 +64,18 @@ namespace PlatformAdapterObjects.Tests
             Assert.Null(platform.AssignedPlatformInternal);
         }
 
+        [Fact]
+        public void APrepareThatGoesAhead_AllowsWhatARefusedOneRefused()
+        {
+            platform.PreparePlatform();
+            Assert.Contains(typeof(IDS_NO_VARDESC), Messages);
+            Put("App");
+
+            platform.PreparePlatform();
+
+            Assert.True(platform.IsStartOnlineCalibrationAllowed && platform.IsMeasuringAllowed);
+        }
+
         [Theory]
         [InlineData("ReconnectPlugged")]
         [InlineData("ReconnectUnplugged")]
