@@ -1164,7 +1164,7 @@ namespace torneTec.PlatformAdapterObjects
 
                                 // get stored VarDescPartName if any available for substitutes
                                 string variableDescPartName = ReadPropertyValue(oSerializeExtStream, SerializeVarDescPartName);
-                                if (!string.IsNullOrEmpty(variableDescPartName))
+                                if (!string.IsNullOrEmpty(variableDescPartName) && variableDescPartName != "-1")
                                 {
                                     SetSubstituteVarDescPartName(sub, variableDescPartName);
                                 }

@@ -73,6 +73,23 @@ namespace PlatformAdapterObjects.Tests
         }
 
         [Fact]
+        public void Load_AMemberSavedWithoutADescription_TakesNoPartName()
+        {
+            StandInHost host = StandInHost.Start();
+            ExamplePlatform saved = NewPlatform(host, "Saved");
+            host.PutVariableDescription(saved, host.VariablesManagement.CreateVariableDescription("Mp", "DS1401", new[] { "a", "b" }, new (string, double)[0]));
+            host.PutVariableDescription(saved, null);
+            DSSerializeExt stream = new DSSerializeExt();
+            Assert.True(saved.Serialize(stream));
+            host.RemovePlatform(saved);
+            ExamplePlatform loaded = NewPlatform(host, "Platform");
+
+            Assert.True(loaded.Deserialize(Reload(stream)));
+
+            Assert.Equal(new[] { 0, 0 }, loaded.Substitutes.Select(member => member.IsProperty("VARDESCPARTNAME")));
+        }
+
+        [Fact]
         public void Load_OldFormat_ReadsAssignmentSettingsAndMembers()
         {
             StandInHost host = StandInHost.Start();
