@@ -78,8 +78,12 @@ namespace torneTec.PlatformAdapterExample
     }
 
     /// <summary>The smallest member substitute: its device and platform type.</summary>
-    public class ExampleSubstitute : PlatformBaseSubstitute
+    public class ExampleSubstitute : PlatformBaseSubstitute, torneTec.InterfaceDefinitions.PlatformManagement.Assignment.IPlatformAssignment2
     {
+        /// <summary>A member is assigned with its platform: the platform's assigned hardware platform.</summary>
+        [System.ComponentModel.Browsable(false)]
+        public IPlatformObject AssignedPlatform => (Parent as torneTec.InterfaceDefinitions.PlatformManagement.Assignment.IPlatformAssignment2)?.AssignedPlatform;
+
         public override void CreateComDevice()
         {
             ComDevice = new StandInDevice();

@@ -4138,7 +4138,7 @@ namespace torneTec.PlatformAdapterObjects
                         PropertyInfo pi = this.obj.GetType().GetProperty(attrib.PropertyName);
                         if (pi != null)
                         {
-                            if (pi.GetValue(this.obj) == (object)attrib.PropertyValue)
+                            if (object.Equals(pi.GetValue(this.obj), attrib.PropertyValue))
                             {
                                 return false;
                             }
@@ -4169,9 +4169,8 @@ namespace torneTec.PlatformAdapterObjects
                 PlatformBaseSubstitute pb = component as PlatformBaseSubstitute;
                 if (pb != null)
                 {
-                    // Writes go to the assigned platform object, not to the configuration facade
-                    // used by GetValue. A component that is not a substitute is ignored silently.
-                    originalDescriptor.SetValue(((IPlatformAssignment2)pb).AssignedPlatform, value);
+                    // A component that is not a substitute is ignored silently.
+                    originalDescriptor.SetValue(pb.AssignedPlatforms, value);
                 }
             }
 

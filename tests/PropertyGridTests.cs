@@ -58,6 +58,20 @@ namespace PlatformAdapterObjects.Tests
             Assert.Equal(true, Grid(platform).Find("ClockSynchronization", false).GetValue(platform));
         }
 
+        [Fact]
+        public void AMembersGrid_LiftsTheAssignedBoardsProperties_WritesWhereItReads_AndFreesABoundOne()
+        {
+            platform.SetAssignedPlatform(system);
+            object member = platform.Substitutes.First();
+
+            Grid(member).Find("ClockSynchronization", false).SetValue(member, true);
+            PropertyDescriptor timeServer = Grid(member).Find("TimeServer", false);
+            Assert.False(timeServer.IsReadOnly);
+            timeServer.SetValue(member, "ntp1");
+
+            Assert.Equal("ntp1", timeServer.GetValue(member));
+        }
+
         [Theory]
         [InlineData(false, true)]
         [InlineData(true, false)]
