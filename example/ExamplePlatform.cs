@@ -85,9 +85,13 @@ namespace torneTec.PlatformAdapterExample
         }
     }
 
-    /// <summary>The smallest member substitute: its device, platform type and identifier.</summary>
-    public class ExampleSubstitute : PlatformBaseSubstitute
+    /// <summary>The smallest member substitute: its device, platform type, identifier and assigned platform.</summary>
+    public class ExampleSubstitute : PlatformBaseSubstitute, torneTec.InterfaceDefinitions.PlatformManagement.Assignment.IPlatformAssignment2
     {
+        /// <summary>A member is assigned with its platform: the platform's assigned hardware platform.</summary>
+        [System.ComponentModel.Browsable(false)]
+        public IPlatformObject AssignedPlatform => (Parent as torneTec.InterfaceDefinitions.PlatformManagement.Assignment.IPlatformAssignment2)?.AssignedPlatform;
+
         public override void CreateComDevice()
         {
             ComDevice = new StandInDevice();
