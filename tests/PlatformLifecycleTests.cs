@@ -2,6 +2,7 @@ using System.Linq;
 using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.PlatformAdapterExample;
 using torneTec.PlatformManagement.Host;
+using torneTec.PlatformManagement.PlatformObjects;
 using Xunit;
 
 // The host's services are one registry per process, so the tests that start a host run one at a time.
@@ -28,6 +29,24 @@ namespace PlatformAdapterObjects.Tests
             Assert.Equal(new[] { 20, 22, 31, 37, 10 }, platform.Root.ContextMenu.MenuItems.Select(item => item.CommandID));
 
             host.RemovePlatform(platform);
+        }
+
+        [Fact]
+        public void RemovingAnAssignedPlatform_FreesItsHardwareForTheNextPlatform()
+        {
+            StandInHost host = StandInHost.Start();
+            HardwarePlatform hardware = host.AddHardwarePlatform("hw1", PfmPlatformType.DS1401, "4711", "10.0.0.7");
+            ExamplePlatform first = host.AddPlatform(new ExamplePlatform(), "RigC");
+            first.Create(host.FeatureManager, null);
+            first.SetAssignedPlatform(hardware);
+
+            host.RemovePlatform(first);
+            ExamplePlatform next = host.AddPlatform(new ExamplePlatform(), "RigD");
+            next.Create(host.FeatureManager, null);
+            next.Connect();
+
+            Assert.Same(hardware, next.AssignedPlatformInternal);
+            Assert.Same(next, hardware.AssociatedExtension);
         }
     }
 }

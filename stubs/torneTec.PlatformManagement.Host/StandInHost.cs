@@ -115,9 +115,13 @@ namespace torneTec.PlatformManagement.Host
             return platform;
         }
 
-        /// <summary>Takes a platform out of the experiment, releases its and its members' names, and disposes it.</summary>
+        /// <summary>Takes a platform out of the experiment: disconnects it (its hardware is free again), releases its and its members' names, and disposes it.</summary>
         public void RemovePlatform(IPlatformObject platform)
         {
+            if ((platform as IPlatformAssignment2)?.AssignedPlatform != null)
+            {
+                ((IPlatformAssignment)platform).SetAssignedPlatform(null);
+            }
             IEnumerable<IPlatformObject> members = platform is IMultiprocessorPlatform mp ? ProjectExperimentSupport.Members(mp) : Enumerable.Empty<IPlatformObject>();
             foreach (IPlatformObject po in members.Concat(new[] { platform }).ToList())
             {
