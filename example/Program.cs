@@ -24,6 +24,8 @@ namespace torneTec.PlatformAdapterExample
             ["dispose"] = _ => Dispose(),
             ["hardware"] = args => host.AddHardwarePlatform(Arg(args, 0, "name"), PfmPlatformType.DS1401, args.ElementAtOrDefault(2), args.ElementAtOrDefault(1), args.ElementAtOrDefault(3)),
             ["assign"] = Assign,
+            ["close"] = args => Run(Arg(args, 0, "experiment|project") == "project" ? host.Experiment.CloseProject
+                : args[0] == "experiment" ? (Action)host.Experiment.CloseExperiment : throw new ArgumentException("close experiment or project")),
         };
 
         /// <summary>The commands of each job stand in a file of their own.</summary>

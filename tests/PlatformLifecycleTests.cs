@@ -1,4 +1,5 @@
 using System.Linq;
+using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
 using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.PlatformAdapterExample;
 using torneTec.PlatformManagement.Host;
@@ -10,7 +11,7 @@ using Xunit;
 
 namespace PlatformAdapterObjects.Tests
 {
-    // J1: the host creates a platform, shows its tree and disposes it.
+    // J1: the host creates a platform, shows its tree, closes its experiment and disposes it.
     public class PlatformLifecycleTests
     {
         [Fact]
@@ -47,6 +48,20 @@ namespace PlatformAdapterObjects.Tests
 
             Assert.Same(hardware, next.AssignedPlatformInternal);
             Assert.Same(next, hardware.AssociatedExtension);
+        }
+
+        [Fact]
+        public void ClosingTheExperiment_SendsASingleSystemsDeviceItsClosingAndClosedCommands()
+        {
+            StandInHost host = StandInHost.Start();
+            ExamplePlatform platform = host.AddPlatform(new ExamplePlatform(), "Platform");
+            platform.Create(host.FeatureManager, null);
+            host.PutVariableDescription(platform, host.VariablesManagement.CreateVariableDescription("App", "DS1401", new[] { "App" }, new (string, double)[0]));
+            StandInDevice device = (StandInDevice)platform.SubstituteSingle.ComDevice;
+
+            host.Experiment.CloseProject();
+
+            Assert.Equal(new[] { "ExecuteCommand 518", "ExecuteCommand 519" }, device.Log.Where(entry => entry.StartsWith("ExecuteCommand")));
         }
     }
 }
