@@ -126,7 +126,7 @@ namespace torneTec.PlatformAdapterExample
 
         /// <summary>
         /// measure prepare [raster] | start | fetch | stop | state | set &lt;active|pending&gt; | lose &lt;time stamp&gt;
-        /// (lose: the DAQ system of a multi-processor platform reports lost data, as a full buffer would).
+        /// (lose: the DAQ system of a multi-processor platform, or the variable set of a single system, reports lost data, as a full buffer would).
         /// </summary>
         private static void Measure(string[] args)
         {
@@ -152,9 +152,17 @@ namespace torneTec.PlatformAdapterExample
                     Run(() => measurement.SetMeasurementState(Arg(args, 1, "active|pending") == "active" ? MeasurementState.Active : MeasurementState.Inactive));
                     break;
                 case "lose":
-                    DSCDaqMpSystem daq = platform.MembersDaqSystem as DSCDaqMpSystem
-                        ?? throw new InvalidOperationException("no DAQ system: the platform is not a multi-processor one");
-                    daq.ReportDataLoss(double.Parse(Arg(args, 1, "time stamp"), System.Globalization.CultureInfo.InvariantCulture));
+                    double timestamp = double.Parse(Arg(args, 1, "time stamp"), System.Globalization.CultureInfo.InvariantCulture);
+                    if (platform.MembersDaqSystem is DSCDaqMpSystem daq)
+                    {
+                        daq.ReportDataLoss(timestamp);
+                    }
+                    else
+                    {
+                        // A single system's variable set is the one the host made for the platform's description.
+                        (host.Coordinator.Sets.Items.FirstOrDefault(s => s.DeviceName == platform.PoExperimentName)
+                            ?? throw new InvalidOperationException("no variable set: the platform has no variable description")).SignalBufferOverflow(timestamp);
+                    }
                     Console.WriteLine("data lost at " + args[1]);
                     break;
                 default:

@@ -86,6 +86,22 @@ namespace PlatformAdapterObjects.Tests
         }
 
         [Fact]
+        public void OnASingleSystem_TheVariableSetsBufferOverflow_ReportsLostDataOnlyWhileMeasuring()
+        {
+            Devices("App");
+            VariableSet set = host.Coordinator.Sets.Items.Single(s => s.DeviceName == platform.PoExperimentName);
+            List<double> reported = new List<double>();
+            platform.PlatformMeasurementDataLossDetected += (s, e) => reported.Add(e.Timestamp);
+
+            host.StartMeasurement();
+            set.SignalBufferOverflow(2.5);
+            host.StopMeasurement();
+            set.SignalBufferOverflow(3.0);
+
+            Assert.Equal(new[] { 2.5 }, reported);
+        }
+
+        [Fact]
         public void StartMeasurement_WithoutVariableDescription_IsRefusedWithItsMessage()
         {
             host.StartMeasurement();

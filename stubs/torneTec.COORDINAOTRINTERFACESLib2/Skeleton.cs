@@ -8,6 +8,7 @@ namespace torneTec.COORDINAOTRINTERFACESLib2
     [Guid("9A5F0C3B-2E7D-4B18-8C64-1F2A3B4C5D61")]
     public interface IVariableSetEvents
     {
+        void SignalBufferOverflowDetected(double timestamp);
     }
 
     public interface _VariableSet

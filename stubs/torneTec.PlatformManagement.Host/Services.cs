@@ -119,7 +119,7 @@ namespace torneTec.PlatformManagement.Host
         public void Upload(string platformName, string upLoadPath) => Uploads.Add(platformName + " -> " + upLoadPath);
     }
 
-    /// <summary>The host's variable object coordinator: a variable set per platform and the latest measured timestamp.</summary>
+    /// <summary>The host's variable object coordinator: a variable set per platform with a variable description (named by its id) and the latest measured timestamp.</summary>
     public class VariableObjectCoordinator : _VariableObjectCoordinator, IVariableObjectCoordinator3
     {
         public VariableSets Sets { get; } = new VariableSets();
@@ -169,6 +169,15 @@ namespace torneTec.PlatformManagement.Host
         public void Unadvise(int dwCookie) => Sinks.Remove(dwCookie);
 
         public void EnumConnections(out IEnumConnections ppEnum) => throw new NotSupportedException();
+
+        /// <summary>The set's buffer overflowed: data from the time stamp on is lost; each listener hears it.</summary>
+        public void SignalBufferOverflow(double timestamp)
+        {
+            foreach (IVariableSetEvents sink in Sinks.Values.ToList())
+            {
+                sink.SignalBufferOverflowDetected(timestamp);
+            }
+        }
     }
 
     /// <summary>The host's platform seeker: assigns a platform to the known, plugged hardware platform its assignment names.</summary>

@@ -129,6 +129,7 @@ namespace torneTec.PlatformManagement.Host
             }
             Experiment.ExperimentPlatforms.Remove(platform);
             VariablesManagement.ActiveExperiment.Platforms.Remove(platform.PoExperimentName ?? string.Empty);
+            Coordinator.Sets.Items.RemoveAll(s => s.DeviceName == platform.PoExperimentName);
             (platform as IDisposable)?.Dispose();
         }
 
@@ -142,7 +143,7 @@ namespace torneTec.PlatformManagement.Host
         /// <summary>
         /// Gives a platform a variable description (null takes it away) in a sequence of the given type, as adding or
         /// reloading a description does: the platform is asked whether it supports it, then gets it. False when it
-        /// does not support it.
+        /// does not support it. The platform gets its variable set.
         /// </summary>
         public bool PutVariableDescription(IPlatformObject platform, VariableDescription description, SequenceTypes sequence = SequenceTypes.Reload)
         {
@@ -153,6 +154,10 @@ namespace torneTec.PlatformManagement.Host
             VariablesManagement.ActiveExperiment.Platforms[platform.PoExperimentName] = new ExperimentPlatform { ActiveVariableDescription = description };
             ((ISupportingVariableDescription)platform).PutVariableDescription(description, Tool.BeginSequence(sequence));
             Tool.EndSequence();
+            if (description != null && !Coordinator.Sets.Items.Any(s => s.DeviceName == platform.PoExperimentName))
+            {
+                Coordinator.AddVariableSet(platform.PoExperimentName);
+            }
             return true;
         }
 
