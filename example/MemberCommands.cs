@@ -59,7 +59,9 @@ namespace torneTec.PlatformAdapterExample
             Console.WriteLine("host: " + (member == null ? "none" : member.PoDisplayName + " (" + member.PoExperimentName + ")")
                 + ", child " + (index is string name ? platform.GetChild(name)?.PoDisplayName ?? "none" : "-")
                 + ", automation contains " + platform.Platforms.Contains(index));
-            Console.WriteLine("automation:" + Facade(platform.Platforms.Item(index)));
+            IPmSubstitutePlatform facade = (IPmSubstitutePlatform)platform.Platforms.Item(index);
+            Console.WriteLine("automation:" + Facade(facade));
+            Console.WriteLine("active variable description: " + ((facade.ActiveVariableDescription as torneTec.Common.BasicVarDesc.IVDVariableDescription)?.Information.Name ?? "none"));
         }
 
         /// <summary>ioplatforms: the I/O platforms of the assigned platform, as automation gives them.</summary>

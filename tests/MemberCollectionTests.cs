@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
+using torneTec.Common.BasicVarDesc;
+using torneTec.ControlDeskSequenceController.Enums;
 using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces;
 using torneTec.PlatformAdapterExample;
@@ -85,6 +87,18 @@ namespace PlatformAdapterObjects.Tests
             Assert.Equal("Rear", member.PoDisplayName);
             Assert.Contains("Rear", host.AddPlatformFeature.Server.UsedPlatformNames);
             Assert.Throws<InvalidOperationException>(() => platform.Platforms.Rename("Rear", "bad/name"));
+        }
+
+        [Fact]
+        public void AfterAReload_EachMembersAutomationReturnsThePartOfItsPreviousName()
+        {
+            Put("a", "b");
+            host.PutVariableDescription(platform, null, SequenceTypes.ReloadVariableDescription);
+            Put("b", "a");
+            IPmSubstitutePlatform first = (IPmSubstitutePlatform)platform.Platforms.Item(0);
+
+            Assert.Equal("a", ((IVDVariableDescription)first.ActiveVariableDescription).Information.Name);
+            Assert.Same(first.ActiveVariableDescription, first.VariableDescriptions);
         }
 
         [Fact]

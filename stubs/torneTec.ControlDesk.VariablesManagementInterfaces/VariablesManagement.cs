@@ -61,6 +61,9 @@ namespace torneTec.ControlDesk.VariablesManagementInterfaces
 
         public IExperiment ActiveExperiment { get; } = new Experiment();
 
+        /// <summary>By platform id: the mapping of member names to part names that the platform gave back when its description was taken away, for its next one.</summary>
+        public Dictionary<string, Dictionary<string, string>> Mappings { get; } = new Dictionary<string, Dictionary<string, string>>();
+
         public IVarDescWrapperConverter VarDescWrapperConverter => this;
 
         /// <summary>
@@ -104,6 +107,15 @@ namespace torneTec.ControlDesk.VariablesManagementInterfaces
             description.VarDescWrapper = group ?? description.VarDescWrapper;
             Register(description);
             return description;
+        }
+
+        /// <summary>Names each part of a description after the member platform (by id) whose device holds the part.</summary>
+        public void MapParts(IVariableDescription description, IEnumerable<(string Id, object Part)> members)
+        {
+            foreach (VariableDescription part in description?.SubVariableDescriptions.OfType<VariableDescription>() ?? Enumerable.Empty<VariableDescription>())
+            {
+                part.MemberPlatformId = members.FirstOrDefault(m => ReferenceEquals(m.Part, part.VarDescWrapper)).Id;
+            }
         }
 
         /// <summary>Makes a description known to the converter.</summary>

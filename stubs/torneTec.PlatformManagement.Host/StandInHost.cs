@@ -7,6 +7,7 @@ using torneTec.CmnDSMDMInterfacesLib;
 using torneTec.COORDINAOTRINTERFACESLib2;
 using torneTec.Common.Configuration;
 using torneTec.Common.FeatureManager;
+using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
 using torneTec.ControlDesk.Infrastructure.ApplicationMessaging.Events;
 using torneTec.ControlDesk.Devices.VariableDescription;
 using torneTec.ControlDesk.ProductMode;
@@ -143,7 +144,9 @@ namespace torneTec.PlatformManagement.Host
         /// <summary>
         /// Gives a platform a variable description (null takes it away) in a sequence of the given type, as adding or
         /// reloading a description does: the platform is asked whether it supports it, then gets it. False when it
-        /// does not support it. The platform gets its variable set.
+        /// does not support it. The sequence hands the platform the mapping of parts to members that it gave back when
+        /// its description was last taken away; each part is then named after the member that holds it, and the
+        /// platform gets its variable set.
         /// </summary>
         public bool PutVariableDescription(IPlatformObject platform, VariableDescription description, SequenceTypes sequence = SequenceTypes.Reload)
         {
@@ -152,8 +155,14 @@ namespace torneTec.PlatformManagement.Host
                 return false;
             }
             VariablesManagement.ActiveExperiment.Platforms[platform.PoExperimentName] = new ExperimentPlatform { ActiveVariableDescription = description };
-            ((ISupportingVariableDescription)platform).PutVariableDescription(description, Tool.BeginSequence(sequence));
+            CSCContext context = Tool.BeginSequence(sequence), parent = (CSCContext)context.Parent;
+            VariablesManagement.Mappings.TryGetValue(platform.PoExperimentName, out Dictionary<string, string> mapping);
+            parent.MappingVariableDescriptionToPlatform = mapping;
+            ((ISupportingVariableDescription)platform).PutVariableDescription(description, context);
             Tool.EndSequence();
+            VariablesManagement.Mappings[platform.PoExperimentName] = description == null ? parent.MappingVariableDescriptionToPlatform : null;
+            IEnumerable<IPlatformObject> members = platform is IMultiprocessorPlatform mp ? ProjectExperimentSupport.Members(mp) : Enumerable.Empty<IPlatformObject>();
+            VariablesManagement.MapParts(description, members.Select(m => (m.PoExperimentName, (m as _Device)?.VariableDescription)));
             if (description != null && !Coordinator.Sets.Items.Any(s => s.DeviceName == platform.PoExperimentName))
             {
                 Coordinator.AddVariableSet(platform.PoExperimentName);
