@@ -1,7 +1,9 @@
 using System.Linq;
+using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
 using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.PlatformAdapterExample;
 using torneTec.PlatformManagement.Host;
+using torneTec.PlatformManagement.PlatformObjects;
 using Xunit;
 
 // The host's services are one registry per process, so the tests that start a host run one at a time.
@@ -9,7 +11,7 @@ using Xunit;
 
 namespace PlatformAdapterObjects.Tests
 {
-    // J1: the host creates a platform and shows its tree.
+    // J1: the host creates a platform, shows its tree, closes its project and frees its hardware when it is removed.
     public class PlatformLifecycleTests
     {
         [Fact]
@@ -26,6 +28,38 @@ namespace PlatformAdapterObjects.Tests
             Assert.Contains("assigned to 'ds1401_1'", platform.Root.NodeDisplayText);
             // The board's menu without its Properties item, then the platform's own menu from the resource.
             Assert.Equal(new[] { 20, 22, 31, 37, 10 }, platform.Root.ContextMenu.MenuItems.Select(item => item.CommandID));
+        }
+
+        [Fact]
+        public void RemovingAnAssignedPlatform_FreesItsHardwareForTheNextPlatform()
+        {
+            StandInHost host = StandInHost.Start();
+            HardwarePlatform hardware = host.AddHardwarePlatform("hw1", PfmPlatformType.DS1401, "4711", "10.0.0.7");
+            ExamplePlatform first = host.AddPlatform(new ExamplePlatform(), "RigC");
+            first.Create(host.FeatureManager, null);
+            first.SetAssignedPlatform(hardware);
+
+            host.RemovePlatform(first);
+            ExamplePlatform next = host.AddPlatform(new ExamplePlatform(), "RigD");
+            next.Create(host.FeatureManager, null);
+            next.Connect();
+
+            Assert.Same(hardware, next.AssignedPlatformInternal);
+            Assert.Same(next, hardware.AssociatedExtension);
+        }
+
+        [Fact]
+        public void ClosingTheProject_SendsASingleSystemsDeviceItsClosingAndClosedCommands()
+        {
+            StandInHost host = StandInHost.Start();
+            ExamplePlatform platform = host.AddPlatform(new ExamplePlatform(), "Platform");
+            platform.Create(host.FeatureManager, null);
+            host.PutVariableDescription(platform, host.VariablesManagement.CreateVariableDescription("App", "DS1401", new[] { "App" }, new (string, double)[0]));
+            StandInDevice device = (StandInDevice)platform.SubstituteSingle.ComDevice;
+
+            host.Experiment.CloseProject();
+
+            Assert.Equal(new[] { "ExecuteCommand 518", "ExecuteCommand 519" }, device.Log.Where(entry => entry.StartsWith("ExecuteCommand")));
         }
     }
 }
