@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
@@ -13,25 +12,8 @@ using Xunit;
 namespace PlatformAdapterObjects.Tests
 {
     // J7: the host takes an assigned platform online and offline; calibration memory images reach each processor.
-    public class CalibrationTests
+    public class CalibrationTests : AssignedPlatformTestBase
     {
-        private readonly StandInHost host = StandInHost.Start(Path.GetTempPath());
-        private readonly ExamplePlatform platform;
-
-        public CalibrationTests()
-        {
-            platform = host.AddPlatform(new ExamplePlatform(), "Platform");
-            platform.Create(host.FeatureManager, null);
-            platform.SetAssignedPlatform(host.AddHardwarePlatform("ds1401_1", PfmPlatformType.DS1401));
-            MessageLog.Clear();
-        }
-
-        private List<StandInDevice> Devices(params string[] parts)
-        {
-            host.PutVariableDescription(platform, host.VariablesManagement.CreateVariableDescription("App", "DS1401", parts, new[] { ("fast", 0.001) }));
-            return platform.Substitutes.Select(s => (StandInDevice)s.ComDevice).ToList();
-        }
-
         [Theory]
         [InlineData("App")]
         [InlineData("master", "slave")]

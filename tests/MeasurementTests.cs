@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
@@ -14,25 +13,8 @@ using Xunit;
 namespace PlatformAdapterObjects.Tests
 {
     // J8: the host starts, fetches, synchronizes and stops a measurement on an assigned platform.
-    public class MeasurementTests
+    public class MeasurementTests : AssignedPlatformTestBase
     {
-        private readonly StandInHost host = StandInHost.Start(Path.GetTempPath());
-        private readonly ExamplePlatform platform;
-
-        public MeasurementTests()
-        {
-            platform = host.AddPlatform(new ExamplePlatform(), "Platform");
-            platform.Create(host.FeatureManager, null);
-            platform.SetAssignedPlatform(host.AddHardwarePlatform("ds1401_1", PfmPlatformType.DS1401));
-            MessageLog.Clear();
-        }
-
-        private List<StandInDevice> Devices(params string[] parts)
-        {
-            host.PutVariableDescription(platform, host.VariablesManagement.CreateVariableDescription("App", "DS1401", parts, new[] { ("fast", 0.001) }));
-            return platform.Substitutes.Select(s => (StandInDevice)s.ComDevice).ToList();
-        }
-
         [Theory]
         [InlineData("App")]
         [InlineData("master", "slave")]
