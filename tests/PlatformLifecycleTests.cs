@@ -31,21 +31,26 @@ namespace PlatformAdapterObjects.Tests
         }
 
         [Fact]
-        public void RemovingAnAssignedPlatform_FreesItsHardwareForTheNextPlatform()
+        public void RemovingAnAssignedPlatform_FreesItsHardwareForTheNextPlatformAndDetachesItsDeviceAndMember()
         {
             StandInHost host = StandInHost.Start();
             HardwarePlatform hardware = host.AddHardwarePlatform("hw1", PfmPlatformType.DS1401, "4711", "10.0.0.7");
             ExamplePlatform first = host.AddPlatform(new ExamplePlatform(), "RigC");
             first.Create(host.FeatureManager, null);
             first.SetAssignedPlatform(hardware);
+            host.PutVariableDescription(first, host.VariablesManagement.CreateVariableDescription("App", "DS1401", new[] { "App" }, new (string, double)[0]));
+            StandInDevice removedDevice = (StandInDevice)first.SubstituteSingle.ComDevice;
 
             host.RemovePlatform(first);
             ExamplePlatform next = host.AddPlatform(new ExamplePlatform(), "RigD");
             next.Create(host.FeatureManager, null);
             next.Connect();
+            host.Experiment.CloseExperiment();
 
             Assert.Same(hardware, next.AssignedPlatformInternal);
             Assert.Same(next, hardware.AssociatedExtension);
+            Assert.DoesNotContain(removedDevice.Log, entry => entry.StartsWith("ExecuteCommand"));
+            Assert.Null(first.SubstituteSingle);
         }
 
         [Fact]
