@@ -9,7 +9,7 @@ using torneTec.PlatformManagement.Host;
 
 namespace PlatformAdapterObjects.Tests
 {
-    /// <summary>The platform that the calibration and measurement tests share: created and assigned as the host does.</summary>
+    /// <summary>The platform that the calibration, measurement and progress tests share: created and assigned as the host does.</summary>
     public abstract class AssignedPlatformTestBase
     {
         protected readonly StandInHost host = StandInHost.Start(Path.GetTempPath());

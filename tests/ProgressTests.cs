@@ -1,32 +1,12 @@
 using System.IO;
 using System.Linq;
-using torneTec.Common.MessageHandler;
-using torneTec.InterfaceDefinitions.PlatformManagement;
-using torneTec.PlatformAdapterExample;
-using torneTec.PlatformManagement.Host;
 using Xunit;
 
 namespace PlatformAdapterObjects.Tests
 {
     // J16: the host's progress bar during prepare and the application's load.
-    public class ProgressTests
+    public class ProgressTests : AssignedPlatformTestBase
     {
-        private readonly StandInHost host = StandInHost.Start();
-        private readonly ExamplePlatform platform;
-
-        public ProgressTests()
-        {
-            platform = host.AddPlatform(new ExamplePlatform(), "Platform");
-            platform.Create(host.FeatureManager, null);
-            platform.SetAssignedPlatform(host.AddHardwarePlatform("ds1401_1", PfmPlatformType.DS1401));
-            MessageLog.Clear();
-        }
-
-        private void Put(string name)
-        {
-            host.PutVariableDescription(platform, name == null ? null : host.VariablesManagement.CreateVariableDescription(name, "DS1401", new[] { name }, new[] { ("fast", 0.001) }));
-        }
-
         /// <summary>The steps the bar of an activity showed on the platform's (MPU) component, in order.</summary>
         private int[] Steps(string activity) =>
             host.Progress.Log.Where(l => l.StartsWith("step ") && l.Contains(" " + activity + " (activity 339"))
@@ -35,7 +15,7 @@ namespace PlatformAdapterObjects.Tests
         [Fact]
         public void Prepare_FillsThePrepareBarOfPlatformAndProcessor()
         {
-            Put("App");
+            Devices("App");
 
             platform.PreparePlatform();
 
@@ -49,7 +29,7 @@ namespace PlatformAdapterObjects.Tests
         {
             string application = Path.GetTempFileName();
             platform.ApplicationFile = application;
-            Put("App");
+            Devices("App");
 
             platform.PreparePlatform();
             File.Delete(application);
@@ -60,9 +40,9 @@ namespace PlatformAdapterObjects.Tests
         [Fact]
         public void ClearingTheVariableDescription_DetachesTheActivities()
         {
-            Put("App");
+            Devices("App");
 
-            Put(null);
+            host.PutVariableDescription(platform, null);
 
             Assert.Equal(6, host.Progress.Activities.Count);
             Assert.All(host.Progress.Activities, a => Assert.False(a.Attached));
