@@ -50,9 +50,19 @@ namespace torneTec.PlatformAdapterExample
 
         private static IXaLoadableApplications Applications => (IXaLoadableApplications)platform.LoadableApplications;
 
-        /// <summary>loadapps &lt;configuration file&gt; &lt;application file&gt;...: saves a configuration of the platform (its names, no
-        /// assignment, and these applications, each an id and its file path) to the file, then loads the platform from it.</summary>
+        /// <summary>loadapps &lt;configuration file&gt; &lt;application file&gt;...: saves a configuration of the platform with these
+        /// applications to the file, then loads the platform from it.</summary>
         private static void LoadApps(string[] args)
+        {
+            ApplicationsConfiguration(platform, args.Skip(1)).Save(Arg(args, 0, "configuration file"));
+            bool loaded = OpenPlatformSection(args[0], out DSSerializeExt read) && platform.Deserialize(read);
+            ShowTree();
+            Console.WriteLine("loaded: " + loaded + ", applications " + platform.GetAllApplications().Count());
+        }
+
+        /// <summary>A configuration of the platform as the library writes it: its names, no assignment, and these applications,
+        /// each an id (1, 2, ...) and its file path.</summary>
+        public static DSSerializeExt ApplicationsConfiguration(IPlatformObject platform, IEnumerable<string> applicationFiles)
         {
             DSSerializeExt written = new DSSerializeExt();
             written.NewSection(ExtensionNGBase.SerializeSectionFactory);
@@ -62,21 +72,15 @@ namespace torneTec.PlatformAdapterExample
             written.NewSection(ExtensionNGBase.SerializeSectionAssignment);
             written.CloseSection();
             written.NewSection("applications");
-            for (int i = 1; i < args.Length; i++)
+            int id = 0;
+            foreach (string file in applicationFiles)
             {
                 written.NewSection("UniqueIDFilePathPair");
-                written.WriteData("UniqueID", i.ToString());
-                written.WriteData("FilePath", args[i]);
+                written.WriteData("UniqueID", (++id).ToString());
+                written.WriteData("FilePath", file);
                 written.CloseSection();
             }
-            written.Save(Arg(args, 0, "configuration file"));
-            DSSerializeExt read = DSSerializeExt.Load(args[0]);
-            string factory = ExtensionNGBase.SerializeSectionFactory, device = ExtensionNGBase.SerializeSectionDevice;
-            read.OpenSection(ref factory);
-            read.OpenSection(ref device);
-            bool loaded = platform.Deserialize(read);
-            ShowTree();
-            Console.WriteLine("loaded: " + loaded + ", applications " + platform.GetAllApplications().Count());
+            return written;
         }
 
         /// <summary>The host shows the platform's tree (as after loading an experiment), which names its application nodes.</summary>

@@ -27,12 +27,18 @@ namespace torneTec.PlatformAdapterExample
             Console.WriteLine("saved: " + serialized);
         }
 
+        /// <summary>Loads a configuration file and opens the platform's section in it, as the host does before the platform reads it.</summary>
+        public static bool OpenPlatformSection(string file, out DSSerializeExt stream)
+        {
+            stream = DSSerializeExt.Load(file);
+            string factory = ExtensionNGBase.SerializeSectionFactory, device = null;
+            return stream.OpenSection(ref factory) == 0 && stream.OpenSection(ref device) == 0;
+        }
+
         /// <summary>load &lt;file&gt;: a fresh platform reads the platform section of the file (the host opens it first).</summary>
         private static void Load(string[] args)
         {
-            DSSerializeExt stream = DSSerializeExt.Load(Arg(args, 0, "file"));
-            string factory = ExtensionNGBase.SerializeSectionFactory, device = null;
-            bool opened = stream.OpenSection(ref factory) == 0 && stream.OpenSection(ref device) == 0;
+            bool opened = OpenPlatformSection(Arg(args, 0, "file"), out DSSerializeExt stream);
             Dispose();
             platform = host.AddPlatform(new ExamplePlatform(), "Platform");
             platform.Create(host.FeatureManager, null);

@@ -26,27 +26,13 @@ namespace PlatformAdapterObjects.Tests
             host.AddPlatform(platform, "Platform");
             platform.Create(host.FeatureManager, null);
 
-            DSSerializeExt written = new DSSerializeExt();
-            written.NewSection(ExtensionNGBase.SerializeSectionFactory);
-            written.NewSection(ExtensionNGBase.SerializeSectionDevice);
-            written.WriteData(ExtensionNGBase.SerializeDeviceName, platform.PoExperimentName);
-            written.WriteData(ExtensionNGBase.SerializeDisplayName, platform.PoDisplayName);
-            written.NewSection(ExtensionNGBase.SerializeSectionAssignment);
-            written.CloseSection();
-            written.NewSection("applications");
-            for (int i = 0; i < applications.Length; i++)
+            foreach (string application in applications)
             {
-                File.WriteAllText(Path.Combine(folder, applications[i]), applications[i]);
-                written.NewSection("UniqueIDFilePathPair");
-                written.WriteData("UniqueID", (i + 1).ToString());
-                written.WriteData("FilePath", applications[i]);
-                written.CloseSection();
+                File.WriteAllText(Path.Combine(folder, application), application);
             }
-            written.Save(Path.Combine(folder, "configuration.xml"));
-            DSSerializeExt read = DSSerializeExt.Load(Path.Combine(folder, "configuration.xml"));
-            string factory = ExtensionNGBase.SerializeSectionFactory, device = ExtensionNGBase.SerializeSectionDevice;
-            read.OpenSection(ref factory);
-            read.OpenSection(ref device);
+            string configuration = Path.Combine(folder, "configuration.xml");
+            Program.ApplicationsConfiguration(platform, applications).Save(configuration);
+            Assert.True(Program.OpenPlatformSection(configuration, out DSSerializeExt read));
             Assert.True(platform.Deserialize(read));
             host.Navigator.Show(platform);
             return platform;

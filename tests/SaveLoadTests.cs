@@ -185,10 +185,8 @@ namespace PlatformAdapterObjects.Tests
         {
             string file = Path.GetTempFileName();
             written.Save(file);
-            DSSerializeExt stream = DSSerializeExt.Load(file);
+            Assert.True(Program.OpenPlatformSection(file, out DSSerializeExt stream));
             File.Delete(file);
-            string factory = ExtensionNGBase.SerializeSectionFactory, device = null;
-            Assert.True(stream.OpenSection(ref factory) == 0 && stream.OpenSection(ref device) == 0);
             return stream;
         }
 
