@@ -6,20 +6,23 @@ using torneTec.Common.MessageHandler;
 using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.PlatformAdapterExample;
 using torneTec.PlatformManagement.Host;
+using torneTec.PlatformManagement.PlatformObjects;
 
 namespace PlatformAdapterObjects.Tests
 {
-    /// <summary>The platform that the calibration, measurement and progress tests share: created and assigned as the host does.</summary>
+    /// <summary>The platform that the calibration, measurement, progress and reconnect tests share: created and assigned as the host does.</summary>
     public abstract class AssignedPlatformTestBase
     {
         protected readonly StandInHost host = StandInHost.Start(Path.GetTempPath());
         protected readonly ExamplePlatform platform;
+        protected readonly HardwarePlatform hardware;
 
         protected AssignedPlatformTestBase()
         {
             platform = host.AddPlatform(new ExamplePlatform(), "Platform");
             platform.Create(host.FeatureManager, null);
-            platform.SetAssignedPlatform(host.AddHardwarePlatform("ds1401_1", PfmPlatformType.DS1401));
+            hardware = host.AddHardwarePlatform("ds1401_1", PfmPlatformType.DS1401);
+            platform.SetAssignedPlatform(hardware);
             MessageLog.Clear();
         }
 

@@ -28,7 +28,8 @@ namespace PlatformAdapterObjects.Tests
             platform.OnPlatformDirty += (sender, e) => dirty.Add(e.Description);
         }
 
-        private AssignmentFacade<AssignmentInfo> EnterWizard()
+        /// <summary>The host enters the assignment page of the platform's configure wizard.</summary>
+        internal static AssignmentFacade<AssignmentInfo> EnterWizard(ExamplePlatform platform)
         {
             var page = (AssignmentFacade<AssignmentInfo>)platform.ProvideWizardPages(WizardPurpose.Assignment, 0)[0];
             page.PaneEntered();
@@ -43,7 +44,7 @@ namespace PlatformAdapterObjects.Tests
             Assert.Equal("10.0.0.5", platform.AssignmentInfo.NetClient);
             Assert.Equal(PfmInterfaceConnectionType.pmConnNet, platform.AssignmentInfo.ConnectionType);
 
-            var page = EnterWizard();
+            var page = EnterWizard(platform);
             page.BoardName = "board";
             page.MACAddress = "00-11-22-33-44-55";
             Assert.Empty(dirty);
@@ -62,7 +63,7 @@ namespace PlatformAdapterObjects.Tests
         [InlineData("MACAddress", "00-11-22-33-44-GG")]
         public void AWrongAddress_IsRefusedWithTheLibrarysMessage(string field, string value)
         {
-            var page = EnterWizard();
+            var page = EnterWizard(platform);
 
             var refused = Assert.Throws<System.Reflection.TargetInvocationException>(() => page.GetType().GetProperty(field).SetValue(page, value));
 
@@ -75,7 +76,7 @@ namespace PlatformAdapterObjects.Tests
         public void Fields_AreNotWritableWhileAssigned()
         {
             platform.SetAssignedPlatform(hardware);
-            var page = EnterWizard();
+            var page = EnterWizard(platform);
 
             COMException refused = Assert.Throws<COMException>(() => page.NetClient = "10.0.0.6");
 
@@ -85,12 +86,12 @@ namespace PlatformAdapterObjects.Tests
         [Fact]
         public void FinishingWithABoardAndNoChange_ReportsNothing()
         {
-            var page = EnterWizard();
+            var page = EnterWizard(platform);
             page.NetClient = "10.0.0.6";
             page.WizardFinished();
             dirty.Clear();
 
-            EnterWizard().WizardFinished();
+            EnterWizard(platform).WizardFinished();
 
             Assert.Empty(dirty);
         }
@@ -98,12 +99,12 @@ namespace PlatformAdapterObjects.Tests
         [Fact]
         public void Cancel_UndoesABoardEdit_AndKeepsTheTopologyCheck()
         {
-            var page = EnterWizard();
+            var page = EnterWizard(platform);
             page.NetClient = "10.0.0.6";
             page.WizardFinished();
             platform.AssignmentInfo.TopologyCheck = true;
 
-            page = EnterWizard();
+            page = EnterWizard(platform);
             page.NetClient = "10.0.0.7";
             page.WizardCanceled();
 

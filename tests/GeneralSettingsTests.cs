@@ -32,21 +32,6 @@ namespace PlatformAdapterObjects.Tests
             return platform.GeneralSettings;
         }
 
-        private void RunWizard(Action edit, bool finish)
-        {
-            var page = (AssignmentFacade<AssignmentInfo>)platform.ProvideWizardPages(WizardPurpose.Assignment, 0)[0];
-            page.PaneEntered();
-            edit();
-            if (finish)
-            {
-                page.WizardFinished();
-            }
-            else
-            {
-                page.WizardCanceled();
-            }
-        }
-
         [Fact]
         public void Editing_ChangesTheSetting_NotifiesIt_AndTheMeasurementServiceSetsTheRasterCapabilities()
         {
@@ -90,7 +75,7 @@ namespace PlatformAdapterObjects.Tests
             settings.ModelIsExecutedInRealTime = false;
             dirty.Clear();
 
-            RunWizard(() => { }, finish: true);
+            AssignmentTests.EnterWizard(platform).WizardFinished();
 
             Assert.Empty(dirty);
         }
@@ -101,7 +86,9 @@ namespace PlatformAdapterObjects.Tests
             GeneralSettings settings = Create();
             settings.EnableResynchronizePlatform = false;
 
-            RunWizard(() => settings.EnableResynchronizePlatform = true, finish: false);
+            var page = AssignmentTests.EnterWizard(platform);
+            settings.EnableResynchronizePlatform = true;
+            page.WizardCanceled();
 
             Assert.False(settings.EnableResynchronizePlatform);
         }
@@ -113,7 +100,7 @@ namespace PlatformAdapterObjects.Tests
             settings.EnableResynchronizePlatform = false;
             platform.SetAssignedPlatform(host.AddHardwarePlatform("ds1401_1", PfmPlatformType.DS1401));
 
-            RunWizard(() => { }, finish: false);
+            AssignmentTests.EnterWizard(platform).WizardCanceled();
 
             Assert.False(settings.EnableResynchronizePlatform);
         }

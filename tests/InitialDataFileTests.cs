@@ -1,4 +1,4 @@
-using torneTec.PlatformAdapterObjects;
+using torneTec.PlatformAdapterExample;
 using Xunit;
 
 namespace PlatformAdapterObjects.Tests
@@ -6,10 +6,6 @@ namespace PlatformAdapterObjects.Tests
     // J17: a platform product derives its extension from ExtensionBase and asks it which initial data files it takes.
     public class InitialDataFileTests
     {
-        private sealed class Extension : ExtensionBase
-        {
-        }
-
         [Theory]
         [InlineData("Image.HEX", true)]
         [InlineData("data.s19", true)]
@@ -17,7 +13,7 @@ namespace PlatformAdapterObjects.Tests
         [InlineData("noextension", false)]
         public void SupportsInitialDataFileByExtension_GoesByTheExtensionIgnoringCase(string file, bool supported)
         {
-            Assert.Equal(supported, new Extension().SupportsInitialDataFileByExtension(file));
+            Assert.Equal(supported, new ExampleExtension().SupportsInitialDataFileByExtension(file));
         }
     }
 }

@@ -18,31 +18,17 @@ using Xunit;
 namespace PlatformAdapterObjects.Tests
 {
     // J9: prepare, the assigned board's plug, unplug and reboot through the reconnect concepts, reconnect and resume.
-    public class ReconnectTests : IDisposable
+    public class ReconnectTests : AssignedPlatformTestBase, IDisposable
     {
-        private readonly StandInHost host = StandInHost.Start();
-        private readonly ExamplePlatform platform;
-        private readonly HardwarePlatform hardware;
-
         public ReconnectTests()
         {
-            platform = host.AddPlatform(new ExamplePlatform(), "Platform");
-            platform.Create(host.FeatureManager, null);
-            hardware = host.AddHardwarePlatform("ds1401_1", PfmPlatformType.DS1401);
-            platform.SetAssignedPlatform(hardware);
             platform.ApplicationFile = Path.GetTempFileName();
-            MessageLog.Clear();
         }
 
         public void Dispose()
         {
             MessageLog.Answer = DialogResultCode.OK;
             File.Delete(platform.ApplicationFile);
-        }
-
-        private void Put(params string[] parts)
-        {
-            host.PutVariableDescription(platform, host.VariablesManagement.CreateVariableDescription("App", "DS1401", parts, new[] { ("fast", 0.001) }));
         }
 
         private StandInDevice Device => (StandInDevice)platform.SubstituteSingle.ComDevice;
@@ -54,7 +40,7 @@ namespace PlatformAdapterObjects.Tests
         [Fact]
         public void Prepare_LoadsTheApplication_AndAnUnplugOfTheBoardEndsTheAssignment()
         {
-            Put("App");
+            Devices("App");
 
             platform.PreparePlatform();
             Assert.Equal(PfmApplicationState.Running, Application.State);
@@ -69,7 +55,7 @@ namespace PlatformAdapterObjects.Tests
         {
             platform.PreparePlatform();
             Assert.Contains(typeof(IDS_NO_VARDESC), Messages);
-            Put("App");
+            Devices("App");
 
             platform.PreparePlatform();
 
@@ -86,7 +72,7 @@ namespace PlatformAdapterObjects.Tests
         [InlineData("PostStartMeasurement")]
         public void AMultiProcessorCall_ReportsTheErrorOfAMember(string call)
         {
-            Put("master", "slave");
+            Devices("master", "slave");
             BaseMessage failure = new BaseMessage(Severity.Error);
             ((StandInDevice)platform.Substitutes.Last().ComDevice).Failures[call] = failure;
 
@@ -110,7 +96,7 @@ namespace PlatformAdapterObjects.Tests
         [InlineData(false, DialogFormat.OK)]
         public void ARebootOfTheBoard_AsksOnlyWhileOnline(bool online, DialogFormat expected)
         {
-            Put("App");
+            Devices("App");
             if (online)
             {
                 host.GoOnline();
@@ -126,7 +112,7 @@ namespace PlatformAdapterObjects.Tests
         [InlineData(false, typeof(IDS_RESUME_MEASUREMENT_FAILED), PlatformCalibrationState.Offline)]
         public void AfterAReboot_TheReactivateConceptReloadsAndRestarts_OrCleansUpWhenTheApplicationIsGone(bool keepFile, Type expected, PlatformCalibrationState calibration)
         {
-            Put("App");
+            Devices("App");
             platform.Reconnect = new ReactivateCalibrationMeasurementConcept(platform);
             host.StartMeasurement();
             if (!keepFile)
@@ -147,7 +133,7 @@ namespace PlatformAdapterObjects.Tests
         [InlineData(false, false, false)]
         public void TheReactivateBaseConcept_ResumesAPlugOnlyAfterTheUnplugItSaw(bool unplugFirst, bool measuring, bool resumed)
         {
-            Put("App");
+            Devices("App");
             platform.Reconnect = new ReactivateCalibrationMeasurementConceptBase(platform, true);
             host.GoOnline();
             if (measuring)
@@ -173,7 +159,7 @@ namespace PlatformAdapterObjects.Tests
             platform.SetAssignedPlatform(null);
             platform.GeneralSettings.AutomaticReconnectBehavior = AutomaticReconnectBehavior.Disable;
             platform.SetAssignedPlatform(hardware);
-            Put("App");
+            Devices("App");
             platform.Reconnect = new ReactivateCalibrationMeasurementConceptBase(platform, false);
             host.GoOnline();
 
@@ -188,7 +174,7 @@ namespace PlatformAdapterObjects.Tests
         [InlineData(true, DialogResultCode.Yes, PfmApplicationState.Crashed, false)]
         public void APrepareOverACrashedApplication_ReloadsItAsTheUserAnswers_ButNeverWhileCalibrating(bool online, DialogResultCode answer, PfmApplicationState expected, bool asked)
         {
-            Put("App");
+            Devices("App");
             if (online)
             {
                 host.GoOnline();
