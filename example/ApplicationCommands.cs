@@ -64,11 +64,7 @@ namespace torneTec.PlatformAdapterExample
         /// each an id (1, 2, ...) and its file path.</summary>
         public static DSSerializeExt ApplicationsConfiguration(IPlatformObject platform, IEnumerable<string> applicationFiles)
         {
-            DSSerializeExt written = new DSSerializeExt();
-            written.NewSection(ExtensionNGBase.SerializeSectionFactory);
-            written.NewSection(ExtensionNGBase.SerializeSectionDevice);
-            written.WriteData(ExtensionNGBase.SerializeDeviceName, platform.PoExperimentName);
-            written.WriteData(ExtensionNGBase.SerializeDisplayName, platform.PoDisplayName);
+            DSSerializeExt written = PlatformSection(platform.PoExperimentName, platform.PoDisplayName);
             written.NewSection(ExtensionNGBase.SerializeSectionAssignment);
             written.CloseSection();
             written.NewSection("applications");

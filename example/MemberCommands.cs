@@ -16,7 +16,7 @@ namespace torneTec.PlatformAdapterExample
             Commands["members"] = _ => ListMembers();
             Commands["member"] = ShowMember;
             Commands["rename"] = args => { platform.Platforms.Rename(Index(Arg(args, 0, "member")), Arg(args, 1, "new name")); ListMembers(); };
-            Commands["mphardware"] = args => host.AddHardwarePlatform(Arg(args, 0, "name"), PfmPlatformType.DS1401, args.ElementAtOrDefault(2), args.ElementAtOrDefault(1), args.ElementAtOrDefault(3)).AddNode("MpSystem");
+            Commands["mphardware"] = args => AddHardware(args).AddNode("MpSystem");
             Commands["ioplatform"] = args => Hardware(Arg(args, 0, "hardware name")).IOPlatforms.Items.Add(new IOPlatform(Arg(args, 1, "name"), Arg(args, 2, "type")));
             Commands["ioplatforms"] = _ => ListIOPlatforms();
             Commands["grid"] = args => PrintGrid(GridObject(args.ElementAtOrDefault(0)));
@@ -80,7 +80,7 @@ namespace torneTec.PlatformAdapterExample
             member == null ? platform : (object)((IMultiprocessorPlatform)platform).Platforms.Item(Index(member)) ?? throw new ArgumentException("no member " + member);
 
         /// <summary>The properties the property grid shows for an object: its type converter's, browsable ones.</summary>
-        private static PropertyDescriptorCollection GridProperties(object target) =>
+        public static PropertyDescriptorCollection GridProperties(object target) =>
             TypeDescriptor.GetConverter(target).GetProperties(null, target, new Attribute[] { BrowsableAttribute.Yes });
 
         /// <summary>grid [member]: the property grid of the platform or of a member.</summary>

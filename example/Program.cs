@@ -22,7 +22,7 @@ namespace torneTec.PlatformAdapterExample
             ["create"] = Create,
             ["tree"] = _ => PrintNode(platform.Root, string.Empty),
             ["dispose"] = _ => Dispose(),
-            ["hardware"] = args => host.AddHardwarePlatform(Arg(args, 0, "name"), PfmPlatformType.DS1401, args.ElementAtOrDefault(2), args.ElementAtOrDefault(1), args.ElementAtOrDefault(3)),
+            ["hardware"] = args => AddHardware(args),
             ["assign"] = Assign,
             ["close"] = args => Run(Arg(args, 0, "experiment|project") == "project" ? host.Experiment.CloseProject
                 : args[0] == "experiment" ? (Action)host.Experiment.CloseExperiment : throw new ArgumentException("close experiment or project")),
@@ -102,12 +102,22 @@ namespace torneTec.PlatformAdapterExample
             return index < args.Length ? args[index] : throw new ArgumentException("missing " + name);
         }
 
+        /// <summary>hardware &lt;name&gt; [ip] [serial] [mac]: a DS1401 board the host finds plugged.</summary>
+        private static HardwarePlatform AddHardware(string[] args) =>
+            host.AddHardwarePlatform(Arg(args, 0, "name"), PfmPlatformType.DS1401, args.ElementAtOrDefault(2), args.ElementAtOrDefault(1), args.ElementAtOrDefault(3));
+
+        /// <summary>Disposes the platform and puts a new one into the experiment under that name.</summary>
+        private static bool NewPlatform(string name)
+        {
+            Dispose();
+            platform = host.AddPlatform(new ExamplePlatform(), name);
+            return platform.Create(host.FeatureManager, null);
+        }
+
         /// <summary>create &lt;name&gt;: a new platform in the experiment under that name.</summary>
         private static void Create(string[] args)
         {
-            Dispose();
-            platform = host.AddPlatform(new ExamplePlatform(), Arg(args, 0, "name"));
-            bool created = platform.Create(host.FeatureManager, null);
+            bool created = NewPlatform(Arg(args, 0, "name"));
             Console.WriteLine("created: " + created + ", id " + platform.PoExperimentName + ", name " + platform.PoDisplayName);
         }
 

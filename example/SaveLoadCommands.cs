@@ -27,6 +27,17 @@ namespace torneTec.PlatformAdapterExample
             Console.WriteLine("saved: " + serialized);
         }
 
+        /// <summary>A stream opened at a platform's section as the library writes it, with the platform's id and name.</summary>
+        public static DSSerializeExt PlatformSection(string id, string name)
+        {
+            DSSerializeExt stream = new DSSerializeExt();
+            stream.NewSection(ExtensionNGBase.SerializeSectionFactory);
+            stream.NewSection(ExtensionNGBase.SerializeSectionDevice);
+            stream.WriteData(ExtensionNGBase.SerializeDeviceName, id);
+            stream.WriteData(ExtensionNGBase.SerializeDisplayName, name);
+            return stream;
+        }
+
         /// <summary>Loads a configuration file and opens the platform's section in it, as the host does before the platform reads it.</summary>
         public static bool OpenPlatformSection(string file, out DSSerializeExt stream)
         {
@@ -39,9 +50,7 @@ namespace torneTec.PlatformAdapterExample
         private static void Load(string[] args)
         {
             bool opened = OpenPlatformSection(Arg(args, 0, "file"), out DSSerializeExt stream);
-            Dispose();
-            platform = host.AddPlatform(new ExamplePlatform(), "Platform");
-            platform.Create(host.FeatureManager, null);
+            NewPlatform("Platform");
             Console.WriteLine("loaded: " + (opened && platform.Deserialize(stream)) + ", id " + platform.PoExperimentName + ", name " + platform.PoDisplayName);
             IAssignmentInfo a = platform.AssignmentInfo;
             Console.WriteLine("assignment: board " + a.BoardName + ", alias " + a.AliasName + ", serial " + a.SerialNumber + ", type " + a.PlatformType

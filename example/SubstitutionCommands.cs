@@ -43,19 +43,28 @@ namespace torneTec.PlatformAdapterExample
                 processor.PerformSubstitution();
                 Console.WriteLine("usable: " + string.Join(", ", processor.MPRasters.Keys) + "; unsuitable: " + string.Join(", ", processor.UnsuitableRasters.Keys));
 
-                MCRasterInfos rasters = new MCRasterInfos();
                 foreach (IVDVariableDescription part in group.Parts)
                 {
                     IEnumerable<IVDRasterInfo> infos = part.RasterInfos.Cast<IVDRasterInfo>();
                     Console.WriteLine(part.Information.Name + ": " + string.Join(", ", infos.Select(r => r.Name + " " + FormatRate(r.Rate, r.UnitType) + " " + r.RasterType + (r.Temporary == 1 ? " (substituted)" : string.Empty))));
-                    rasters.Add(part.Information.Name, new SCRasterInfos(infos.Select(r => new SimpleRasterInfo(r.Name, (uint)r.RasterID, r.Rate, r.Description, r.RasterType, r.UnitType, false))));
                 }
 
-                foreach (RasterConfiguration raster in new RasterConfigurations(rasters))
+                foreach (RasterConfiguration raster in new RasterConfigurations(MemberRasters(group)))
                 {
                     Console.WriteLine("measurement raster " + raster.Name + ": " + raster.Rate.ToString("R", CultureInfo.InvariantCulture) + " s, " + raster.Capabilities + ", members " + string.Join(" ", raster.SupportingMembers));
                 }
             };
+        }
+
+        /// <summary>The rasters of each member's part, by member name, as the measurement rasters are made from them.</summary>
+        public static MCRasterInfos MemberRasters(VariableDescriptionGroupClass group)
+        {
+            MCRasterInfos rasters = new MCRasterInfos();
+            foreach (IVDVariableDescription part in group.Parts)
+            {
+                rasters.Add(part.Information.Name, new SCRasterInfos(part.RasterInfos.Cast<IVDRasterInfo>().Select(r => new SimpleRasterInfo(r.Name, (uint)r.RasterID, r.Rate, r.Description, r.RasterType, r.UnitType, false))));
+            }
+            return rasters;
         }
 
         private static RasterInfoClass ParseRaster(string text, int id)

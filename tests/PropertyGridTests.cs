@@ -25,26 +25,23 @@ namespace PlatformAdapterObjects.Tests
             system.AddNode("MpSystem");
         }
 
-        private static PropertyDescriptorCollection Grid(object target) =>
-            TypeDescriptor.GetConverter(target).GetProperties(null, target, new Attribute[] { BrowsableAttribute.Yes });
-
         private HardwareNodeFacade SystemFacade =>
             (HardwareNodeFacade)system.FindNodes(n => n.HardwareType == "MpSystem").Single().GetPropertyFacade(PropertyFacadeType.Processor);
 
         [Fact]
         public void ThePlatformsGrid_LiftsTheAssignedSystemsProperties_AndAMembersGridDropsTheEntry()
         {
-            Assert.Null(Grid(platform).Find("HardwareType", false));
+            Assert.Null(Program.GridProperties(platform).Find("HardwareType", false));
 
             platform.SetAssignedPlatform(system);
-            PropertyDescriptorCollection grid = Grid(platform);
+            PropertyDescriptorCollection grid = Program.GridProperties(platform);
 
             Assert.Equal("MpSystem", grid.Find("HardwareType", false).GetValue(platform));
             Assert.Null(grid.Find("PlatformType", false));
             Assert.Null(grid.Find("AssignedPlatformXGrid", false));
             object member = platform.Substitutes.First();
             Assert.NotNull(TypeDescriptor.GetProperties(member).Find("AssignedPlatformXGrid", false));
-            Assert.Null(Grid(member).Find("AssignedPlatformXGrid", false));
+            Assert.Null(Program.GridProperties(member).Find("AssignedPlatformXGrid", false));
         }
 
         [Fact]
@@ -52,10 +49,10 @@ namespace PlatformAdapterObjects.Tests
         {
             platform.SetAssignedPlatform(system);
 
-            Grid(platform).Find("ClockSynchronization", false).SetValue(platform, true);
+            Program.GridProperties(platform).Find("ClockSynchronization", false).SetValue(platform, true);
 
             Assert.True(SystemFacade.ClockSynchronization);
-            Assert.Equal(true, Grid(platform).Find("ClockSynchronization", false).GetValue(platform));
+            Assert.Equal(true, Program.GridProperties(platform).Find("ClockSynchronization", false).GetValue(platform));
         }
 
         [Fact]
@@ -64,8 +61,8 @@ namespace PlatformAdapterObjects.Tests
             platform.SetAssignedPlatform(system);
             object member = platform.Substitutes.First();
 
-            Grid(member).Find("ClockSynchronization", false).SetValue(member, true);
-            PropertyDescriptor timeServer = Grid(member).Find("TimeServer", false);
+            Program.GridProperties(member).Find("ClockSynchronization", false).SetValue(member, true);
+            PropertyDescriptor timeServer = Program.GridProperties(member).Find("TimeServer", false);
             Assert.False(timeServer.IsReadOnly);
             timeServer.SetValue(member, "ntp1");
 
@@ -80,7 +77,7 @@ namespace PlatformAdapterObjects.Tests
             platform.SetAssignedPlatform(system);
             SystemFacade.ClockSynchronization = synchronized;
 
-            Assert.Equal(readOnly, Grid(platform).Find("TimeServer", false).IsReadOnly);
+            Assert.Equal(readOnly, Program.GridProperties(platform).Find("TimeServer", false).IsReadOnly);
         }
     }
 }

@@ -7,7 +7,7 @@ namespace PlatformAdapterObjects.Tests
 {
     public class RasterRateTests
     {
-        private static SimpleRasterInfo Raster(string name, double rate, int unit)
+        internal static SimpleRasterInfo Raster(string name, double rate, int unit = 0)
         {
             return new SimpleRasterInfo(name, 1, rate, string.Empty, VDRasterTypeConstants.VDRasterTypeTime, (VDUnitTypeConstants)unit, false);
         }

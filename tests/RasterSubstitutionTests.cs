@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using torneTec.Common.BasicVarDesc;
+using torneTec.PlatformAdapterExample;
 using torneTec.PlatformAdapterObjects;
 using torneTec.PlatformAdapterObjects.Substitution;
 using Xunit;
@@ -9,11 +10,6 @@ namespace PlatformAdapterObjects.Tests
 {
     public class RasterSubstitutionTests
     {
-        private static SimpleRasterInfo Raster(string name, double rate)
-        {
-            return new SimpleRasterInfo(name, 1, rate, string.Empty, VDRasterTypeConstants.VDRasterTypeTime, VDUnitTypeConstants.VDTimeUnitType, false);
-        }
-
         private static VariableDescriptionClass Part(string name, params RasterInfoClass[] rasters)
         {
             VariableDescriptionClass part = new VariableDescriptionClass();
@@ -36,12 +32,7 @@ namespace PlatformAdapterObjects.Tests
 
             RasterSubstitutionProcessor processor = new RasterSubstitutionProcessor(group);
             processor.PerformSubstitution();
-            MCRasterInfos rasters = new MCRasterInfos();
-            foreach (IVDVariableDescription part in group.Parts)
-            {
-                rasters.Add(part.Information.Name, new SCRasterInfos(part.RasterInfos.Cast<IVDRasterInfo>().Select(r => new SimpleRasterInfo(r.Name, (uint)r.RasterID, r.Rate, r.Description, r.RasterType, r.UnitType, false))));
-            }
-            RasterConfigurations configurations = new RasterConfigurations(rasters);
+            RasterConfigurations configurations = new RasterConfigurations(Program.MemberRasters(group));
 
             Assert.Equal(new[] { "own" }, processor.UnsuitableRasters.Keys);
             Assert.Equal(
@@ -54,8 +45,8 @@ namespace PlatformAdapterObjects.Tests
         {
             MCRasterInfos rasters = new MCRasterInfos
             {
-                ["A"] = new SCRasterInfos { Raster("a", 0.01), Raster("x", 0.001) },
-                ["B"] = new SCRasterInfos { Raster("b", 0.001) },
+                ["A"] = new SCRasterInfos { RasterRateTests.Raster("a", 0.01), RasterRateTests.Raster("x", 0.001) },
+                ["B"] = new SCRasterInfos { RasterRateTests.Raster("b", 0.001) },
             };
 
             MCRasterInfos common = rasters.CommonByRate();
@@ -72,7 +63,7 @@ namespace PlatformAdapterObjects.Tests
         [InlineData(0.025, 0.01, false)]
         public void SubstituteOnATaskRaster_NeedsAWholeMultipleOfItsRate(double rate, double taskRate, bool substituted)
         {
-            SimpleRasterInfo substitute = new SCRasterInfos { Raster("event", 0), Raster("task", taskRate) }.substitute(Raster("r", rate));
+            SimpleRasterInfo substitute = new SCRasterInfos { RasterRateTests.Raster("event", 0), RasterRateTests.Raster("task", taskRate) }.substitute(RasterRateTests.Raster("r", rate));
 
             Assert.Equal(substituted, substitute != null);
             Assert.Equal(substituted ? taskRate : (double?)null, substitute?.Rate);

@@ -24,7 +24,7 @@ namespace PlatformAdapterObjects.Tests
             host.Settings.Set(GeneralSettings.SectionPlatformsCommon, GeneralSettings.KeyTypeDS1401MeasurementService, 0);
             ExamplePlatform saved = NewPlatform(host, "Saved");
             // An application node and members come into a platform only by loading: a section as the library writes it.
-            DSSerializeExt seed = PlatformSection(saved.PoExperimentName, saved.PoDisplayName);
+            DSSerializeExt seed = Program.PlatformSection(saved.PoExperimentName, saved.PoDisplayName);
             seed.NewSection(ExtensionNGBase.SerializeSectionAssignment);
             seed.CloseSection();
             seed.NewSection("applications");
@@ -112,9 +112,10 @@ namespace PlatformAdapterObjects.Tests
         {
             StandInHost host = StandInHost.Start();
             ExamplePlatform platform = NewPlatform(host, "Platform");
-            DSSerializeExt written = PlatformSection("ID_7", "Loaded");
+            DSSerializeExt written;
             if (saved == "new format without members")
             {
+                written = Program.PlatformSection("ID_7", "Loaded");
                 written.NewSection(ExtensionNGBase.SerializeSectionAssignment);
             }
             else
@@ -136,20 +137,10 @@ namespace PlatformAdapterObjects.Tests
             return platform;
         }
 
-        private static DSSerializeExt PlatformSection(string id, string name)
-        {
-            DSSerializeExt stream = new DSSerializeExt();
-            stream.NewSection(ExtensionNGBase.SerializeSectionFactory);
-            stream.NewSection(ExtensionNGBase.SerializeSectionDevice);
-            stream.WriteData(ExtensionNGBase.SerializeDeviceName, id);
-            stream.WriteData(ExtensionNGBase.SerializeDisplayName, name);
-            return stream;
-        }
-
         /// <summary>The old layout: the platform's properties, one section each with its value, and a device factory of member devices.</summary>
         private static DSSerializeExt OldFormat(bool platformProperties, bool firstMemberProperties)
         {
-            DSSerializeExt stream = PlatformSection("ID_7", "Old");
+            DSSerializeExt stream = Program.PlatformSection("ID_7", "Old");
             if (platformProperties)
             {
                 stream.NewSection(ExtensionNGBase.SerializeSectionProperties);
