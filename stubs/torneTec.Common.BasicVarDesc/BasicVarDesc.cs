@@ -85,12 +85,6 @@ namespace torneTec.Common.BasicVarDesc
         object Value { get; }
     }
 
-    public class VDMetaInformationClass : IVDMetaInformation
-    {
-        public string Name { get; set; }
-        public object Value { get; set; }
-    }
-
     /// <summary>The header of a description or group: its name, option and service flags and meta information.</summary>
     public interface IVDInformation
     {

@@ -74,10 +74,7 @@ namespace torneTec.Common.VariableFramework.RasterService.Provider.AdditionalRas
 
         public AdditionalRasterProvider(IRasterProvider baseProvider)
         {
-            BaseProvider = baseProvider;
         }
-
-        public IRasterProvider BaseProvider { get; }
 
         public IEnumerable<ServiceRaster> Rasters => rasters;
 

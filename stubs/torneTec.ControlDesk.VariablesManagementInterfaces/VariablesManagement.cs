@@ -79,6 +79,7 @@ namespace torneTec.ControlDesk.VariablesManagementInterfaces
             if (group != null)
             {
                 group.InformationData.Name = name;
+                description.VarDescWrapper = group;
             }
             for (int index = 0; index < partNames.Count; index++)
             {
@@ -104,7 +105,6 @@ namespace torneTec.ControlDesk.VariablesManagementInterfaces
                     description.VarDescWrapper = part;
                 }
             }
-            description.VarDescWrapper = group ?? description.VarDescWrapper;
             Register(description);
             return description;
         }
@@ -119,7 +119,7 @@ namespace torneTec.ControlDesk.VariablesManagementInterfaces
         }
 
         /// <summary>Makes a description known to the converter.</summary>
-        public void Register(IVariableDescription description)
+        private void Register(IVariableDescription description)
         {
             descriptions.Add(description);
             descriptions.AddRange(description.SubVariableDescriptions);
@@ -134,8 +134,7 @@ namespace torneTec.ControlDesk.VariablesManagementInterfaces
 
         public IVariableDescriptionContainer GetContainerForLegacy(object legacyVariableDescription)
         {
-            return descriptions.FirstOrDefault(d => ReferenceEquals(d.VarDescWrapper, legacyVariableDescription))?.Container
-                ?? GetModernForLegacy(legacyVariableDescription)?.Container;
+            return descriptions.FirstOrDefault(d => ReferenceEquals(d.VarDescWrapper, legacyVariableDescription))?.Container;
         }
 
         public object GetActiveVariableDescription(IVariableDescription variableDescription) => variableDescription?.VarDescWrapper;

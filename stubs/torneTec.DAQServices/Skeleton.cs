@@ -76,6 +76,7 @@ namespace torneTec.DAQServices
     /// <summary>The stand-in DAQ system: remembers members, rasters and signals, and its measurement state.</summary>
     public class DSCDaqMpSystem : IDSDaqMPSystem, IDeviceReconnect, IDisposable
     {
+        private const int Failed = unchecked((int)0x80004005);
         private readonly Dictionary<string, List<string>> rasters = new Dictionary<string, List<string>>();
         private readonly List<double> dataLoss = new List<double>();
         private bool overflowPending, dataLost;
@@ -133,17 +134,17 @@ namespace torneTec.DAQServices
             signalName = memberId + "." + key;
             if (!rasters.TryGetValue(rasterName, out List<string> signals))
             {
-                return unchecked((int)0x80004005);
+                return Failed;
             }
             signals.Add(signalName);
             return 0;
         }
 
-        public int RemoveMeasurementRaster(string memberId, string rasterName) => rasters.Remove(rasterName) ? 0 : unchecked((int)0x80004005);
+        public int RemoveMeasurementRaster(string memberId, string rasterName) => rasters.Remove(rasterName) ? 0 : Failed;
 
         public int RemoveMeasurementSignal(string memberId, string rasterName, string signalName)
         {
-            return rasters.TryGetValue(rasterName, out List<string> signals) && signals.Remove(signalName) ? 0 : unchecked((int)0x80004005);
+            return rasters.TryGetValue(rasterName, out List<string> signals) && signals.Remove(signalName) ? 0 : Failed;
         }
 
         public int AddRasterConfiguration(string memberId, string rasterName, object rasterConfiguration)
@@ -152,7 +153,7 @@ namespace torneTec.DAQServices
             return 0;
         }
 
-        public int RemoveRasterConfiguration(string memberId, string rasterName) => RasterConfigurations.Remove(rasterName) ? 0 : unchecked((int)0x80004005);
+        public int RemoveRasterConfiguration(string memberId, string rasterName) => RasterConfigurations.Remove(rasterName) ? 0 : Failed;
 
         public void PreStartMeasurement(int startState)
         {

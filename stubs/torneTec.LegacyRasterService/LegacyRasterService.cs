@@ -36,12 +36,7 @@ namespace torneTec.LegacyRasterService
 
         public LegacyRasterService(IVariablesManagement variablesManagement)
         {
-            VariablesManagement = variablesManagement;
         }
-
-        public IVariablesManagement VariablesManagement { get; }
-
-        public IReadOnlyList<IRasterService> Services => services;
 
         public IRasterService GetRasterService(object variableDescription) => services.FirstOrDefault(s => ReferenceEquals(s.VariableDescription, variableDescription));
 

@@ -10,27 +10,18 @@ namespace torneTec.PlatformManagement.Foundation
     [Serializable]
     public class PlatformRegisterInfo : IPlatformRegisterInfo, ICloneable
     {
-        private string platformType;
-        private string boardName;
-        private string ipAddress;
-        private int portAddress;
-        private string serialNumber;
-        private string aliasName;
-        private string macAddress;
-        private PfmInterfaceConnectionType connectionType;
-
         public PlatformRegisterInfo()
         {
         }
 
-        public virtual string PlatformType { get => platformType; set => platformType = value; }
-        public virtual string BoardName { get => boardName; set => boardName = value; }
-        public virtual string IPAddress { get => ipAddress; set => ipAddress = value; }
-        public virtual int PortAddress { get => portAddress; set => portAddress = value; }
-        public virtual string SerialNumber { get => serialNumber; set => serialNumber = value; }
-        public virtual string AliasName { get => aliasName; set => aliasName = value; }
-        public virtual string MACAddress { get => macAddress; set => macAddress = value; }
-        public virtual PfmInterfaceConnectionType ConnectionType { get => connectionType; set => connectionType = value; }
+        public virtual string PlatformType { get; set; }
+        public virtual string BoardName { get; set; }
+        public virtual string IPAddress { get; set; }
+        public virtual int PortAddress { get; set; }
+        public virtual string SerialNumber { get; set; }
+        public virtual string AliasName { get; set; }
+        public virtual string MACAddress { get; set; }
+        public virtual PfmInterfaceConnectionType ConnectionType { get; set; }
         public IDictionary<string, object> Configuration { get; set; } = new Dictionary<string, object>();
         public IEnumerable<IPlatformRegisterInfo> Children { get; set; } = new List<IPlatformRegisterInfo>();
 
