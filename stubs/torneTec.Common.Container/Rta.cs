@@ -68,25 +68,10 @@ namespace torneTec.Common.Container.Rta
             return root;
         }
 
-        private sealed class DataLoggingFindCommand : IDataLoggingFindCommand
+        private sealed class DataLoggingFindCommand : FindCommand, IDataLoggingFindCommand
         {
-            private readonly RtaContainerDocument document;
-
-            public DataLoggingFindCommand(RtaContainerDocument document)
+            public DataLoggingFindCommand(RtaContainerDocument document) : base(document, p => p is IDataLoggingContainerPart)
             {
-                this.document = document;
-            }
-
-            public Func<IContainerPart, bool> PartFilter { get; set; }
-
-            public IList<IContainerPart> FoundParts { get; private set; } = new List<IContainerPart>();
-
-            public bool CanExecute(bool silent) => true;
-
-            public bool Execute()
-            {
-                FoundParts = document.Parts.OfType<IDataLoggingContainerPart>().Cast<IContainerPart>().ToList();
-                return true;
             }
         }
     }

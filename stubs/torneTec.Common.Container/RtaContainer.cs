@@ -147,26 +147,31 @@ namespace torneTec.Common.Container.Foundation
 
             public string ContainerPath { get; set; }
 
-            public bool CanExecute(bool silent)
+            /// <summary>The container file, read once; null when it is missing, no XML, or of another kind.</summary>
+            private XDocument TryLoad()
             {
                 try
                 {
-                    return File.Exists(ContainerPath) && XDocument.Load(ContainerPath).Root.Name == document.RootName;
+                    XDocument file = File.Exists(ContainerPath) ? XDocument.Load(ContainerPath) : null;
+                    return file?.Root.Name == document.RootName ? file : null;
                 }
                 catch (System.Xml.XmlException)
                 {
-                    return false;
+                    return null;
                 }
             }
 
+            public bool CanExecute(bool silent) => TryLoad() != null;
+
             public bool Execute()
             {
-                if (!CanExecute(true))
+                XDocument file = TryLoad();
+                if (file == null)
                 {
                     return false;
                 }
                 document.Parts.Clear();
-                document.Read(XDocument.Load(ContainerPath).Root);
+                document.Read(file.Root);
                 return true;
             }
         }
@@ -198,13 +203,16 @@ namespace torneTec.Common.Container.Foundation
             }
         }
 
-        private sealed class FindCommand : IFindCommand
+        /// <summary>Finds the document's parts that pass the filter; a kind of container may keep it to parts of one kind.</summary>
+        protected class FindCommand : IFindCommand
         {
             private readonly ContainerDocument document;
+            private readonly Func<IContainerPart, bool> kind;
 
-            public FindCommand(ContainerDocument document)
+            public FindCommand(ContainerDocument document, Func<IContainerPart, bool> kind = null)
             {
                 this.document = document;
+                this.kind = kind ?? (p => true);
             }
 
             public Func<IContainerPart, bool> PartFilter { get; set; }
@@ -215,7 +223,7 @@ namespace torneTec.Common.Container.Foundation
 
             public bool Execute()
             {
-                FoundParts = document.Parts.Where(PartFilter ?? (p => true)).ToList();
+                FoundParts = document.Parts.Where(kind).Where(PartFilter ?? (p => true)).ToList();
                 return true;
             }
         }

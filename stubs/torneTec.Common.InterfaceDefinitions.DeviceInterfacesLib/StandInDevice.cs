@@ -57,9 +57,9 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
             return 0;
         }
 
-        private static void Copy(Dictionary<object, object> from, Dictionary<object, object> to)
+        private static void Copy<TKey>(Dictionary<TKey, object> from, Dictionary<TKey, object> to)
         {
-            foreach (KeyValuePair<object, object> entry in from)
+            foreach (KeyValuePair<TKey, object> entry in from)
             {
                 to[entry.Key] = entry.Value;
             }
@@ -326,10 +326,7 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
             if (source != null)
             {
                 Copy(source.Values, image.Values);
-                foreach (KeyValuePair<int, object> attribute in source.Attributes)
-                {
-                    image.Attributes[attribute.Key] = attribute.Value;
-                }
+                Copy(source.Attributes, image.Attributes);
             }
             Images.Add(image);
             return image;

@@ -92,9 +92,6 @@ namespace torneTec.PlatformManagement.Host
     /// <summary>The host's project and experiment: which platforms are in them, their navigator items, and close events.</summary>
     public class ProjectExperimentSupport : IProjectExperimentSupportEvents, IProjectExperimentHelper
     {
-        /// <summary>The navigator item type of a variable description (trace file) item.</summary>
-        public const int VariableDescriptionItemType = 34;
-
         private readonly Dictionary<IPlatformObject, NavigatorItem> items = new Dictionary<IPlatformObject, NavigatorItem>();
 
         public event EventHandler<ProjectExperimentEventArgs> OnExperimentClosing;
@@ -124,7 +121,7 @@ namespace torneTec.PlatformManagement.Host
 
         public bool IsPlatformInProject(IPlatformObject platform) => ProjectPlatforms.Contains(platform);
 
-        public bool IsMPMemberInExperiment(IPlatformObject member) => ExperimentPlatforms.OfType<IMultiprocessorPlatform>().Any(p => Members(p).Contains(member));
+        public bool IsMPMemberInExperiment(IPlatformObject member) => ExperimentPlatforms.Any(p => Members(p).Contains(member));
 
         public object GetCorrespondingPlatformItem(IPlatformObject platform, bool create) => Item(platform, create || IsPlatformInExperiment(platform));
 
@@ -140,21 +137,13 @@ namespace torneTec.PlatformManagement.Host
             return item;
         }
 
-        /// <summary>Puts a variable description part below a platform's or member's navigator item, as adding a description file does.</summary>
-        public NavigatorItem AddVariableDescriptionItem(IPlatformObject platform, string variableDescriptionName, string partName)
-        {
-            NavigatorItem item = new NavigatorItem { Name = partName, DisplayName = partName, Type = VariableDescriptionItemType };
-            item.RestoreInfo["VariableDescriptionName"] = variableDescriptionName;
-            Item(platform, true).Children.Add(item);
-            return item;
-        }
-
-        internal static List<IPlatformObject> Members(IMultiprocessorPlatform platform)
+        /// <summary>The members of a multi-processor platform; none for any other platform.</summary>
+        internal static List<IPlatformObject> Members(IPlatformObject platform)
         {
             List<IPlatformObject> members = new List<IPlatformObject>();
-            if (platform.Platforms != null)
+            if (platform is IMultiprocessorPlatform mp && mp.Platforms != null)
             {
-                foreach (object member in platform.Platforms)
+                foreach (object member in mp.Platforms)
                 {
                     if (member is IPlatformObject po)
                     {
@@ -179,7 +168,6 @@ namespace torneTec.PlatformManagement.Host
         public event EventHandler<GlobalStateEventArgs> GlobalNotification;
 
         public Dictionary<GlobalState, int> States { get; } = new Dictionary<GlobalState, int>();
-        public List<Notification> Sent { get; } = new List<Notification>();
 
         public void GetGlobalState(GlobalState state, out int value)
         {
@@ -191,7 +179,6 @@ namespace torneTec.PlatformManagement.Host
 
         public bool SendGlobalNotification(Notification notification, object[] args)
         {
-            Sent.Add(notification);
             return Notify((int)notification);
         }
 
@@ -334,11 +321,8 @@ namespace torneTec.PlatformManagement.Host
 
         public List<IPlatformObject> Online { get; } = new List<IPlatformObject>();
         public List<IPlatformObject> Measuring { get; } = new List<IPlatformObject>();
-        public List<string> Log { get; } = new List<string>();
-
         public void StartOnlineCalibration(IPlatformObject platform)
         {
-            Log.Add("start online calibration " + platform.PoDisplayName);
             tool.IsOnline = true;
             (platform as IPrepareCalibrationMeasurement)?.PreparePlatform();
             (platform as IPlatformCalibration)?.StartCalibration();
@@ -348,7 +332,6 @@ namespace torneTec.PlatformManagement.Host
 
         public void StopOnlineCalibration(IPlatformObject platform)
         {
-            Log.Add("stop online calibration " + platform.PoDisplayName);
             if (Measuring.Contains(platform))
             {
                 StopMeasurement(platform);
@@ -361,7 +344,6 @@ namespace torneTec.PlatformManagement.Host
 
         public void StartMeasurement(IPlatformObject platform)
         {
-            Log.Add("start measurement " + platform.PoDisplayName);
             if (!Online.Contains(platform))
             {
                 StartOnlineCalibration(platform);
@@ -379,7 +361,6 @@ namespace torneTec.PlatformManagement.Host
 
         public void StopMeasurement(IPlatformObject platform)
         {
-            Log.Add("stop measurement " + platform.PoDisplayName);
             (platform as IPlatformMeasurement)?.StopMeasurement(string.Empty);
             (platform.PoInternalInterfaces as IMeasurementStateChanges)?.MeasurementStopped(null);
             // The tool stays in measuring mode until the host stops it (StandInHost.StopMeasurement).
@@ -419,14 +400,16 @@ namespace torneTec.PlatformManagement.Host
 
         public void ChangeDescription(int cookie, string description)
         {
-            Get(cookie).Description = description;
-            Log.Add("describe " + Get(cookie));
+            Activity activity = Get(cookie);
+            activity.Description = description;
+            Log.Add("describe " + activity);
         }
 
         public void DetachFromGlobalActivity(int cookie)
         {
-            Get(cookie).Attached = false;
-            Log.Add("detach " + Get(cookie));
+            Activity activity = Get(cookie);
+            activity.Attached = false;
+            Log.Add("detach " + activity);
         }
 
         public void Step(int cookie, int iSteps)
@@ -451,11 +434,9 @@ namespace torneTec.PlatformManagement.Host
     public class FileDialog : IPlatformSpecificFileDialogWrapper
     {
         public string Answer { get; set; }
-        public int ShownCount { get; private set; }
 
         public PlatformSpecificFileDialogResult ShowDialog(PfmPlatformType[] platformTypes, object fileType, IntPtr parentHandle, bool multiSelect, object initialDirectory, object title)
         {
-            ShownCount++;
             return Answer == null
                 ? new PlatformSpecificFileDialogResult { DialogResult = PlatformSpecificFileDialogResultType.Canceled, SelectedFiles = new string[0] }
                 : new PlatformSpecificFileDialogResult { DialogResult = PlatformSpecificFileDialogResultType.Confirmed, SelectedFiles = new[] { Answer } };

@@ -123,7 +123,7 @@ namespace torneTec.PlatformManagement.Host
             {
                 ((IPlatformAssignment)platform).SetAssignedPlatform(null);
             }
-            IEnumerable<IPlatformObject> members = platform is IMultiprocessorPlatform mp ? ProjectExperimentSupport.Members(mp) : Enumerable.Empty<IPlatformObject>();
+            IEnumerable<IPlatformObject> members = ProjectExperimentSupport.Members(platform);
             foreach (IPlatformObject po in members.Concat(new[] { platform }).ToList())
             {
                 AddPlatformFeature.Server.Release(po.PoExperimentName, po.PoDisplayName);
@@ -161,7 +161,7 @@ namespace torneTec.PlatformManagement.Host
             ((ISupportingVariableDescription)platform).PutVariableDescription(description, context);
             Tool.EndSequence();
             VariablesManagement.Mappings[platform.PoExperimentName] = description == null ? parent.MappingVariableDescriptionToPlatform : null;
-            IEnumerable<IPlatformObject> members = platform is IMultiprocessorPlatform mp ? ProjectExperimentSupport.Members(mp) : Enumerable.Empty<IPlatformObject>();
+            IEnumerable<IPlatformObject> members = ProjectExperimentSupport.Members(platform);
             VariablesManagement.MapParts(description, members.Select(m => (m.PoExperimentName, (m as _Device)?.VariableDescription)));
             if (description != null && !Coordinator.Sets.Items.Any(s => s.DeviceName == platform.PoExperimentName))
             {

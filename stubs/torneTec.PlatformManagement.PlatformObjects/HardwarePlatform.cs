@@ -64,8 +64,6 @@ namespace torneTec.PlatformManagement.PlatformObjects
         public string MACAddress { get; set; }
         public string DefaultPath { get; set; }
         public bool Plugged { get; private set; } = true;
-        public int RebootCount { get; private set; }
-        public int NodeRefreshCount { get; private set; }
         public HardwareNode ProcessorNode { get; }
         public IOPlatformCollection IOPlatforms { get; } = new IOPlatformCollection();
 
@@ -92,7 +90,7 @@ namespace torneTec.PlatformManagement.PlatformObjects
 
         public HardwareNode AddNode(string hardwareType)
         {
-            HardwareNode node = new HardwareNode(this, hardwareType);
+            HardwareNode node = new HardwareNode(hardwareType);
             nodes.Add(node);
             return node;
         }
@@ -102,7 +100,6 @@ namespace torneTec.PlatformManagement.PlatformObjects
         /// <summary>A null node only refreshes the platform's node, as the host's tree does.</summary>
         public override void UpdatePlatformNode(IHardwareNode node)
         {
-            NodeRefreshCount++;
             if (node != null)
             {
                 base.UpdatePlatformNode(node);
@@ -126,11 +123,7 @@ namespace torneTec.PlatformManagement.PlatformObjects
         /// <summary>Restarts the board: applications loaded into its memory are gone afterwards.</summary>
         public void Reboot()
         {
-            RebootCount++;
-            foreach (RealTimeApplication application in applications.Items.ToList())
-            {
-                Remove(application);
-            }
+            UnloadAll();
             PlatformRebooted?.Invoke(this, EventArgs.Empty);
         }
 
@@ -139,15 +132,11 @@ namespace torneTec.PlatformManagement.PlatformObjects
 
         public IRealTimeApplication LoadRTApplication(string fullPath, LoadOption option)
         {
-            RealTimeApplication loaded = applications.Items.FirstOrDefault(a => string.Equals(a.FullPath, fullPath, StringComparison.OrdinalIgnoreCase));
             if (option == LoadOption.DontLoadApplication || !Plugged || !File.Exists(fullPath))
             {
-                return option == LoadOption.DontLoadApplication ? loaded : null;
+                return option == LoadOption.DontLoadApplication ? Loaded(fullPath) : null;
             }
-            foreach (RealTimeApplication application in applications.Items.ToList())
-            {
-                Remove(application);
-            }
+            UnloadAll();
             ReportProgress(ProgressSupportActivity.Download, 25, "Downloading " + Path.GetFileName(fullPath));
             ApplicationParts.TryGetValue(fullPath, out List<string> parts);
             RealTimeApplication created = new RealTimeApplication(this, fullPath, File.GetLastWriteTime(fullPath), parts ?? new List<string>());
@@ -158,10 +147,22 @@ namespace torneTec.PlatformManagement.PlatformObjects
             return created;
         }
 
+        /// <summary>The application loaded from this file, if any.</summary>
+        private RealTimeApplication Loaded(string fullPath) =>
+            applications.Items.FirstOrDefault(a => string.Equals(a.FullPath, fullPath, StringComparison.OrdinalIgnoreCase));
+
+        private void UnloadAll()
+        {
+            foreach (RealTimeApplication application in applications.Items.ToList())
+            {
+                Remove(application);
+            }
+        }
+
         /// <summary>Loads an application; an application already there is loaded again only when the steerer says so.</summary>
         public override DownloadResult LoadRealTimeApplication(string fullPath, BaseDownloadSteerer steerer, out IRealTimeApplication application)
         {
-            RealTimeApplication loaded = applications.Items.FirstOrDefault(a => string.Equals(a.FullPath, fullPath, StringComparison.OrdinalIgnoreCase));
+            RealTimeApplication loaded = Loaded(fullPath);
             if (loaded != null)
             {
                 string question = loaded.State == PfmApplicationState.Running ? "ApplicationAlreadyLoaded" : "ApplicationAlreadyLoadedTerminated";
@@ -291,12 +292,10 @@ namespace torneTec.PlatformManagement.PlatformObjects
     /// <summary>A node of a hardware platform's tree, with named properties.</summary>
     public class HardwareNode : IHardwareNode
     {
-        private readonly HardwarePlatform owner;
         private HardwareNodeFacade facade;
 
-        public HardwareNode(HardwarePlatform owner, string hardwareType)
+        public HardwareNode(string hardwareType)
         {
-            this.owner = owner;
             HardwareType = hardwareType;
         }
 
