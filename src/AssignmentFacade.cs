@@ -215,13 +215,13 @@ namespace torneTec.PlatformAdapterObjects
             // PaneEntered must have run first, because both snapshots are read here; nothing is
             // recorded or announced when neither the assignment nor the general settings changed.
             if (propertyComparer.Equals(this.AssignmentInfoInternal, this.AssignmentInfoCopy) == false ||
-                this.GeneralSettingsCopy.Equals(parent.GeneralSettings) == false)
+                (this.GeneralSettingsCopy != null && this.GeneralSettingsCopy.Equals(parent.GeneralSettings) == false))
             {
                 // inform the PropertyGrid to update
                 OnPropertyChanged();
 
                 //restore properties and generate entries only if there was a change.
-                if (GeneralSettingsCopy.AutomaticReconnectBehavior != parent.GeneralSettings.AutomaticReconnectBehavior)
+                if (GeneralSettingsCopy != null && GeneralSettingsCopy.AutomaticReconnectBehavior != parent.GeneralSettings.AutomaticReconnectBehavior)
                 {
                     // Each setting is passed as old value (the copy) then new value (the live
                     // settings), and only when it differs, so one entry is recorded per changed
@@ -229,30 +229,30 @@ namespace torneTec.PlatformAdapterObjects
                     parent.CheckIsPlatformDirty(RDVResources.IDS_DISPLAY_NAME_AUTOMATIC_RECONNECT_BEHAVIOUR, GeneralSettingsCopy.AutomaticReconnectBehavior, parent.GeneralSettings.AutomaticReconnectBehavior);
                 }
 
-                if (GeneralSettingsCopy.EnablePlatform != parent.GeneralSettings.EnablePlatform)
+                if (GeneralSettingsCopy != null && GeneralSettingsCopy.EnablePlatform != parent.GeneralSettings.EnablePlatform)
                 {
                     parent.CheckIsPlatformDirty(RDVResources.IDS_DISPLAY_NAME_ENABLE_PLATFORM, GeneralSettingsCopy.EnablePlatform, parent.GeneralSettings.EnablePlatform);
                 }
 
-                if (GeneralSettingsCopy.EnableResynchronizePlatformInternal != parent.GeneralSettings.EnableResynchronizePlatformInternal)
+                if (GeneralSettingsCopy != null && GeneralSettingsCopy.EnableResynchronizePlatformInternal != parent.GeneralSettings.EnableResynchronizePlatformInternal)
                 {
                     parent.CheckIsPlatformDirty(RDVResources.IDS_DISPLAY_NAME_ENABLE_SYNCHRONISATION, GeneralSettingsCopy.EnableResynchronizePlatformInternal, parent.GeneralSettings.EnableResynchronizePlatformInternal);
                 }
 
-                if (GeneralSettingsCopy.MeasurementServiceType != parent.GeneralSettings.MeasurementServiceType)
+                if (GeneralSettingsCopy != null && GeneralSettingsCopy.MeasurementServiceType != parent.GeneralSettings.MeasurementServiceType)
                 {
                     parent.CheckIsPlatformDirty(RDVResources.IDS_DISPLAY_NAME_MEASUREMENT_SERVICE, GeneralSettingsCopy.MeasurementServiceType, parent.GeneralSettings.MeasurementServiceType);
                 }
 
-                if (GeneralSettingsCopy.StartOnlineCalibrationBehavior != parent.GeneralSettings.StartOnlineCalibrationBehavior)
+                if (GeneralSettingsCopy != null && GeneralSettingsCopy.StartOnlineCalibrationBehavior != parent.GeneralSettings.StartOnlineCalibrationBehavior)
                 {
                     parent.CheckIsPlatformDirty(RDVResources.IDS_DISPLAY_NAME_START_ONLINE_CALIBRATION_BEHAVIOUR, GeneralSettingsCopy.StartOnlineCalibrationBehavior, parent.GeneralSettings.StartOnlineCalibrationBehavior);
                 }
-                if (GeneralSettingsCopy.DisplayStatusInformation != parent.GeneralSettings.DisplayStatusInformation)
+                if (GeneralSettingsCopy != null && GeneralSettingsCopy.DisplayStatusInformation != parent.GeneralSettings.DisplayStatusInformation)
                 {
                     parent.CheckIsPlatformDirty(RDVResources.IDS_DISPLAY_NAME_DISPLAY_STATUS_INFORMATION, GeneralSettingsCopy.DisplayStatusInformation, parent.GeneralSettings.DisplayStatusInformation);
                 }
-                if (GeneralSettingsCopy.ResumeOnlineCalibrationBehavior != parent.GeneralSettings.ResumeOnlineCalibrationBehavior)
+                if (GeneralSettingsCopy != null && GeneralSettingsCopy.ResumeOnlineCalibrationBehavior != parent.GeneralSettings.ResumeOnlineCalibrationBehavior)
                 {
                     parent.CheckIsPlatformDirty(RDVResources.IDS_DISPLAY_NAME_RESUME_ONLINE_CALIBRATION_BEHAVIOUR, GeneralSettingsCopy.ResumeOnlineCalibrationBehavior, parent.GeneralSettings.ResumeOnlineCalibrationBehavior);
                 }
