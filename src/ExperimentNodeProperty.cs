@@ -107,6 +107,14 @@ namespace torneTec.PlatformAdapterObjects
                 {
                     return false;
                 }
+                catch (FormatException)
+                {
+                    return false;
+                }
+                catch (OverflowException)
+                {
+                    return false;
+                }
             }
             return valueChanged;
         }
