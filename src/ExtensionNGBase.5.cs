@@ -855,7 +855,7 @@ namespace torneTec.PlatformAdapterObjects
         {
             bool toReturn = false;
             // A substitute that is not a PlatformBaseSubstitute leaves the result false. In the
-            // member branch, a first member of another type throws NullReferenceException.
+            // member branch, a first member of another type also leaves it false.
             if (SubstituteSingle != null)
             {
                 var baseSubstitute = SubstituteSingle as PlatformBaseSubstitute;
@@ -866,7 +866,7 @@ namespace torneTec.PlatformAdapterObjects
             }
             else if (MemberCollection != null && MemberCollection.Count() > 0)
             {
-                toReturn = (MemberCollection.FirstOrDefault() as PlatformBaseSubstitute).CheckRta();
+                toReturn = (MemberCollection.FirstOrDefault() as PlatformBaseSubstitute)?.CheckRta() ?? false;
             }
             // Every false result, including when there is neither a substitute nor a member,
             // submits the data logger message with the application path.
