@@ -453,7 +453,7 @@ namespace torneTec.PlatformAdapterObjects
     {
       // Routing depends on which side owns the raster. A raster the DAQ knows is configured there,
       // and any other raster on the sender's device.
-      if(DaqSystem.ContainsRaster(bstrRasterName))
+      if(DaqSystem != null && DaqSystem.ContainsRaster(bstrRasterName))
       {
         return DaqSystem.AddRasterConfiguration(sender.Identifier, bstrRasterName, punkRasterConfiguration);
       }
@@ -469,7 +469,7 @@ namespace torneTec.PlatformAdapterObjects
     /// <returns></returns>
     public int RemoveRasterConfiguration(string bstrRasterName, PlatformBaseSubstitute sender)
     {
-      if(DaqSystem.ContainsRaster(bstrRasterName))
+      if(DaqSystem != null && DaqSystem.ContainsRaster(bstrRasterName))
       {
         return DaqSystem.RemoveRasterConfiguration(sender.Identifier, bstrRasterName);
       }
