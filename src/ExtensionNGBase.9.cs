@@ -65,9 +65,9 @@ namespace torneTec.PlatformAdapterObjects
             if (IsSingleSystem)
             {
                 IDeviceCalibration4 deviceCalibration4 = SubstituteSingle;
-                // The && operators bind tighter than ||, so an application without variable
-                // description enters this block even when deviceCalibration4 is null.
-                if (deviceCalibration4 != null && SubstituteSingle != null && SubstituteSingle.LegacyVariableDescription != null || HasApplicationWithoutVariableDescription())
+                // The block is entered only with a calibration device, either when it has a
+                // variable description or for an application without variable description.
+                if (deviceCalibration4 != null && (SubstituteSingle != null && SubstituteSingle.LegacyVariableDescription != null || HasApplicationWithoutVariableDescription()))
                 {
                     int result = deviceCalibration4.DeactivateCalibrationConcept();
                     HandleStack(result);
