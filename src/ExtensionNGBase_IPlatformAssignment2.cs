@@ -199,6 +199,7 @@ namespace torneTec.PlatformAdapterObjects
                 // on the clone away from the source map, though the copied values themselves stay
                 // shared.
                 clone.propertyMap = new Dictionary<string, object>(propertyMap);
+                clone.Configuration = clone.propertyMap;
             }
             return clone;
         }
