@@ -143,8 +143,8 @@ public class ExtensionNGExperimentFacade : _Device,
         // values.
         object vaStateValueCal = null;
         GetState(3, out vaStateValueCal);
-        // The unboxing cast throws if GetState leaves the value null or stores a non-int.
-        if((int)vaStateValueCal == 0x100 || (int)vaStateValueCal == 0x200)
+        // A null or non-int value from GetState does not raise the event.
+        if(vaStateValueCal is int calState && (calState == 0x100 || calState == 0x200))
         {
             Parent.OnPlatformOnlineCalibrationStarted();
         }
@@ -3867,7 +3867,7 @@ public class ExtensionNGExperimentFacade : _Device,
                             result = ((_Device)substitute).ExecuteCommand(CommandId, ref Parameter1, ref parameter, ref Parameter3, ref Parameter4);
                             // If a child leaves the parameter null, this unboxing cast throws, and
                             // the catch block below retries the whole command on the single
-                            // substitute.
+                            // substitute, or rethrows in the multiprocessor case.
                             if ((int)parameter == 0)
                             {                            
                                 Parameter2 = false; //  resource is busy
@@ -3900,6 +3900,10 @@ public class ExtensionNGExperimentFacade : _Device,
                 {
                     return ((_Device)substitute).ExecuteCommand(CommandId, ref Parameter1, ref Parameter2, ref Parameter3, ref Parameter4);
                 }
+            }
+            else
+            {
+                throw;
             }
         }
 
