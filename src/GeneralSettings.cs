@@ -136,6 +136,7 @@ namespace torneTec.PlatformAdapterObjects
             // The defaults are assigned after the settings lookup. Assigning DynamicProperties
             // while parent is still null only stores the local flag and never reaches the device.
             MeasurementServiceType = MeasurementServiceType.Host;
+            this.DynamicProperties = true;
             // The parent is stored only after the DynamicProperties default, so that property's
             // setter does not call back into the device during construction.
             this.parent = parent;
@@ -143,7 +144,6 @@ namespace torneTec.PlatformAdapterObjects
             // The stored flag is set directly, bypassing the EnableResynchronizePlatform setter
             // with its automation and connection checks.
             EnableResynchronizePlatformInternal = true;
-            this.DynamicProperties = true;
         }
 
         #endregion
@@ -601,11 +601,14 @@ namespace torneTec.PlatformAdapterObjects
                 {
 
                     // True maps to 1 and false to 2, the same encoding the getter reads back, so a
-                    // value written here round-trips. The facade is used without a null check,
-                    // unlike in the getter.
+                    // value written here round-trips. The facade is updated only when present,
+                    // as in the getter.
                     int synchronisationType = value == true ? 1 : 2;
 
-                    this.parent.ExperimentFacade.SetProperty("SynchronisationTyp", synchronisationType);
+                    if (this.parent.ExperimentFacade != null)
+                    {
+                        this.parent.ExperimentFacade.SetProperty("SynchronisationTyp", synchronisationType);
+                    }
 
                     this.parent.CheckIsPlatformDirty(RDVResources.IDS_DISPLAY_NAME_ENABLE_OFFLINE_SYNCHRONISATION, modelIsExecutedInRealTimeInternal, value);
                 }
