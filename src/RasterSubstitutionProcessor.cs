@@ -63,8 +63,8 @@ namespace torneTec.PlatformAdapterObjects
         # region public method
 
         /// <summary>
-        /// Collecting must come first, because both the fastest common raster and the set of
-        /// rasters to substitute are read from mpDaqRasters.
+        /// Collecting must come first, because the fastest common raster is read from mpDaqRasters
+        /// and the set of rasters to substitute is read from unsuitableRasters.
         /// </summary>
         public void PerformSubstitution()
         {
@@ -84,7 +84,7 @@ namespace torneTec.PlatformAdapterObjects
 
                     if (null != theSubVdRasterInfos)
                     {                        
-                        foreach (KeyValuePair<string, IVDRasterInfo> dict in mpDaqRasters)
+                        foreach (KeyValuePair<string, IVDRasterInfo> dict in unsuitableRasters)
                         {
                             if (VDRasterTypeConstants.VD_VARIANT_RASTER == dict.Value.RasterType ||
                                 VDRasterTypeConstants.VD_BLOCK_RASTER == dict.Value.RasterType)
@@ -305,13 +305,16 @@ namespace torneTec.PlatformAdapterObjects
             foreach (IVDVariableDescription anIVDVariableDescription in theVariableDescriptionGroup.VariableDescriptions)
             {                
                 bool bANotSuitableRaster = false;
-                // This loop reads RasterInfos without a null check, unlike the other lookups.
-                foreach (IVDRasterInfo anIVDRasterInfo in anIVDVariableDescription.RasterInfos)
+                // A member without raster infos is treated as lacking the raster.
+                if (null != anIVDVariableDescription.RasterInfos)
                 {
-                    if (anIVDRasterInfo.Name == theRaster.Name)
+                    foreach (IVDRasterInfo anIVDRasterInfo in anIVDVariableDescription.RasterInfos)
                     {
-                        bANotSuitableRaster = true;
-                        break;
+                        if (anIVDRasterInfo.Name == theRaster.Name)
+                        {
+                            bANotSuitableRaster = true;
+                            break;
+                        }
                     }
                 }
 

@@ -36,7 +36,7 @@ namespace PlatformAdapterObjects.Tests
 
             Assert.Equal(new[] { "own" }, processor.UnsuitableRasters.Keys);
             Assert.Equal(
-                new[] { ("common", 0.01, "Member1 Member2"), ("fast", 0.01, "Member1 Member2"), ("own", 0.002, "Member1") },
+                new[] { ("common", 0.01, "Member1 Member2"), ("fast", 0.001, "Member1"), ("own", 0.01, "Member1 Member2") },
                 configurations.Select(r => (r.Name, r.Rate, string.Join(" ", r.SupportingMembers))));
         }
 
