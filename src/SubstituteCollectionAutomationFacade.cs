@@ -232,12 +232,13 @@ namespace torneTec.PlatformAdapterObjects
             // A missing entry, a wrong length or a true flag all count as allowed.
             if (configurationAllowed != null && configurationAllowed.Length == 2 && configurationAllowed[0] is bool allowed && !allowed)
             {
-                // A refused state without a string message throws nothing, so the change goes
-                // ahead.
+                // A refused state without a string message still throws, with the default
+                // message.
                 if (configurationAllowed[1] is string message)
                 {
                     throw new InvalidOperationException(message);
                 }
+                throw new InvalidOperationException();
             }
         }
         #endregion

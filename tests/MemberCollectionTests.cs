@@ -88,6 +88,25 @@ namespace PlatformAdapterObjects.Tests
         }
 
         [Fact]
+        public void Rename_IsRefusedWhileTheApplicationLocksTheConfiguration_AlsoWithoutAMessage()
+        {
+            Put("a", "b");
+            IPlatformObject member = (IPlatformObject)Members.Item(1);
+            const string ConfigurationAllowed = "torneTec.PlatformManagement.Automation.ConfigurationAllowed";
+
+            AppDomain.CurrentDomain.SetData(ConfigurationAllowed, new object[] { false, null });
+            try
+            {
+                Assert.Throws<InvalidOperationException>(() => platform.Platforms.Rename(1, "Rear"));
+            }
+            finally
+            {
+                AppDomain.CurrentDomain.SetData(ConfigurationAllowed, null);
+            }
+            Assert.NotEqual("Rear", member.PoDisplayName);
+        }
+
+        [Fact]
         public void AfterAReload_EachMembersAutomationReturnsThePartOfItsPreviousName()
         {
             Put("a", "b");
