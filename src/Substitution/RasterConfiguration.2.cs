@@ -104,7 +104,7 @@ namespace torneTec.PlatformAdapterObjects.Substitution
                 hasRaster = (Base.Rate == rateValue);
             }
 
-            if (!hasRaster)
+            if (!hasRaster && null != Base)
             {
                 // Matching goes through the formatted name, so rates that print the same are
                 // treated as the same raster.
