@@ -266,9 +266,9 @@ namespace torneTec.PlatformAdapterObjects.Substitution
                 return true;
             }
 
-            // Only checks that every element of this list is in other, so a list equals any
-            // superset of itself.
-            return this.All(x => other.Contains(x));
+            // Checks that both lists have the same count and every element of this list is in
+            // other.
+            return this.Count == other.Count && this.All(x => other.Contains(x)) && other.All(x => this.Contains(x));
         }
 
         /// <summary>
@@ -357,7 +357,7 @@ namespace torneTec.PlatformAdapterObjects.Substitution
         public bool isRateSubstitutable(double rate)
         {
             // The raster already running exactly this rate does not count as a substitute.
-            return this.Any(cur => cur.Rate != rate && cur.canSubstitute(rate));
+            return this.Any(cur => cur.Rate != rate && cur.canSubstitute(rate) && !cur.Substituted);
         }
 
         /// <summary>
