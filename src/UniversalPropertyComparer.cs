@@ -38,9 +38,9 @@ namespace torneTec.PlatformAdapterObjects
                     {
                         if (property.GetValue(x, null) != null)
                         {
-                            // Only generic property types are compared as sequences; a non-generic
-                            // collection such as an array falls through to the class branch.
-                            if (property.PropertyType.IsGenericType)
+                            // Generic and array property types are compared as sequences; other
+                            // non-generic collections fall through to the class branch.
+                            if (property.PropertyType.IsGenericType || property.PropertyType.IsArray)
                             {
                                 if (property.GetValue(x, null) is IEnumerable)
                                 {
@@ -54,7 +54,14 @@ namespace torneTec.PlatformAdapterObjects
                                     {
                                         // y running out of items before x is a mismatch.
                                         if (enumerator2.MoveNext() == false) { return false; }
+                                        // Null items match only null items.
+                                        if (myProp == null || enumerator2.Current == null)
+                                        {
+                                            if (myProp != enumerator2.Current) { return false; }
+                                            continue;
+                                        }
                                         Type dynamicGenericType = myProp.GetType();
+                                        if (!dynamicGenericType.IsInstanceOfType(enumerator2.Current)) { return false; }
                                         // Each element is compared by a comparer built for x's
                                         // element runtime type, so items are matched by position,
                                         // with order mattering.
@@ -68,6 +75,8 @@ namespace torneTec.PlatformAdapterObjects
                                     if (enumerator2.MoveNext())
                                         return false;
                                 }
+                                else if (!property.GetValue(x, null).Equals(property.GetValue(y, null)))
+                                    return false;
                             }
                             else
                             {
@@ -82,11 +91,11 @@ namespace torneTec.PlatformAdapterObjects
                                     if ((bool)toCall1.Invoke(instance1, new object[] { property.GetValue(x, null), property.GetValue(y, null) }) == false)
                                         return false;
                                 }
-                                else if ((property.GetValue(x, null).GetType().IsPrimitive || property.GetValue(x, null).GetType().IsEnum) && !property.GetValue(x, null).Equals(property.GetValue(y, null)))
+                                else if ((property.GetValue(x, null).GetType().IsPrimitive || property.GetValue(x, null).GetType().IsEnum || property.GetValue(x, null).GetType().IsValueType) && !property.GetValue(x, null).Equals(property.GetValue(y, null)))
                                 {
-                                    // Primitives and enums compare by value; other value types
-                                    // such as decimal or DateTime, and strings, fall through
-                                    // unchecked here apart from the ToString check of their owner.
+                                    // Primitives, enums and other value types such as decimal or
+                                    // DateTime compare by value; strings are handled by the class
+                                    // branch above.
                                     return false;
 
                                 }
@@ -106,9 +115,9 @@ namespace torneTec.PlatformAdapterObjects
         /// </summary>
         public int GetHashCode(T obj)
         {
-            // The hash comes from the object itself, not its properties, so two objects this
-            // comparer finds equal can hash differently; a null obj throws.
-            return obj.GetHashCode();
+            // The hash comes from the string form, which objects this comparer finds equal
+            // always share; a null obj throws.
+            return obj.ToString().GetHashCode();
         }
     }
 }
