@@ -10,7 +10,7 @@ using torneTec.ToolAutomation.ControlDeskNG;
 
 namespace torneTec.PlatformAdapterExample
 {
-    /// <summary>J10, J11: the platform's applications and its experiment tree with the menus.</summary>
+    /// <summary>The platform's applications and its experiment tree with the menus.</summary>
     public static partial class Program
     {
         static partial void AddApplicationCommands()

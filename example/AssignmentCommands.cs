@@ -9,7 +9,7 @@ using torneTec.PlatformAdapterObjects;
 
 namespace torneTec.PlatformAdapterExample
 {
-    /// <summary>J5, J6: the assignment info, the assignment wizard page, and the general settings.</summary>
+    /// <summary>The assignment info, the assignment wizard page, and the general settings.</summary>
     public static partial class Program
     {
         static partial void AddAssignmentCommands()

@@ -3,7 +3,7 @@ using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
 
 namespace torneTec.PlatformAdapterExample
 {
-    /// <summary>J17: the initial data files the platform product's device extension takes.</summary>
+    /// <summary>The initial data files the platform product's device extension takes.</summary>
     public static partial class Program
     {
         static void AddInitialDataCommands()

@@ -31,16 +31,16 @@ namespace torneTec.PlatformAdapterExample
         /// <summary>The commands of each job stand in a file of their own.</summary>
         static Program()
         {
-            AddVariableDescriptionCommands();   // J3, J13, J18
-            AddSaveLoadCommands();              // J2
-            AddStateCommands();                 // J4
-            AddAssignmentCommands();            // J5, J6
-            AddCalibrationMeasurementCommands(); // J7, J8, J9, J16
-            AddApplicationCommands();           // J10, J11
-            AddDataLoggingCommands();           // J12
-            AddMemberCommands();                // J14, J15
+            AddVariableDescriptionCommands();
+            AddSaveLoadCommands();
+            AddStateCommands();
+            AddAssignmentCommands();
+            AddCalibrationMeasurementCommands();
+            AddApplicationCommands();
+            AddDataLoggingCommands();
+            AddMemberCommands();
             AddReconnectCommands();
-            AddInitialDataCommands();           // J17
+            AddInitialDataCommands();
         }
 
         static partial void AddVariableDescriptionCommands();

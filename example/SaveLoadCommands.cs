@@ -9,7 +9,7 @@ using torneTec.PlatformAdapterObjects;
 
 namespace torneTec.PlatformAdapterExample
 {
-    /// <summary>J2: saves the platform's configuration to a file and loads one into a fresh platform.</summary>
+    /// <summary>Saves the platform's configuration to a file and loads one into a fresh platform.</summary>
     public static partial class Program
     {
         static partial void AddSaveLoadCommands()

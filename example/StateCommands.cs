@@ -3,7 +3,7 @@ using torneTec.InterfaceDefinitions.PlatformManagement;
 
 namespace torneTec.PlatformAdapterExample
 {
-    /// <summary>J4: the platform's states, connect and disconnect, enabling, and the device properties of its facade.</summary>
+    /// <summary>The platform's states, connect and disconnect, enabling, and the device properties of its facade.</summary>
     public static partial class Program
     {
         static partial void AddStateCommands()

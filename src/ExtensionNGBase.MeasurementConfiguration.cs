@@ -342,7 +342,7 @@ namespace torneTec.PlatformAdapterObjects
         platformsConfig = acquisitionConfig.Platforms as IPlatformsConfig;
         if(platformsConfig is { })
         {
-          // see issue 238852: remove all rasters - if an MPPlatform exists (no matter how often it has been added and removed).
+          // remove all rasters - if an MPPlatform exists (no matter how often it has been added and removed).
           if(platformsConfig.GetPlatformByName(PoExperimentName) is { } mpPlatform)
           {
             // An existing platform of the same name is emptied of rasters and removed before a
@@ -408,7 +408,7 @@ namespace torneTec.PlatformAdapterObjects
         platformsConfig = acquisitionConfig.Platforms as IPlatformsConfig;
         if(platformsConfig is { })
         {
-          // see issue 238852: remove all rasters - if an MPPlatform exists (no matter how often it has been added and removed).
+          // remove all rasters - if an MPPlatform exists (no matter how often it has been added and removed).
           if(platformsConfig.GetPlatformByName(PoExperimentName) is { } mpPlatform)
           {
             mpPlatform.RemoveAllRasters();

@@ -605,7 +605,7 @@ namespace torneTec.PlatformAdapterObjects
                         if (PlatformAllowed() == true)
                         {
                             IsStartOnlineCalibrationAllowed = IsMeasuringAllowed = true;
-                            #region CR3010: Online Calibration during Automatic Reconnect: Variant 2: Stop, reconnect, download, resume
+                            #region Online Calibration during Automatic Reconnect: Variant 2: Stop, reconnect, download, resume
 
                             // This must run before HandleApplication so that crashed applications
                             // are unloaded and fully reloaded. The finish call after it relies on
@@ -691,7 +691,7 @@ namespace torneTec.PlatformAdapterObjects
         }
 
 
-        #region CR3010
+        #region Online Calibration during Automatic Reconnect
 
         /// <summary>
         /// Check for Stop Online Calibration or Measurement before automatic reconnect of platform. After complete reconnect Calibration and/or

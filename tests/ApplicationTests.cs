@@ -14,7 +14,7 @@ using Xunit;
 
 namespace PlatformAdapterObjects.Tests
 {
-    // J10: the applications of a platform, their automation wrappers and their context menu.
+    // The applications of a platform, their automation wrappers and their context menu.
     public class ApplicationTests
     {
         /// <summary>A host with a platform loaded from a configuration that holds these applications, as the platform writes them.</summary>

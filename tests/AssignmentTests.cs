@@ -12,7 +12,7 @@ using Xunit;
 
 namespace PlatformAdapterObjects.Tests
 {
-    // J5: the assignment info from the register, and the assignment page of the configure wizard.
+    // The assignment info from the register, and the assignment page of the configure wizard.
     public class AssignmentTests
     {
         private readonly StandInHost host = StandInHost.Start();

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace PlatformAdapterObjects.Tests
 {
-    // J7: the host takes an assigned platform online and offline; calibration memory images reach each processor.
+    // The host takes an assigned platform online and offline; calibration memory images reach each processor.
     public class CalibrationTests : AssignedPlatformTestBase
     {
         [Theory]

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace PlatformAdapterObjects.Tests
 {
-    // J12: a logger template becomes a JSON configuration in the application container, is activated on the
+    // A logger template becomes a JSON configuration in the application container, is activated on the
     // platform, found again by its id, downloaded and removed.
     public class DataLoggingTests : IDisposable
     {

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace PlatformAdapterObjects.Tests
 {
-    // J11: the experiment tree, its nodes and the menus the host shows and invokes.
+    // The experiment tree, its nodes and the menus the host shows and invokes.
     public class ExperimentTreeTests
     {
         /// <summary>A platform product whose platform takes applications without a variable description.</summary>

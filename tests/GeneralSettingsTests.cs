@@ -13,7 +13,7 @@ using Xunit;
 
 namespace PlatformAdapterObjects.Tests
 {
-    // J6: the general settings, edited directly and around the configure wizard.
+    // The general settings, edited directly and around the configure wizard.
     public class GeneralSettingsTests
     {
         private readonly StandInHost host = StandInHost.Start();

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace PlatformAdapterObjects.Tests
 {
-    // J17: a platform product derives its extension from ExtensionBase and asks it which initial data files it takes.
+    // A platform product derives its extension from ExtensionBase and asks it which initial data files it takes.
     public class InitialDataFileTests
     {
         [Theory]

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace PlatformAdapterObjects.Tests
 {
-    // J8: the host starts, fetches, synchronizes and stops a measurement on an assigned platform.
+    // The host starts, fetches, synchronizes and stops a measurement on an assigned platform.
     public class MeasurementTests : AssignedPlatformTestBase
     {
         [Theory]

@@ -15,7 +15,7 @@ using Xunit;
 
 namespace PlatformAdapterObjects.Tests
 {
-    // J14: the members of a multi-processor platform, as the host's collection and as automation see them.
+    // The members of a multi-processor platform, as the host's collection and as automation see them.
     public class MemberCollectionTests
     {
         private readonly StandInHost host = StandInHost.Start();

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace PlatformAdapterObjects.Tests
 {
-    // J1: the host creates a platform, shows its tree, closes its project and frees its hardware when it is removed.
+    // The host creates a platform, shows its tree, closes its project and frees its hardware when it is removed.
     public class PlatformLifecycleTests
     {
         [Fact]

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace PlatformAdapterObjects.Tests
 {
-    // J16: the host's progress bar during prepare and the application's load.
+    // The host's progress bar during prepare and the application's load.
     public class ProgressTests : AssignedPlatformTestBase
     {
         /// <summary>The steps the bar of an activity showed on the platform's (MPU) component, in order.</summary>

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace PlatformAdapterObjects.Tests
 {
-    // J15: the property grid shows the assigned platform's grid object in the platform's place.
+    // The property grid shows the assigned platform's grid object in the platform's place.
     public class PropertyGridTests
     {
         private readonly StandInHost host = StandInHost.Start();

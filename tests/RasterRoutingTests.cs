@@ -9,7 +9,7 @@ using Xunit;
 
 namespace PlatformAdapterObjects.Tests
 {
-    // J13: the raster service of a description, and the routing of the members' rasters to the DAQ system or their devices.
+    // The raster service of a description, and the routing of the members' rasters to the DAQ system or their devices.
     public class RasterRoutingTests
     {
         private readonly StandInHost host = StandInHost.Start();

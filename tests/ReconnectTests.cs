@@ -17,7 +17,7 @@ using Xunit;
 
 namespace PlatformAdapterObjects.Tests
 {
-    // J9: prepare, the assigned board's plug, unplug and reboot through the reconnect concepts, reconnect and resume.
+    // Prepare, the assigned board's plug, unplug and reboot through the reconnect concepts, reconnect and resume.
     public class ReconnectTests : AssignedPlatformTestBase, IDisposable
     {
         public ReconnectTests()

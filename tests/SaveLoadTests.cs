@@ -13,7 +13,7 @@ using Xunit;
 
 namespace PlatformAdapterObjects.Tests
 {
-    // J2: the host saves a platform's configuration to a file and loads it into a fresh platform.
+    // The host saves a platform's configuration to a file and loads it into a fresh platform.
     public class SaveLoadTests
     {
         [Fact]

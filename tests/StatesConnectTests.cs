@@ -15,7 +15,7 @@ using Xunit;
 
 namespace PlatformAdapterObjects.Tests
 {
-    // J4: the host reads the platform's states, connects, disconnects and enables it, and uses its device properties.
+    // The host reads the platform's states, connects, disconnects and enables it, and uses its device properties.
     public class StatesConnectTests
     {
         private readonly StandInHost host = StandInHost.Start();

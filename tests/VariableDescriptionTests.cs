@@ -8,7 +8,7 @@ using Xunit;
 
 namespace PlatformAdapterObjects.Tests
 {
-    // J3: the host hands variable descriptions of one or several processors to a platform.
+    // The host hands variable descriptions of one or several processors to a platform.
     public class VariableDescriptionTests
     {
         private readonly StandInHost host = StandInHost.Start();
