@@ -361,12 +361,12 @@ namespace torneTec.PlatformAdapterObjects
                     }
                 case SerializeDeviceName:
                     {
-                        SetProperty(SerializeDeviceName, (string)value);
+                        SetProperty(SerializeDeviceName, value);
                         break;
                     }
                 case "DeviceTypeValue":
                     {
-                        SetProperty("DeviceTypeValue", (string)value);
+                        SetProperty("DeviceTypeValue", value);
                         break;
                     }
                 case SerializeDeviceType:
@@ -375,13 +375,13 @@ namespace torneTec.PlatformAdapterObjects
                         {
                             // The stored string is passed on only after it has been checked to be
                             // numeric.
-                            SetProperty(SerializeDeviceType, (string)value);
+                            SetProperty(SerializeDeviceType, value);
                         }
                         break;
                     }
                 case "HexFile":
                     {
-                        SetProperty("HexFile", (string)value);
+                        SetProperty("HexFile", value);
                         break;
                     }
                 case "LegacyVariableDescription":
@@ -813,9 +813,9 @@ namespace torneTec.PlatformAdapterObjects
                 // This searches every platform of the active experiment for the sub description
                 // assigned to this member by experiment name. Only the first match is used, and
                 // null means none.
-                var vd = ServiceAccess.GetService<IVariablesManagement>();
+                var variablesManagement = ServiceAccess.GetService<IVariablesManagement>();
                 var vdTool = ServiceAccess.GetService<IVariablesManagementToolAutomationProvider>();
-                var subVariable = vd.ActiveExperiment.Platforms.Values
+                var subVariable = variablesManagement.ActiveExperiment.Platforms.Values
                     .Where(p => p.ActiveVariableDescription != null)
                     .SelectMany(p => p.ActiveVariableDescription.SubVariableDescriptions)
                     .Where(s => s.MemberPlatformId == this.PoExperimentName).FirstOrDefault();
