@@ -389,9 +389,9 @@ public class ExtensionNGExperimentFacade : _Device,
                 // In the multiprocessor case, the capabilities of the first platform stand for the
                 // whole group. This throws if the collection is empty or the first item is not a
                 // PlatformBaseSubstitute.
-                var dynamicSubstitute = (torneTec.PlatformAdapterObjects.PlatformBaseSubstitute)((torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces.IMultiprocessorPlatform)Parent).Platforms.Item(0);
+                var firstSubstitute = (torneTec.PlatformAdapterObjects.PlatformBaseSubstitute)((torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces.IMultiprocessorPlatform)Parent).Platforms.Item(0);
                 var captureCapabilitiesSubstituteGetter =
-                    dynamicSubstitute.PoInternalInterfaces as torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.ICaptureCapabilities;
+                    firstSubstitute.PoInternalInterfaces as torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.ICaptureCapabilities;
                 result = captureCapabilitiesSubstituteGetter?.CaptureCapabilities ?? default(CaptureCapabilities);
             }
             return result;
@@ -2135,7 +2135,7 @@ public class ExtensionNGExperimentFacade : _Device,
             return 0;
         }
 
-        object stateDesriptionVarDesc = null;
+        object childStateValue = null;
         if (Parent.IsSingleSystem)
         {
             if (3 == lStateId)
@@ -2166,16 +2166,16 @@ public class ExtensionNGExperimentFacade : _Device,
             {
                 if (child.LegacyVariableDescription != null && child.IsVarDescActive)
                 {
-                    object stateDescription;
-                    result = child.GetState(lStateId, out stateDescription);
-                    stateDesriptionVarDesc = stateDescription;
+                    object stateValue;
+                    result = child.GetState(lStateId, out stateValue);
+                    childStateValue = stateValue;
                 }
             }
         }
 
         // If no child matched in the multiprocessor branch, or the single substitute is null, the
         // value returned is null.
-        pvaStateValue = stateDesriptionVarDesc;
+        pvaStateValue = childStateValue;
 
         return result;
     }
@@ -2217,10 +2217,10 @@ public class ExtensionNGExperimentFacade : _Device,
                 PlatformBaseSubstitute ps = substitute as PlatformBaseSubstitute;
                 if (ps != null && ps.LegacyVariableDescription != null)
                 {
-                    int tmp = (ps.ComDevice as IDeviceState).NotifyGlobalState(lGlobalState, lNewValue, lOldValue, vaParam1, vaParam2, vaParam3);
-                    if (tmp != 0)
+                    int childResult = (ps.ComDevice as IDeviceState).NotifyGlobalState(lGlobalState, lNewValue, lOldValue, vaParam1, vaParam2, vaParam3);
+                    if (childResult != 0)
                     {
-                        result = tmp;
+                        result = childResult;
                     }
                 }
             }
@@ -2315,10 +2315,10 @@ public class ExtensionNGExperimentFacade : _Device,
                 PlatformBaseSubstitute ps = substitute as PlatformBaseSubstitute;
                 if (ps != null && ps.LegacyVariableDescription != null)
                 {
-                    int tmp = (ps.ComDevice as IDeviceState).PostNotifyGlobalState(lGlobalState, lNewValue, lOldValue, vaParam1, vaParam2, vaParam3);
-                    if (tmp != 0)
+                    int childResult = (ps.ComDevice as IDeviceState).PostNotifyGlobalState(lGlobalState, lNewValue, lOldValue, vaParam1, vaParam2, vaParam3);
+                    if (childResult != 0)
                     {
-                        result = tmp;
+                        result = childResult;
                     }
                 }
             }
@@ -2362,10 +2362,10 @@ public class ExtensionNGExperimentFacade : _Device,
                 PlatformBaseSubstitute ps = substitute as PlatformBaseSubstitute;
                 if (ps != null && ps.LegacyVariableDescription != null)
                 {
-                    int tmp = (ps.ComDevice as IDeviceState).PreNotifyGlobalState(lGlobalState, lNewValue, lOldValue, vaParam1, vaParam2, vaParam3);
-                    if (tmp != 0)
+                    int childResult = (ps.ComDevice as IDeviceState).PreNotifyGlobalState(lGlobalState, lNewValue, lOldValue, vaParam1, vaParam2, vaParam3);
+                    if (childResult != 0)
                     {
-                        result = tmp;
+                        result = childResult;
                     }
                 }
             }
@@ -3280,7 +3280,7 @@ public class ExtensionNGExperimentFacade : _Device,
             else
             {
                 // Multi Proc
-                bool nextValue = false;
+                bool anyChildRunning = false;
                 var childs = (Parent as torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces.IMultiprocessorPlatform)?.Platforms;
                 if (childs != null)
                 {
@@ -3290,12 +3290,12 @@ public class ExtensionNGExperimentFacade : _Device,
                         var childComDevice = child.ComDevice as IStateTransitionSupervision;
                         if (childComDevice != null)
                         {
-                            nextValue |= childComDevice.IsMeasurementThreadRunning;
+                            anyChildRunning |= childComDevice.IsMeasurementThreadRunning;
                         }
                     }
                 }
 
-                result = nextValue;
+                result = anyChildRunning;
                 result |= Parent.IsMPMeasurementThreadRunning;
             }
 
@@ -3319,7 +3319,7 @@ public class ExtensionNGExperimentFacade : _Device,
             else
             {
                 // Multi Proc
-                bool nextValue = false;
+                bool anyChildRunning = false;
                 var childs = (Parent as torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces.IMultiprocessorPlatform)?.Platforms;
                 if (childs != null)
                 {
@@ -3329,11 +3329,11 @@ public class ExtensionNGExperimentFacade : _Device,
                         var childComDevice = child.ComDevice as IStateTransitionSupervision;
                         if (childComDevice != null)
                         {
-                            nextValue |= childComDevice.IsResynchronizationThreadRunning;
+                            anyChildRunning |= childComDevice.IsResynchronizationThreadRunning;
                         }
                     }
                 }
-                result = nextValue;
+                result = anyChildRunning;
             }
 
             return result;
@@ -3819,9 +3819,8 @@ public class ExtensionNGExperimentFacade : _Device,
     {
         get
         {
-            // The device name is the parent's experiment name, so the parent must be a
-            // BasePlatform.
-            return ((BasePlatform)Parent).PoExperimentName;
+            // The device name is the parent's experiment name.
+            return Parent.PoExperimentName;
         }
         set
         {
@@ -4054,7 +4053,7 @@ public class ExtensionNGExperimentFacade : _Device,
     {
         get
         {
-            return (Parent as BasePlatform).PoDisplayName;
+            return Parent.PoDisplayName;
         }
         // In the single-processor case the name goes to the substitute's internal _Device.
         // Otherwise it goes to the DAQ system. The getter reads the parent's name instead, so a
