@@ -58,7 +58,7 @@ namespace torneTec.PlatformAdapterObjects
             {
                 string argument = SerializeName;
                 object val;
-                int dummy = 0;
+                int parsedValue = 0;
                 serializer.ReadData(ref argument, out val);
                 if (val != null)
                 {
@@ -72,7 +72,7 @@ namespace torneTec.PlatformAdapterObjects
                 {
                     // A missing or non-numeric string ID both yield 0, so this ID never keeps a
                     // stale value.
-                    if (int.TryParse((string)val, out dummy)) { iPropertyStringId = dummy; } else { iPropertyStringId = 0; }
+                    if (int.TryParse((string)val, out parsedValue)) { iPropertyStringId = parsedValue; } else { iPropertyStringId = 0; }
                 }
                 else
                 {
@@ -86,7 +86,7 @@ namespace torneTec.PlatformAdapterObjects
                 {
                     // The type keeps its previous value when the key is absent or its text does
                     // not parse as an int.
-                    if (int.TryParse((string)val, out dummy)) { iPropertyType = dummy; }
+                    if (int.TryParse((string)val, out parsedValue)) { iPropertyType = parsedValue; }
                 }
 
                 argument = SerializeDefaultValue;
@@ -113,7 +113,7 @@ namespace torneTec.PlatformAdapterObjects
                 {
                     // The numeric keys are cast with (string)val, so a stored value that is not a
                     // string throws InvalidCastException instead of falling back to the default.
-                    if (int.TryParse((string)val, out dummy)) { iPropertyHelpStringId = dummy; }
+                    if (int.TryParse((string)val, out parsedValue)) { iPropertyHelpStringId = parsedValue; }
                 }
 
                 argument = SerializeHelpID;
@@ -122,7 +122,7 @@ namespace torneTec.PlatformAdapterObjects
                 serializer.ReadData(ref argument, out val);
                 if (val != null)
                 {
-                    if (int.TryParse((string)val, out dummy)) { iPropertyHelpId = dummy; }
+                    if (int.TryParse((string)val, out parsedValue)) { iPropertyHelpId = parsedValue; }
                 }
 
                 argument = SerializeLowBorder;
@@ -149,7 +149,7 @@ namespace torneTec.PlatformAdapterObjects
                 serializer.ReadData(ref argument, out val);
                 if (val != null)
                 {
-                    if (int.TryParse((string)val, out dummy)) { bPropertySerializeFlag = dummy != 0; }
+                    if (int.TryParse((string)val, out parsedValue)) { bPropertySerializeFlag = parsedValue != 0; }
                 }
 
                 argument = SerializeUnit;
@@ -168,7 +168,7 @@ namespace torneTec.PlatformAdapterObjects
                 {
                     // The parsed int is cast to the enum unchecked, so numbers outside the defined
                     // members are kept as they are.
-                    if (int.TryParse((string)val, out dummy)) { propertyNotifyFlag = (DSTEnumNotifyFlag)dummy; }
+                    if (int.TryParse((string)val, out parsedValue)) { propertyNotifyFlag = (DSTEnumNotifyFlag)parsedValue; }
                 }
 
 
@@ -186,7 +186,7 @@ namespace torneTec.PlatformAdapterObjects
                 propertySerializeSelectableValFlag = DSTEnumSerializeFlag.DS_SERIALIZE_YES;
                 if (val != null)
                 {
-                    if (int.TryParse((string)val, out dummy)) { propertySerializeSelectableValFlag = (DSTEnumSerializeFlag)dummy; }
+                    if (int.TryParse((string)val, out parsedValue)) { propertySerializeSelectableValFlag = (DSTEnumSerializeFlag)parsedValue; }
                 }
 
                 argument = SerializeControl;
@@ -195,7 +195,7 @@ namespace torneTec.PlatformAdapterObjects
                 propertyControl = DSTEnumControl.DS_NO_CONTROL;
                 if (val != null)
                 {
-                    if (int.TryParse((string)val, out dummy)) { propertyControl = (DSTEnumControl)dummy; }
+                    if (int.TryParse((string)val, out parsedValue)) { propertyControl = (DSTEnumControl)parsedValue; }
                 }
 
                 argument = SerializeInputLength;
@@ -205,7 +205,7 @@ namespace torneTec.PlatformAdapterObjects
                 serializer.ReadData(ref argument, out val);
                 if (val != null)
                 {
-                    if (int.TryParse((string)val, out dummy)) { iPropertyInputLength = dummy; }
+                    if (int.TryParse((string)val, out parsedValue)) { iPropertyInputLength = parsedValue; }
                 }
 
                 argument = SerializeInputType;
@@ -214,7 +214,7 @@ namespace torneTec.PlatformAdapterObjects
                 propertyInputType = DSTEnumInputType.DS_INPUT_CHAR;
                 if (val != null)
                 {
-                    if (int.TryParse((string)val, out dummy)) { propertyInputType = (DSTEnumInputType)dummy; }
+                    if (int.TryParse((string)val, out parsedValue)) { propertyInputType = (DSTEnumInputType)parsedValue; }
                 }
 
                 argument = SerializeAccessMode;
@@ -223,7 +223,7 @@ namespace torneTec.PlatformAdapterObjects
                 propertyAccessMode = DSTEnumAccessMode.DS_READ_WRITE_NO_EDIT;
                 if (val != null)
                 {
-                    if (int.TryParse((string)val, out dummy)) { propertyAccessMode = (DSTEnumAccessMode)dummy; }
+                    if (int.TryParse((string)val, out parsedValue)) { propertyAccessMode = (DSTEnumAccessMode)parsedValue; }
                 }
 
                 retVal = true;
@@ -419,8 +419,8 @@ namespace torneTec.PlatformAdapterObjects
             // Each member is set by itself; with an empty collection nothing is sent.
             foreach (_Device device in MemberCollection)
             {            
-                IDeviceState2 DeviceState = device as IDeviceState2;
-                if (DeviceState != null)
+                IDeviceState2 deviceState = device as IDeviceState2;
+                if (deviceState != null)
                 {
                     int ret;
                     // A member without a variable description reports INVALID, whatever the
@@ -429,16 +429,16 @@ namespace torneTec.PlatformAdapterObjects
                     {
                         if (measurementState == Automation.MeasurementState.Running)
                         {
-                            ret = DeviceState.SetState((int)DeviceStateType.MEASUREMENTSTATUS, DeviceMeasurementStateValues.DEVICE_MEASUREMENT_RUNNING);
+                            ret = deviceState.SetState((int)DeviceStateType.MEASUREMENTSTATUS, DeviceMeasurementStateValues.DEVICE_MEASUREMENT_RUNNING);
                         }
                         else
                         {
-                            ret = DeviceState.SetState((int)DeviceStateType.MEASUREMENTSTATUS, DeviceMeasurementStateValues.DEVICE_MEASUREMENT_INACTIVE);
+                            ret = deviceState.SetState((int)DeviceStateType.MEASUREMENTSTATUS, DeviceMeasurementStateValues.DEVICE_MEASUREMENT_INACTIVE);
                         }
                     }
                     else
                     {
-                        ret = DeviceState.SetState((int)DeviceStateType.MEASUREMENTSTATUS, DeviceMeasurementStateValues.DEVICE_MEASUREMENT_INVALID);
+                        ret = deviceState.SetState((int)DeviceStateType.MEASUREMENTSTATUS, DeviceMeasurementStateValues.DEVICE_MEASUREMENT_INVALID);
                     }
                     this.HandleStack(ret);
                 }

@@ -152,9 +152,7 @@ namespace torneTec.PlatformAdapterObjects
         {
             get
             {
-                var state = GetMeasurementState();
-
-                return state;
+                return GetMeasurementState();
             }
         }
 
@@ -193,9 +191,7 @@ namespace torneTec.PlatformAdapterObjects
         {
             get
             {
-                var state = (PlatformProposedCalibrationState)this.GetPlatformState(PlatformStates.PS_ProposedCalibration);
-
-                return state;
+                return (PlatformProposedCalibrationState)this.GetPlatformState(PlatformStates.PS_ProposedCalibration);
             }
         }
 

@@ -166,9 +166,7 @@ namespace torneTec.PlatformAdapterObjects
         {
             get
             {
-                var seeker = AssignmentHelper.GetSeeker(this, FeatureManager);
-
-                return seeker != null;
+                return AssignmentHelper.GetSeeker(this, FeatureManager) != null;
             }
         }
 
@@ -577,7 +575,7 @@ namespace torneTec.PlatformAdapterObjects
                         // serialize applications too
                         if (item.NodeType.Equals("LoadableApplication"))
                         {
-                            var guid = item.UniqueID;
+                            var uniqueId = item.UniqueID;
                             var filepath = ApplicationImageHelper.GetExternalFilePath(item);
 
                             var sectionNameNew = "UniqueIDFilePathPair";
@@ -585,7 +583,7 @@ namespace torneTec.PlatformAdapterObjects
                             // subsection, holding its ID and file path. DeserializeApplications
                             // reads this layout back.
                             punkSerialize.NewSection(sectionNameNew);
-                            punkSerialize.WriteData("UniqueID", guid);
+                            punkSerialize.WriteData("UniqueID", uniqueId);
                             punkSerialize.WriteData("FilePath", filepath);
                             punkSerialize.CloseSection();
                         }
@@ -603,8 +601,8 @@ namespace torneTec.PlatformAdapterObjects
             var applications = new Dictionary<string, string>();
 
             var sectionname = punkSerialize.SectionName;
-            var experimentSectionName = "applications";
-            var status = punkSerialize.OpenSection(ref experimentSectionName);
+            var applicationsSectionName = "applications";
+            var status = punkSerialize.OpenSection(ref applicationsSectionName);
 
             // There are already achived projects with empty sections, so if platform is initialized with these project we have to use the default behavior
             if (status == 0)
@@ -612,9 +610,9 @@ namespace torneTec.PlatformAdapterObjects
                 // A null name passed by ref opens the next subsection and receives its name. The
                 // loop ends when no further subsection can be opened.
                 sectionname = null;
-                var appberStatus = punkSerialize.OpenSection(ref sectionname);
+                var subsectionStatus = punkSerialize.OpenSection(ref sectionname);
 
-                while (status == 0 && appberStatus == 0)
+                while (status == 0 && subsectionStatus == 0)
                 {
                     try
                     {
@@ -632,7 +630,7 @@ namespace torneTec.PlatformAdapterObjects
                     {
                         punkSerialize.CloseSection();
                         sectionname = null;
-                        appberStatus = punkSerialize.OpenSection(ref sectionname);
+                        subsectionStatus = punkSerialize.OpenSection(ref sectionname);
                     }
                 }
 
@@ -706,9 +704,7 @@ namespace torneTec.PlatformAdapterObjects
 
         protected ICSCContext GetCurrentCSCContext()
         {
-            ISequenceController sequenceController = getSequenceController();
-
-            return sequenceController?.CurrentContext;
+            return getSequenceController()?.CurrentContext;
         }
 
         /// <summary>

@@ -329,13 +329,13 @@ namespace torneTec.PlatformAdapterObjects
                 if (IsMultiSystem)
                 {
                     this.DeleteMeasurementConfiguration();
-                    ICSCContext comOutCSCContext = context as ICSCContext;
+                    ICSCContext cscContext = context as ICSCContext;
                     // For a reload sequence the mapping is rebuilt from the members after the
                     // measurement configuration has been deleted.
-                    if ((comOutCSCContext != null) && (comOutCSCContext.Parent != null)
-                        && (comOutCSCContext.Parent.SequenceType == SequenceTypes.ReloadVariableDescription))
+                    if ((cscContext != null) && (cscContext.Parent != null)
+                        && (cscContext.Parent.SequenceType == SequenceTypes.ReloadVariableDescription))
                     {
-                        ICSCContextReloadVariableDescription iCSCContextReloadVariableDescription = comOutCSCContext.Parent as ICSCContextReloadVariableDescription;
+                        ICSCContextReloadVariableDescription iCSCContextReloadVariableDescription = cscContext.Parent as ICSCContextReloadVariableDescription;
                         if (iCSCContextReloadVariableDescription != null)
                         {
                             Dictionary<string, string> dictProcessorMapping = new Dictionary<string, string>();
@@ -420,7 +420,7 @@ namespace torneTec.PlatformAdapterObjects
                 }
                 else
                 {
-                    List<PlatformBaseSubstitute> lstPlatFormBaseSubstituet = new List<PlatformBaseSubstitute>();
+                    List<PlatformBaseSubstitute> newSubstitutes = new List<PlatformBaseSubstitute>();
                     
                     // Only the shortfall is created. With 3 parts in the variable description and
                     // 1 existing member, two new substitutes are added; when members already equal
@@ -430,9 +430,9 @@ namespace torneTec.PlatformAdapterObjects
                         PlatformBaseSubstitute substitute = SubstituteFactory.CreatePlatformSubstitute(this.SubstituteType, this, null, null, true);
                         substitute.Parent = this;
                         this.SetMpProperty(substitute, true);
-                        lstPlatFormBaseSubstituet.Add(substitute);
+                        newSubstitutes.Add(substitute);
                     }
-                    this.MemberCollection.Add(lstPlatFormBaseSubstituet, true);
+                    this.MemberCollection.Add(newSubstitutes, true);
                     ((DSCDaqMpSystem)this.DaqSystem)?.Dispose();
                     this.DaqSystem = new DSCDaqMpSystem(ExperimentName);
                     object objRefClock = null;
@@ -705,11 +705,7 @@ namespace torneTec.PlatformAdapterObjects
 
         protected virtual string GetApplicatonFileFromVarDesc()
         {
-            string application = string.Empty;
-
-            application = this.GetApplicationFileModern();
-
-            return application;
+            return this.GetApplicationFileModern();
         }
 
         /// <summary>
@@ -719,7 +715,7 @@ namespace torneTec.PlatformAdapterObjects
         {
             if (this.LegacyVariableDescription is not null)
             {
-                this.AddDeviceInfoToVarDescInternal(this as IPlatformObject, this.LegacyVariableDescription as IVDVariableDescription);
+                this.AddDeviceInfoToVarDescInternal(this, this.LegacyVariableDescription as IVDVariableDescription);
                 if (this.IsMultiSystem)
                 {
                     this.AddMemberInfoToVarDesc();

@@ -951,8 +951,8 @@ namespace torneTec.PlatformAdapterObjects
                                 poDSSerializeExt.CloseSection();
                             }
 
-                            string strTmp = ExtensionNGBase.SerializeSubstituteFactory;
-                            iRetVal = poDSSerializeExt.OpenSection(ref strTmp);
+                            string factorySection = ExtensionNGBase.SerializeSubstituteFactory;
+                            iRetVal = poDSSerializeExt.OpenSection(ref factorySection);
                             if (iRetVal == 0)
                             {
                                 // Null slots in MemberCollection are skipped. Each member writes
@@ -1018,8 +1018,8 @@ namespace torneTec.PlatformAdapterObjects
             string DevName = oSerializeExtStream.SectionName;
 
             //part of DI: nevertheless it should be handled always - platform specific
-            string messages = SerializeSectionAssignment;
-            if (oSerializeExtStream.OpenSection(ref messages) == 0)
+            string assignmentSection = SerializeSectionAssignment;
+            if (oSerializeExtStream.OpenSection(ref assignmentSection) == 0)
             {
                 // The assignment is read before the display and device names, so its result sets
                 // the return value unless the old-format path replaces it.
