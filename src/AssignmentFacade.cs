@@ -390,7 +390,7 @@ namespace torneTec.PlatformAdapterObjects
                 {
                     if (AssignmentInfoInternal.Children != null)
                     {
-                        string boardName = (string)value;
+                        string boardName = value;
                         int count = AssignmentInfoInternal.Children.Count();
                         // With zero children, CreateAssignmentObject must run first so that
                         // FirstOrDefault has a child to write to.
@@ -452,7 +452,7 @@ namespace torneTec.PlatformAdapterObjects
                 {
                     if (AssignmentInfoInternal.Children != null)
                     {
-                        string macAdress = (string)value;
+                        string macAdress = value;
                         // The second argument lets an empty or null value through, which clears
                         // the address.
                         if (NetworkClientsHelper.IsValidMacAddress(macAdress, true))
@@ -519,7 +519,7 @@ namespace torneTec.PlatformAdapterObjects
                 {
                     if (AssignmentInfoInternal.Children != null)
                     {
-                        string netClient = (string)value;
+                        string netClient = value;
                         // An empty or null value is accepted here too, which clears the address.
                         if (IsValidIpAddress(netClient, true))
                         {
@@ -734,10 +734,10 @@ namespace torneTec.PlatformAdapterObjects
         /// <summary>
         /// This private method is used to serialize platform specific properties
         /// </summary>
-        /// <param name="assignmentFacade">Assignment Facade contains platform specific properties</param>
+        /// <param name="assignmentInfo">Assignment Facade contains platform specific properties</param>
         /// <param name="stream">container where serialized platform resides</param>
         /// <returns>true if the platform specific properties are serialized successfully</returns>
-        private bool SerializeAssignmentInfo(IAssignmentInfo assignmentFacade, object stream)
+        private bool SerializeAssignmentInfo(IAssignmentInfo assignmentInfo, object stream)
         {
             bool bSucceeded = false;
 
@@ -749,18 +749,18 @@ namespace torneTec.PlatformAdapterObjects
                 // the children.
                 if (punkSerialize.NewSection(section) == 0)
                 {
-                    SerializeAssignmentInformation(punkSerialize, assignmentFacade);
+                    SerializeAssignmentInformation(punkSerialize, assignmentInfo);
                     // The assignment element can hold multiple children.
                     // serialize all children for this platform.
                     // (ex: micro lab box holds many child objects ( such as) CPU board, IO board, rem index board)
                     // there will be only a child object per board.
 
-                    if ((assignmentFacade.PlatformType == PfmPlatformType.MicroLabBoxI) ||
-                        (assignmentFacade.PlatformType == PfmPlatformType.MicroLabBoxIII) ||
-                        (assignmentFacade.PlatformType == PfmPlatformType.MicroLabBoxIIIA) ||
-                        (assignmentFacade.PlatformType == PfmPlatformType.DsLabBox))
+                    if ((assignmentInfo.PlatformType == PfmPlatformType.MicroLabBoxI) ||
+                        (assignmentInfo.PlatformType == PfmPlatformType.MicroLabBoxIII) ||
+                        (assignmentInfo.PlatformType == PfmPlatformType.MicroLabBoxIIIA) ||
+                        (assignmentInfo.PlatformType == PfmPlatformType.DsLabBox))
                     {
-                        foreach (IAssignmentInfo assignment in assignmentFacade.Children)
+                        foreach (IAssignmentInfo assignment in assignmentInfo.Children)
                         {
                             section = "AssignmentInfo";
                             if (punkSerialize.NewSection(section) == 0)
@@ -783,12 +783,12 @@ namespace torneTec.PlatformAdapterObjects
         /// This method will serialize board assignment info from assignment screen  
         /// </summary>
         /// <param name="punkSerialize">container where serialized platform resides</param>
-        /// <param name="assignmentFacade">Assignment facade holds board assignment info</param>
-        private void SerializeAssignmentInformation(IDSSerializeExt punkSerialize, IAssignmentInfo assignmentFacade)
+        /// <param name="assignmentInfo">Assignment facade holds board assignment info</param>
+        private void SerializeAssignmentInformation(IDSSerializeExt punkSerialize, IAssignmentInfo assignmentInfo)
         {
-            if ((null != punkSerialize) && (null != assignmentFacade))
+            if ((null != punkSerialize) && (null != assignmentInfo))
             {
-                assignmentFacade.Serialize(punkSerialize);
+                assignmentInfo.Serialize(punkSerialize);
             }
         }
 
@@ -986,7 +986,7 @@ namespace torneTec.PlatformAdapterObjects
             assignmentInfo.Deserialize(punkSerialize);
 
             // tihs meeans that the clild entry was created first and then elevated to the parent assignment level
-            if (assignmentInfoParent != (IAssignmentInfo)null)
+            if (assignmentInfoParent != null)
             {
                 assignmentInfoParent.Add(assignmentInfo);
             }

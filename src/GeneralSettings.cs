@@ -585,7 +585,7 @@ namespace torneTec.PlatformAdapterObjects
                     // parent has an experiment facade.
                     this.parent.ExperimentFacade.GetProperty("SynchronisationTyp", out synchronisationType);
 
-                    this.ModelIsExecutedInRealTimeInternal = (int)synchronisationType != 2;
+                    this.ModelIsExecutedInRealTimeInternal = (int)synchronisationType != (int)DSTEnumSynchronisationType.DS_SYNCTYPE_OFFLINE_GROUP;
                 }
 
                 return this.ModelIsExecutedInRealTimeInternal;
@@ -603,7 +603,7 @@ namespace torneTec.PlatformAdapterObjects
                     // True maps to 1 and false to 2, the same encoding the getter reads back, so a
                     // value written here round-trips. The facade is updated only when present,
                     // as in the getter.
-                    int synchronisationType = value == true ? 1 : 2;
+                    int synchronisationType = value == true ? (int)DSTEnumSynchronisationType.DS_SYNCTYPE_GET_TIME : (int)DSTEnumSynchronisationType.DS_SYNCTYPE_OFFLINE_GROUP;
 
                     if (this.parent.ExperimentFacade != null)
                     {
@@ -738,8 +738,8 @@ namespace torneTec.PlatformAdapterObjects
             }
             else if (enumType == typeof(MeasurementServiceType))
             {
-                MeasurementServiceType MeasurementServiceType = (MeasurementServiceType)enumValue;
-                switch (MeasurementServiceType)
+                MeasurementServiceType measurementServiceType = (MeasurementServiceType)enumValue;
+                switch (measurementServiceType)
                 {
                     case MeasurementServiceType.Host:
                     case MeasurementServiceType.MeasurementDevice:

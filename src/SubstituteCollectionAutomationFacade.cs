@@ -444,9 +444,8 @@ namespace torneTec.PlatformAdapterObjects
             bool result = false;
 
             // Find platform above
-            if (index is string s)
+            if (index is string platformName)
             {
-                string platformName = s;
                 IPlatformObject po = null;
 
                 // Get data structures with lock

@@ -61,7 +61,7 @@ namespace torneTec.PlatformAdapterObjects
         /// Use the <see cref="IXaLoadableApplication.FullName"/> property for this use case.
         /// - StorageOnly mode: This application is not loaded.
         /// - The platform does not provide this information: Implementation is platform specific.
-        /// - MA27-issue: The returned value is the one at the input ose file. The application in the ose model was changed but the input ose file was not updated using the `csmodelmgt -ose_export` command.
+        /// - The returned value is the one at the input ose file. The application in the ose model was changed but the input ose file was not updated using the `csmodelmgt -ose_export` command.
         /// </para> 
         /// <para>
         /// LIMITATIONS:
