@@ -58,8 +58,8 @@ namespace torneTec.PlatformAdapterExample
                 + ", platform state " + platform.StatePlatform);
             foreach (PlatformBaseSubstitute substitute in platform.Substitutes.Where(s => s.ComDevice != null))
             {
-                ((StandInDevice)substitute.ComDevice).GetStateDescription(3, out string calibration, out _);
-                ((StandInDevice)substitute.ComDevice).GetStateDescription(2, out string measurement, out _);
+                ((StandInDevice)substitute.ComDevice).GetStateDescription((int)DeviceCalibrationStateID.DSDEVICE_STATE_CALIBRATION, out string calibration, out _);
+                ((StandInDevice)substitute.ComDevice).GetStateDescription((int)DeviceStateType.MEASUREMENTSTATUS, out string measurement, out _);
                 Console.WriteLine("  " + substitute.PoDisplayName + ": " + calibration + ", " + measurement);
             }
         }

@@ -28,7 +28,7 @@ namespace PlatformAdapterObjects.Tests
             Assert.Equal(1, started);
             Assert.Equal(PlatformCalibrationState.Online, platform.GetCalibrationState());
             // Each processor's device hears that the calibration started, through the facade.
-            Assert.All(devices, d => Assert.Equal(new object[] { 0x200, true }, new[] { d.States[3], d.Log.Contains("OnlineCalibrationStarted") }));
+            Assert.All(devices, d => Assert.Equal(new object[] { (int)DeviceCalibrationStateValues.CAL_Calibrated, true }, new[] { d.States[(int)DeviceCalibrationStateID.DSDEVICE_STATE_CALIBRATION], d.Log.Contains("OnlineCalibrationStarted") }));
 
             Assert.True(platform.AddMemoryImage(1, -1, out int id));
             Assert.True(platform.LoadMemoryImage(id, "cal.hex", HexFileFormats.Motorola));
@@ -40,7 +40,7 @@ namespace PlatformAdapterObjects.Tests
 
             Assert.Equal(PlatformCalibrationState.Offline, platform.GetCalibrationState());
             Assert.All(devices, d => Assert.Equal(new object[] { (int)DeviceCalibrationStateValues.CAL_NotCalibrated, true },
-                new[] { d.States[3], d.Log.Contains("OnlineCalibrationStopped") }));
+                new[] { d.States[(int)DeviceCalibrationStateID.DSDEVICE_STATE_CALIBRATION], d.Log.Contains("OnlineCalibrationStopped") }));
         }
 
         [Fact]
@@ -80,7 +80,7 @@ namespace PlatformAdapterObjects.Tests
 
             platform.PredefinedOnlineTransition();
 
-            Assert.All(devices, d => Assert.Equal((int)DeviceCalibrationStateValues.CAL_Calibrated, d.States[3]));
+            Assert.All(devices, d => Assert.Equal((int)DeviceCalibrationStateValues.CAL_Calibrated, d.States[(int)DeviceCalibrationStateID.DSDEVICE_STATE_CALIBRATION]));
             Assert.Equal(2, host.Progress.Log.Count(l => l.StartsWith("step #") && l.Contains("UpdateCalMemory")));
         }
     }

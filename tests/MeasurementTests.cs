@@ -31,7 +31,7 @@ namespace PlatformAdapterObjects.Tests
             Assert.Equal(5, platform.StatePlatform);
             // Each processor's device measures and hears that the measurement started, through the facade.
             Assert.All(devices, d => Assert.Equal(new object[] { (int)DeviceMeasurementStateValues.DEV_InMeasurement, true },
-                new[] { d.States[2], d.Log.Contains("MeasurementStarted") }));
+                new[] { d.States[(int)DeviceStateType.MEASUREMENTSTATUS], d.Log.Contains("MeasurementStarted") }));
             // Synchronizing reaches the single processor's device, or the DAQ system of a multi-processor one.
             Assert.Equal(1, platform.DaqSystem is DSCDaqMpSystem daq ? daq.Resynchronizations : devices.Single().Log.Count(l => l == "Synchronize"));
 
@@ -40,7 +40,7 @@ namespace PlatformAdapterObjects.Tests
             Assert.Equal(MeasurementState.Stopped, measurement.GetMeasurementState());
             Assert.Equal(6, platform.StatePlatform);
             Assert.All(devices, d => Assert.Equal(new object[] { (int)DeviceMeasurementStateValues.DEV_InDataCollectionDone, true },
-                new[] { d.States[2], d.Log.Contains("MeasurementStopped") }));
+                new[] { d.States[(int)DeviceStateType.MEASUREMENTSTATUS], d.Log.Contains("MeasurementStopped") }));
         }
 
         [Fact]

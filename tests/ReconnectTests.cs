@@ -143,7 +143,7 @@ namespace PlatformAdapterObjects.Tests
             if (unplugFirst)
             {
                 hardware.Unplug();
-                Assert.Equal((int)DevicePluggedStateValues.dsUnplugged, Device.States[7]);
+                Assert.Equal((int)DevicePluggedStateValues.dsUnplugged, Device.States[(int)DeviceStateType.PLUGSTATUS]);
             }
 
             hardware.Plug();

@@ -108,7 +108,7 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
                     p2 = p1 is int command && Enum.IsDefined(typeof(DevicePredefCalMemoryCommands), command);
                     break;
                 case 384:
-                    States[3] = Online;
+                    States[(int)DeviceCalibrationStateID.DSDEVICE_STATE_CALIBRATION] = Online;
                     break;
                 case (int)DevicePluggedCommands.MANAGE_RESOURCES:
                 case (int)DevicePluggedCommands.UNMANAGE_RESOURCES:
@@ -195,14 +195,14 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
         public int PerformGlobalNotification(int id, object a, object b, object c)
             => Note($"{nameof(PerformGlobalNotification)} {id}");
 
-        public int DeviceIsPlugged(bool plugged) => SetState(7, plugged ? Plugged : Unplugged);
-        public int ReconnectPlugged() => Run(nameof(ReconnectPlugged), () => SetState(7, Plugged));
-        public int ReconnectUnplugged() => Run(nameof(ReconnectUnplugged), () => SetState(7, Unplugged));
+        public int DeviceIsPlugged(bool plugged) => SetState((int)DeviceStateType.PLUGSTATUS, plugged ? Plugged : Unplugged);
+        public int ReconnectPlugged() => Run(nameof(ReconnectPlugged), () => SetState((int)DeviceStateType.PLUGSTATUS, Plugged));
+        public int ReconnectUnplugged() => Run(nameof(ReconnectUnplugged), () => SetState((int)DeviceStateType.PLUGSTATUS, Unplugged));
         public object ResumeCalibrationBehaviour { get; private set; }
 
-        public int ResumeCalibration(object behaviour) => Run(nameof(ResumeCalibration), () => { ResumeCalibrationBehaviour = behaviour; return SetState(3, Online); });
+        public int ResumeCalibration(object behaviour) => Run(nameof(ResumeCalibration), () => { ResumeCalibrationBehaviour = behaviour; return SetState((int)DeviceCalibrationStateID.DSDEVICE_STATE_CALIBRATION, Online); });
 
-        public int ResumeMeasurement() => Run(nameof(ResumeMeasurement), () => SetState(2, Measuring));
+        public int ResumeMeasurement() => Run(nameof(ResumeMeasurement), () => SetState((int)DeviceStateType.MEASUREMENTSTATUS, Measuring));
 
         #endregion
 
@@ -346,8 +346,8 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
         private static uint Sum(MemoryImage image)
             => image == null ? 0u : (uint)Encoding.UTF8.GetBytes(string.Join("\n", image.Values.Select(v => $"{v.Key}={v.Value}").OrderBy(s => s, StringComparer.Ordinal))).Sum(b => (long)b);
 
-        public int ActivateCalibrationConcept() => SetState(3, Online);
-        public int DeactivateCalibrationConcept() => SetState(3, Offline);
+        public int ActivateCalibrationConcept() => SetState((int)DeviceCalibrationStateID.DSDEVICE_STATE_CALIBRATION, Online);
+        public int DeactivateCalibrationConcept() => SetState((int)DeviceCalibrationStateID.DSDEVICE_STATE_CALIBRATION, Offline);
         public bool CanReadViaCalibrationInterface(IVDVariable variable) => variable != null && VariableDescription != null;
 
         public int Read(object element, ref object value) { value = Memory.TryGetValue(Key(element), out object stored) ? stored : value; return 0; }
@@ -558,7 +558,7 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
         public object MeasurementStartTime { get; private set; }
         public bool VarDescHandlingFinished { get; private set; }
         public bool IsResynchronizationThreadRunning { get; set; }
-        public bool IsMeasurementThreadRunning => Equals(States[2], Measuring);
+        public bool IsMeasurementThreadRunning => Equals(States[(int)DeviceStateType.MEASUREMENTSTATUS], Measuring);
 
         private List<string> Signals(string raster)
         {
@@ -610,11 +610,11 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
 
         public int PreStartMeasurement(string raster) { MeasurementRaster = raster; return 0; }
 
-        public int StartMeasurement(string raster) => SetState(2, Measuring);
+        public int StartMeasurement(string raster) => SetState((int)DeviceStateType.MEASUREMENTSTATUS, Measuring);
 
         public int PostStartMeasurement(object startTime, string raster) => Run(nameof(PostStartMeasurement), () => { MeasurementStartTime = startTime; return 0; });
 
-        public int StopMeasurement(string raster) => SetState(2, MeasurementIdle);
+        public int StopMeasurement(string raster) => SetState((int)DeviceStateType.MEASUREMENTSTATUS, MeasurementIdle);
         public int FetchData() => Note(nameof(FetchData));
         public int Synchronize() => Note(nameof(Synchronize));
         public void ShutdownZombifiedMeasurementThread() => StopMeasurement(null);

@@ -206,7 +206,7 @@ namespace torneTec.PlatformManagement.PlatformObjects
                 application.State = PfmApplicationState.Stopped;
                 RealTimeApplicationStopped?.Invoke(this, new RTPEventArgs(application));
             }
-            ((Platforms.PhsDownloadManager)DownloadManager).StopRtp();
+            DownloadManager.StopRtp();
             return true;
         }
 
