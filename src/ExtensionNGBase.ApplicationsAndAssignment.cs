@@ -676,13 +676,12 @@ namespace torneTec.PlatformAdapterObjects
         private void CreateAssignmentFacade()
         {
             var assemblyParent = Assembly.GetAssembly(AssignmentFacadeType);
-            Type providerType = AssignmentFacadeType;
 
             // The facade is created by reflection from AssignmentFacadeType and needs a
             // constructor taking (IsDisconnectedDelegate, IsAutomatedDelegate, this). The
             // disconnected check is evaluated live, while the automated check always returns
             // false.
-            assignmentFacade = (IAssignmentInfoFacade)Activator.CreateInstance(providerType, new object[] { new IsDisconnectedDelegate(() => { if (AssignedPlatformInternal == null) return true; else return false; }), new IsAutomatedDelegate(() => { return false; }), this });
+            assignmentFacade = (IAssignmentInfoFacade)Activator.CreateInstance(AssignmentFacadeType, new object[] { new IsDisconnectedDelegate(() => { if (AssignedPlatformInternal == null) return true; else return false; }), new IsAutomatedDelegate(() => { return false; }), this });
         }
 
         private void OnAssignmentChanged()

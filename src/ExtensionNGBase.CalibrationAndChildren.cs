@@ -342,12 +342,12 @@ namespace torneTec.PlatformAdapterObjects
                         // reported later.
                         DaqSystem.resetBufferOverflowPending();
                         ICollection<double> dataLossTimestamps = DaqSystem.getDataLossTimestamps();
-                        double num = 1E-07;
+                        double secondsPerTick = 1E-07;
                         // DateTime ticks are 100 ns units, so multiplying the tick difference by
                         // 1E-07 gives seconds; overflow events are reported at most once per
                         // second. Example: a difference of 15,000,000 ticks is 1.5 s and passes
                         // the filter, 8,000,000 ticks is 0.8 s and is dropped.
-                        if ((double)(ticks - measurementDataLossFilterTimer) * num >= 1.0)
+                        if ((double)(ticks - measurementDataLossFilterTimer) * secondsPerTick >= 1.0)
                         {
                             // Only the first data loss timestamp is reported; an empty collection
                             // still restarts the filter window below.
@@ -386,9 +386,9 @@ namespace torneTec.PlatformAdapterObjects
         private double getLatestAvailableTimestamp()
         {
             double Timestamp = 0.0;
-            _VariableObjectCoordinator fromServiceProvider = this.GetFromServiceProvider<_VariableObjectCoordinator>();
-            if (fromServiceProvider != null)
-                ((IVariableObjectCoordinator3) fromServiceProvider).GetLatestTimestampSinceMeasurementStart(ref Timestamp);
+            _VariableObjectCoordinator coordinator = this.GetFromServiceProvider<_VariableObjectCoordinator>();
+            if (coordinator != null)
+                ((IVariableObjectCoordinator3) coordinator).GetLatestTimestampSinceMeasurementStart(ref Timestamp);
             return Timestamp;
         }
 
@@ -407,9 +407,7 @@ namespace torneTec.PlatformAdapterObjects
             }
             else
             {
-                IEnumerable<PlatformBaseSubstitute> source1 = MemberCollection.Cast<PlatformBaseSubstitute>();
-                Func<PlatformBaseSubstitute, _Device> selector = x => x.ComDevice;
-                source = source1.Select<PlatformBaseSubstitute, _Device>(selector).Cast<IDeviceState2>();
+                source = MemberCollection.Cast<PlatformBaseSubstitute>().Select<PlatformBaseSubstitute, _Device>(x => x.ComDevice).Cast<IDeviceState2>();
             }
             foreach (IDeviceState2 deviceState2 in source)
             {
@@ -469,10 +467,9 @@ namespace torneTec.PlatformAdapterObjects
                     this.measurementDataLossFilterTimer = -1L;
                     if (vaStartTime == null)
                     {
-                        IDSDaqMPSystem daqSystem = this.DaqSystem;
                         long timepoint = -1;
                         // A timepoint of -1 is passed when no start time is given.
-                        daqSystem.StartSynchronize(timepoint);
+                        this.DaqSystem.StartSynchronize(timepoint);
                     }
                     else
                     {
@@ -518,11 +515,11 @@ namespace torneTec.PlatformAdapterObjects
         {
             if (AssignedPlatformInternal != null && IsMeasuringAllowed)
             {
-                object obj;
+                object synchronisationType;
                 // The synchronisation type is read and written back unchanged; the same value is
                 // then passed to the DAQ system below.
-                ExperimentFacadeInternal.GetProperty("SynchronisationTyp", out obj);
-                ExperimentFacadeInternal.SetProperty("SynchronisationTyp", obj);
+                ExperimentFacadeInternal.GetProperty("SynchronisationTyp", out synchronisationType);
+                ExperimentFacadeInternal.SetProperty("SynchronisationTyp", synchronisationType);
                 if (IsSingleSystem)
                 {
                     PlatformBaseSubstitute substituteSingle = SubstituteSingle;
@@ -550,7 +547,7 @@ namespace torneTec.PlatformAdapterObjects
                 else
                 {
                     if (DaqSystem != null)
-                        DaqSystem.PreStartMeasurement((int)obj);
+                        DaqSystem.PreStartMeasurement((int)synchronisationType);
                     for (int index = 0; index < MemberCollection.Count; ++index)
                     {
                         if (MemberCollection[index] is PlatformBaseSubstitute platformBaseSubstitute)

@@ -551,7 +551,7 @@ namespace torneTec.PlatformAdapterObjects
     {
       // The rasters are cleared before the platform is removed, the same order used when the
       // multi-processor platform is rebuilt.
-      if(mPConfig as IMPPlatformConfig is { } platformConfig)
+      if(mPConfig is { } platformConfig)
       {
         platformConfig.RemoveAllRasters();
         platformConfig.Remove();

@@ -105,9 +105,9 @@ namespace torneTec.PlatformAdapterObjects
                         if (membersubstitute != null)
                         {
                             IDeviceMeasurement2 viewDeviceFunc = membersubstitute.ComDevice as IDeviceMeasurement2;
-                            Common.InterfaceDefinitions.DeviceInterfacesLib._Device view = MemberCollection[i] as Common.InterfaceDefinitions.DeviceInterfacesLib._Device;
+                            Common.InterfaceDefinitions.DeviceInterfacesLib._Device memberDevice = MemberCollection[i] as Common.InterfaceDefinitions.DeviceInterfacesLib._Device;
 
-                            if (viewDeviceFunc != null && view != null && view.VariableDescription != null)
+                            if (viewDeviceFunc != null && memberDevice != null && memberDevice.VariableDescription != null)
                             {
                                 // Members whose variable description is inactive are skipped, both
                                 // on start and on stop.
@@ -249,9 +249,9 @@ namespace torneTec.PlatformAdapterObjects
                     membersubstitute.unadviseFromBufferOverflowConnectionPoint();
 
                     IDeviceMeasurement2 deviceFunc = membersubstitute.ComDevice as IDeviceMeasurement2;
-                    Common.InterfaceDefinitions.DeviceInterfacesLib._Device view = MemberCollection[i] as Common.InterfaceDefinitions.DeviceInterfacesLib._Device;
+                    Common.InterfaceDefinitions.DeviceInterfacesLib._Device memberDevice = MemberCollection[i] as Common.InterfaceDefinitions.DeviceInterfacesLib._Device;
 
-                    if (deviceFunc != null && view != null && view.VariableDescription != null)
+                    if (deviceFunc != null && memberDevice != null && memberDevice.VariableDescription != null)
                     {
                         if (membersubstitute.IsVarDescActive)
                         {
@@ -742,10 +742,10 @@ namespace torneTec.PlatformAdapterObjects
             (measState == DeviceMeasurementStateValues.DEVMSM_STATE_RUNINACTIVE);
 
             int toolState = 0;
-            IGlobalStateProvider platformSuppressPluggedFeature = (this.FeatureManager.GetFeature(PlatformManagementConstants.s_FeatureProviderGlobaleStateManager) as IGlobalStateProvider);
-            if (platformSuppressPluggedFeature != null)
+            IGlobalStateProvider globalStateProvider = (this.FeatureManager.GetFeature(PlatformManagementConstants.s_FeatureProviderGlobaleStateManager) as IGlobalStateProvider);
+            if (globalStateProvider != null)
             {
-                platformSuppressPluggedFeature.GetGlobalState(GlobalState.EventHandling, out toolState);
+                globalStateProvider.GetGlobalState(GlobalState.EventHandling, out toolState);
             }
 
             // Crash recovery runs only when the platform is neither online nor measuring while the

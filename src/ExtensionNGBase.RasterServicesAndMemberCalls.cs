@@ -39,9 +39,9 @@ namespace torneTec.PlatformAdapterObjects
         {
             // The tuple carries the full provider list and, separately, the provider that accepts
             // extra raster groups.
-            var l = GetRasterProviders(variableDescription);
-            IEnumerable<Common.VariableFramework.RasterService.Interfaces.Provider.IRasterProvider> providers = l.provider;
-            Common.VariableFramework.RasterService.Interfaces.Consumer.IAddRemoveRaster addRemoveRaster = l.addRemoveRaster;
+            var rasterProviders = GetRasterProviders(variableDescription);
+            IEnumerable<Common.VariableFramework.RasterService.Interfaces.Provider.IRasterProvider> providers = rasterProviders.provider;
+            Common.VariableFramework.RasterService.Interfaces.Consumer.IAddRemoveRaster addRemoveRaster = rasterProviders.addRemoveRaster;
 
             // Create service
             var rasterService = this.rasterServiceProvider.CreateRasterService(variableDescription, providers);
@@ -299,18 +299,18 @@ namespace torneTec.PlatformAdapterObjects
                 // equal indices may end up in any order.
                 SortByRtpIndex(varDescs);
 
-                ControlDeskSequenceController.Interfaces.ICSCContext cIcscKontext = context as ControlDeskSequenceController.Interfaces.ICSCContext;
+                ControlDeskSequenceController.Interfaces.ICSCContext cscContext = context as ControlDeskSequenceController.Interfaces.ICSCContext;
 
 
-                if (cIcscKontext != null && cIcscKontext.Parent != null)
+                if (cscContext != null && cscContext.Parent != null)
                 {
-                    switch (cIcscKontext.Parent.SequenceType)
+                    switch (cscContext.Parent.SequenceType)
                     {
                         case ControlDeskSequenceController.Enums.SequenceTypes.Reload:
                         case ControlDeskSequenceController.Enums.SequenceTypes.ReloadWithNewDesktop:
                             // The order matters. Name matches remove their descriptions from the
                             // list first, so the second step only hands out what is left over.
-                            AddVariableDescriptionToSubPlatformsWithTheSamePreviousName(context, cIcscKontext, varDescs);
+                            AddVariableDescriptionToSubPlatformsWithTheSamePreviousName(context, cscContext, varDescs);
                             AddAllOtherVariableDescirptionsToEmptySubPlatforms(context, varDescs);
                             break;
                         case ControlDeskSequenceController.Enums.SequenceTypes.CreateNewByExamples:
@@ -373,19 +373,19 @@ namespace torneTec.PlatformAdapterObjects
         /// For each member, looks up the description name it had before the reload and gives it the
         /// description with that name, if one is in the list.
         /// </summary>
-        private void AddVariableDescriptionToSubPlatformsWithTheSamePreviousName(object context, ControlDeskSequenceController.Interfaces.ICSCContext cIcscKontext, List<Common.BasicVarDesc.IVDVariableDescription> varDescs)
+        private void AddVariableDescriptionToSubPlatformsWithTheSamePreviousName(object context, ControlDeskSequenceController.Interfaces.ICSCContext cscContext, List<Common.BasicVarDesc.IVDVariableDescription> varDescs)
         {
-            var reloadedExtensions = cIcscKontext.Parent as ControlDeskSequenceController.Interfaces.ICSCContextReloadVariableDescription;
+            var reloadedExtensions = cscContext.Parent as ControlDeskSequenceController.Interfaces.ICSCContextReloadVariableDescription;
             if (reloadedExtensions != null)
             {
-                var newSubPlaformComparer = reloadedExtensions.MappingVariableDescriptionToPlatform;
-                if (newSubPlaformComparer != null)
+                var previousNameMapping = reloadedExtensions.MappingVariableDescriptionToPlatform;
+                if (previousNameMapping != null)
                 {
                     foreach (PlatformBaseSubstitute subPlatform in MemberCollection)
                     {
                         // FirstOrDefault returns the default pair when no key matches, and the
                         // next check compares against that default.
-                        var varDescWithMatchingValues = newSubPlaformComparer.FirstOrDefault(p => p.Key == subPlatform.Name);
+                        var varDescWithMatchingValues = previousNameMapping.FirstOrDefault(p => p.Key == subPlatform.Name);
 
                         if (!varDescWithMatchingValues.Equals(new KeyValuePair<string, string>()) && varDescs.Any(z => z.Information.Name.Equals(varDescWithMatchingValues.Value)))
                         {
@@ -394,12 +394,12 @@ namespace torneTec.PlatformAdapterObjects
                             // to another member, or by the fallback step.
                             varDescs.Remove(varDescs.FirstOrDefault(z => z.Information.Name.Equals(varDescWithMatchingValues.Value)));
                         }
-                        else if (newSubPlaformComparer.ContainsKey(subPlatform.Name))
+                        else if (previousNameMapping.ContainsKey(subPlatform.Name))
                         {
                             // A mapping entry whose description is not in the list is removed from
                             // the context's dictionary, so that dictionary is changed as a side
                             // effect.
-                            newSubPlaformComparer.Remove(subPlatform.Name);
+                            previousNameMapping.Remove(subPlatform.Name);
                         }
                     }
                 }

@@ -88,7 +88,7 @@ namespace torneTec.PlatformAdapterObjects
         /// </summary>
         /// <param name="x"></param>
         /// <returns></returns>
-        private bool cr(ITransaction x)
+        private bool IsPropertyChangedTransactionForThisPlatform(ITransaction x)
         {
             // Matches only property-change transactions whose affected platforms include this
             // object's PoName; other transaction types are ignored even when they name this
