@@ -72,8 +72,7 @@ namespace torneTec.PlatformAdapterObjects
       ExtensionNGBase extension = component as ExtensionNGBase;
       if (extension != null)
       {
-        IPlatformFacade platform = extension.AssignedPlatforms;
-        return this.originalDescriptor.GetValue(platform);
+        return this.originalDescriptor.GetValue(extension.AssignedPlatforms);
       }
 
       return null;

@@ -202,7 +202,7 @@ namespace torneTec.PlatformAdapterObjects
                         appItem.VisibleGetterFunctor = delegate { return true; };
 
 
-                        NodeContextMenuItem autorunMenuItem = new NodeContextMenuItem() { ID = 41082 };
+                        NodeContextMenuItem autorunMenuItem = new NodeContextMenuItem() { ID = (int)EnumMenuItemCommandId.AddApplication };
                         // The autorun item is passed false, so it stays usable during a running
                         // measurement or calibration.
                         var autorunItem = GetMenuItem(autorunMenuItem, callback, root, false);
@@ -350,7 +350,7 @@ namespace torneTec.PlatformAdapterObjects
                             PropertyValue = 0;
                             break;
                         case "NodeDisplayText":
-                            string nodeDisplayText = ((IPlatformObject)((IPlatformObject)node.Source)).PoDisplayName;
+                            string nodeDisplayText = ((IPlatformObject)node.Source).PoDisplayName;
                             //If this node is an assignment, specify the assignment information as well
                             IPlatformAssignment2 asAssign = node.Source as IPlatformAssignment2;
                             // The assignment suffix is added only when the source has a root

@@ -84,14 +84,14 @@ namespace torneTec.PlatformAdapterObjects
 
                     if (null != theSubVdRasterInfos)
                     {                        
-                        foreach (KeyValuePair<string, IVDRasterInfo> dict in unsuitableRasters)
+                        foreach (KeyValuePair<string, IVDRasterInfo> unsuitable in unsuitableRasters)
                         {
-                            if (VDRasterTypeConstants.VD_VARIANT_RASTER == dict.Value.RasterType ||
-                                VDRasterTypeConstants.VD_BLOCK_RASTER == dict.Value.RasterType)
+                            if (VDRasterTypeConstants.VD_VARIANT_RASTER == unsuitable.Value.RasterType ||
+                                VDRasterTypeConstants.VD_BLOCK_RASTER == unsuitable.Value.RasterType)
                             {
                                 // Only members lacking a raster of this name get a copy, so
                                 // running this a second time adds no duplicates by name.
-                                if (!theSubVdRasterInfos.Contains(dict.Key))
+                                if (!theSubVdRasterInfos.Contains(unsuitable.Key))
                                 {
                                     IVDRasterInfo addedInfo = new RasterInfoClass();
                                     if (null == theFastestCommonSubVariableDescriptionRaster)
@@ -110,7 +110,7 @@ namespace torneTec.PlatformAdapterObjects
                                         // including its sampling settings, but takes the missing
                                         // raster's name, so the member answers to that name at the
                                         // fastest common rate.
-                                        addedInfo.Name = dict.Key;
+                                        addedInfo.Name = unsuitable.Key;
                                         // The cast yields null when addedInfo is not a
                                         // torneTec.Common.BasicVarDesc.RasterInfo.
                                         theSubVdRasterInfos.Add(addedInfo as torneTec.Common.BasicVarDesc.RasterInfo);
@@ -304,7 +304,7 @@ namespace torneTec.PlatformAdapterObjects
 
             foreach (IVDVariableDescription anIVDVariableDescription in theVariableDescriptionGroup.VariableDescriptions)
             {                
-                bool bANotSuitableRaster = false;
+                bool rasterFound = false;
                 // A member without raster infos is treated as lacking the raster.
                 if (null != anIVDVariableDescription.RasterInfos)
                 {
@@ -312,13 +312,13 @@ namespace torneTec.PlatformAdapterObjects
                     {
                         if (anIVDRasterInfo.Name == theRaster.Name)
                         {
-                            bANotSuitableRaster = true;
+                            rasterFound = true;
                             break;
                         }
                     }
                 }
 
-                if (!bANotSuitableRaster)
+                if (!rasterFound)
                 {
                     retVal = false;
                     break;

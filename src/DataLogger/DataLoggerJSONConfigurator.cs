@@ -533,17 +533,17 @@ namespace torneTec.PlatformAdapterObjects.DataLogger
                     throw new InvalidOperationException("Could not execute IFindCommand for IDataLoggingConfigContainerPart of " + rtaFile);
                 }
                 bool foundApppart = findCommand.FoundParts.Count > 0;
-                string jsonContent = string.Empty;
+                string configurationId = string.Empty;
 
                 if (foundApppart)
                 {
                     byte[] result = findCommand.FoundParts[0].ContentAccessor.GetAs<byte[]>();
                     // Deserializes the stored JSON and returns its persistence ID, not the
                     // application number.
-                    jsonContent = JsonConvert.DeserializeObject<DataLoggerConfiguration>(new UTF8Encoding().GetString(result)).PersistenceID;
+                    configurationId = JsonConvert.DeserializeObject<DataLoggerConfiguration>(new UTF8Encoding().GetString(result)).PersistenceID;
                 }
 
-                return (foundApppart, jsonContent);
+                return (foundApppart, configurationId);
             }
 
             return (false, string.Empty);

@@ -304,7 +304,6 @@ namespace torneTec.PlatformAdapterObjects.ReconnectConcepts
         /// </summary>
         public override void Unplugged()
         {
-            // see Mantis #35250
             // it is important to inform COMDeviceConnected that the platform does not like to be up
             Extension.SubstituteSingle.ComDevice.SetState(
                 (int) DeviceState.dsConnectionState,

@@ -47,8 +47,8 @@ namespace torneTec.PlatformAdapterObjects.ReconnectConcepts
             int nStack = 0;
             // The extension is used through the resume interface; the null-conditional call skips
             // ResumePlatform when the reference is null.
-            IResumeCalibrationMeasurement ep4 = Extension;
-            ep4?.ResumePlatform();
+            IResumeCalibrationMeasurement resumable = Extension;
+            resumable?.ResumePlatform();
 
             if (measuring)
             {

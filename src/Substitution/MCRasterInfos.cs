@@ -567,7 +567,7 @@ namespace torneTec.PlatformAdapterObjects.Substitution
             // True when every substitute-task raster name appears on exactly one member; also true
             // when there are none.
             if (this.AllRasterNames(
-                x => (x as SimpleRasterInfo).RasterType == VDRasterTypeConstants.vdRTSubstituteTask)
+                x => x.RasterType == VDRasterTypeConstants.vdRTSubstituteTask)
                 .All(y => 1 == this.Count(x => x.Value.Contains(y))))
             {
                 result = true;
@@ -624,15 +624,15 @@ namespace torneTec.PlatformAdapterObjects.Substitution
             // lost.
             System.Collections.Generic.IEnumerable<string> originals = originalRasters.AllRasterNames();
             IEnumerable<string> news = this.AllRasterNames();
-            List<string> elem = new List<string>();
+            List<string> lostNames = new List<string>();
             foreach(string curOriginal in originals)
             {
                 if(!news.Contains(curOriginal))
                 {
-                    elem.Add(curOriginal);
+                    lostNames.Add(curOriginal);
                 }
             }
-            foreach(string curLost in elem)
+            foreach(string curLost in lostNames)
             {
                 foreach(string mem in originalRasters.Keys)
                 {

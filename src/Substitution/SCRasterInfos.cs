@@ -138,11 +138,10 @@ namespace torneTec.PlatformAdapterObjects.Substitution
             SimpleRasterInfo localSubstitution = similarTo(substitutionBase);
             if (null != localSubstitution)
             {
-                SimpleRasterInfo substitution = new SimpleRasterInfo(rasterToSubstitute.Name, localSubstitution.ServiceId, localSubstitution.Rate, localSubstitution.Description, localSubstitution.RasterType, localSubstitution.UnitType, true)
+                return new SimpleRasterInfo(rasterToSubstitute.Name, localSubstitution.ServiceId, localSubstitution.Rate, localSubstitution.Description, localSubstitution.RasterType, localSubstitution.UnitType, true)
                 {
                     Substituted = true,
                 };
-                return substitution;
             }
 
             return null;
