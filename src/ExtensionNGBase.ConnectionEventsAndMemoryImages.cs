@@ -510,12 +510,11 @@ namespace torneTec.PlatformAdapterObjects {
                                 // a boxed integer.
                                 object state = null;
                                 ((IDeviceState2)member).GetState((Int32)DeviceCalibrationStateID.DSDEVICE_STATE_CALIBRATION, out state);
-                                // The loop returns as soon as the first member reports READY. That
-                                // member's error is not handled, and the remaining members never
-                                // receive command 384.
+                                // A member that reports READY sets the facade's calibration state
+                                // to READY; its error is still handled, and the remaining members
+                                // still receive command 384.
                                 if ((int)state == (int)DeviceCalibrationStateValues.DSSTATE_DEVICE_CALIBRATION_READY) {
                                     ExperimentFacadeInternal.SetState((Int32)DeviceCalibrationStateID.DSDEVICE_STATE_CALIBRATION, DeviceCalibrationStateValues.DSSTATE_DEVICE_CALIBRATION_READY);
-                                    return;
                                 }
                                 if (error != 0) {
                                     this.HandleStack(error);

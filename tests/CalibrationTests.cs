@@ -83,5 +83,19 @@ namespace PlatformAdapterObjects.Tests
             Assert.All(devices, d => Assert.Equal((int)DeviceCalibrationStateValues.CAL_Calibrated, d.States[(int)DeviceCalibrationStateID.DSDEVICE_STATE_CALIBRATION]));
             Assert.Equal(2, host.Progress.Log.Count(l => l.StartsWith("step #") && l.Contains("UpdateCalMemory")));
         }
+
+        [Fact]
+        public void PredefinedOnlineTransition_AMemberLeftReadyWithAWarning_IsReported_AndTheNextMemberStillGoesOnline()
+        {
+            List<StandInDevice> devices = Devices("master", "slave");
+            BaseMessage warning = new BaseMessage(Severity.Warning);
+            devices[0].Failures["ExecuteCommand"] = warning;
+
+            platform.PredefinedOnlineTransition();
+
+            Assert.Contains(warning, MessageLog.Messages);
+            Assert.Equal(new object[] { (int)DeviceCalibrationStateValues.DSSTATE_DEVICE_CALIBRATION_READY, (int)DeviceCalibrationStateValues.CAL_Calibrated },
+                devices.Select(d => d.States[(int)DeviceCalibrationStateID.DSDEVICE_STATE_CALIBRATION]));
+        }
     }
 }

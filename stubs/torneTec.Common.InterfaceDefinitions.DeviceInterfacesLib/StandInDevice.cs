@@ -98,7 +98,8 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
 
         /// <summary>
         /// Command 147 answers in p2 whether p1 is a predefined calibration memory command; 384 (the
-        /// predefined online transition) puts the calibration online; 200/201 manage and release the resources.
+        /// predefined online transition) puts the calibration online, or fails when ExecuteCommand is in Failures;
+        /// 200/201 manage and release the resources.
         /// </summary>
         public int ExecuteCommand(int id, ref object p1, ref object p2, ref object p3, ref object p4)
         {
@@ -108,8 +109,7 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
                     p2 = p1 is int command && Enum.IsDefined(typeof(DevicePredefCalMemoryCommands), command);
                     break;
                 case 384:
-                    States[(int)DeviceCalibrationStateID.DSDEVICE_STATE_CALIBRATION] = Online;
-                    break;
+                    return Run(nameof(ExecuteCommand), () => { States[(int)DeviceCalibrationStateID.DSDEVICE_STATE_CALIBRATION] = Online; return Note($"{nameof(ExecuteCommand)} {id}"); });
                 case (int)DevicePluggedCommands.MANAGE_RESOURCES:
                 case (int)DevicePluggedCommands.UNMANAGE_RESOURCES:
                     ResourcesManaged = id == (int)DevicePluggedCommands.MANAGE_RESOURCES;
