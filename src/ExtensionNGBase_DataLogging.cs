@@ -204,9 +204,9 @@ namespace torneTec.PlatformAdapterObjects
                             {
                                 foreach (IDataLoggerRasterConfiguration item in rasterConfigurationsWithHardwareStartTrigger)
                                 {
-                                    // startTrigger is not reset per raster, so a member skipped
-                                    // for lacking a template configuration leaves the value found
-                                    // for the previous raster in place.
+                                    // Reset per raster, so a member skipped for lacking a template
+                                    // configuration does not carry the previous raster's result.
+                                    startTrigger = false;
                                     foreach (IPlatformObject subSubstitute2 in MemberCollection)
                                     {
                                         if (subSubstitute2 is PlatformBaseSubstitute substitute2)
@@ -242,6 +242,7 @@ namespace torneTec.PlatformAdapterObjects
                             {
                                 foreach (IDataLoggerRasterConfiguration item in rasterConfigurationsWithHardwareStopTrigger)
                                 {
+                                    stopTrigger = false;
                                     foreach (IPlatformObject subSubstitute2 in MemberCollection)
                                     {
                                         if (subSubstitute2 is PlatformBaseSubstitute substitute2)

@@ -77,6 +77,30 @@ namespace PlatformAdapterObjects.Tests
         }
 
         [Fact]
+        public void HardwareTriggers_OfAMultiProcessorSystem_AreMasterOnlyForRastersThatAMemberTriggersRemotely()
+        {
+            ExamplePlatform mp = host.AddPlatform(new ExamplePlatform(), "Mp");
+            mp.Create(host.FeatureManager, null);
+            host.PutVariableDescription(mp, host.VariablesManagement.CreateVariableDescription("Mp", "DS1401", new[] { "master", "slave", "remote" }, new[] { ("fast", 0.001) }));
+            IDataLoggerTemplateConfiguration Configure(int member, params string[] rasters)
+            {
+                SignalOrigin speed = new SignalOrigin { DisplayName = "speed", VarDescVariable = new VDVariableClass { Name = "speed" } };
+                rasters.ToList().ForEach(raster => speed.AddSignal(new Raster { Name = raster, SamplingPeriod = 0.01 }));
+                DataLogger logger = new DataLogger();
+                logger.OriginList.Add(speed);
+                return mp.Substitutes.ElementAt(member).ConfigureDataLogger(logger);
+            }
+            IDataLoggerTemplateConfiguration[] templates = { Configure(1, "10ms", "20ms"), Configure(2, "10ms") };
+            templates[0].DataLoggerRasterConfigurations.ToList().ForEach(r => r.StartTrigger.HardwareTrigger = r.StopTrigger.HardwareTrigger = true);
+            templates[1].DataLoggerRasterConfigurations[0].StartTrigger.RemoteTrigger = templates[1].DataLoggerRasterConfigurations[0].StopTrigger.RemoteTrigger = true;
+
+            mp.PrepareHardwareLoggerTriggers();
+
+            // The master has no template; the remote member triggers only the 10ms raster.
+            Assert.Equal(new[] { true, true, false, false }, templates[0].DataLoggerRasterConfigurations.SelectMany(r => new[] { r.StartTrigger.MasterTrigger, r.StopTrigger.MasterTrigger }));
+        }
+
+        [Fact]
         public void Configuration_FinalizedOffThePlatform_IsFoundByTheServiceIdForDownload()
         {
             ConfigureAndPrepare();
