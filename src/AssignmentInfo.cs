@@ -125,9 +125,10 @@ namespace torneTec.PlatformAdapterObjects
         /// <param name="mode">The assignment mode.</param>
         /// <param name="registerInfo">The register information.</param>
         public AssignmentInfo(PfmAssignmentMode mode, IPlatformRegisterInfo registerInfo)
+            : this()
         {
-            // Setters are used here rather than fields so change notification fires, but no
-            // handler is attached yet and the property list is empty, so the list stays unfilled.
+            // Setters are used here rather than fields so change notification fires and the
+            // property list made by the parameterless constructor takes the register's values.
             Mode = mode;
             this.registerInfo = registerInfo;
             if (this.registerInfo != null)

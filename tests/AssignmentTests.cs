@@ -55,6 +55,14 @@ namespace PlatformAdapterObjects.Tests
             Assert.Equal(new[] { "board", "00-11-22-33-44-55" }, new[] { board.BoardName, board.MACAddress });
         }
 
+        [Fact]
+        public void AssignmentInfo_CreatedFromARegisterInfo_HoldsItsValuesInThePropertyList()
+        {
+            AssignmentInfo info = AssignmentInfo.Create(PfmAssignmentMode.Online, hardware.RegisterInfo);
+
+            Assert.Equal(new object[] { (int)PfmAssignmentMode.Online, "4711", "10.0.0.5" }, new[] { "Mode", "SerialNumber", "NetClient" }.Select(name => info.Single(p => p.Name == name).Value));
+        }
+
         [Theory]
         [InlineData("NetClient", "10.0.0.256")]
         [InlineData("NetClient", "10.0.0")]
