@@ -170,10 +170,9 @@ namespace torneTec.PlatformAdapterObjects
         {
             UniversalPropertyComparer<IAssignmentInfo> comparer = new UniversalPropertyComparer<IAssignmentInfo>();
             // Changes are reported only when the assignment info or the general settings differ
-            // from the snapshots taken on entry. The check reads generalSettingsCopy and
-            // Parent.GeneralSettings with no null guard, so both must have been set in
-            // PaneEntered.
-            if (!comparer.Equals(this.assignmentInfo, this.assignmentInfoCopy) || !this.generalSettingsCopy.Equals(this.Parent.GeneralSettings))
+            // from the snapshots taken on entry. Without a general settings snapshot (the parent
+            // had none on entry) only the assignment info is compared.
+            if (!comparer.Equals(this.assignmentInfo, this.assignmentInfoCopy) || (this.generalSettingsCopy != null && !this.generalSettingsCopy.Equals(this.Parent.GeneralSettings)))
             {
                 this.OnPropertyChanged();
                 String wizardStepDescription = String.Format(Properties.Resources.IDS_DESCRIPTION_WIZARD_VALUE_CHANGED, System.DateTime.Now.ToString());
