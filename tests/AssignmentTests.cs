@@ -63,6 +63,27 @@ namespace PlatformAdapterObjects.Tests
             Assert.Equal(new object[] { (int)PfmAssignmentMode.Online, "4711", "10.0.0.5" }, new[] { "Mode", "SerialNumber", "NetClient" }.Select(name => info.Single(p => p.Name == name).Value));
         }
 
+        public class Node
+        {
+            public string Name { get; set; }
+            public Node Parent { get; set; }
+            public List<Node> Children { get; } = new List<Node>();
+        }
+
+        [Fact]
+        public void PropertyComparer_OfObjectsThatReferBackToEachOther_EndsAndComparesTheirValues()
+        {
+            Node Tree(string child)
+            {
+                Node root = new Node { Name = "root" };
+                root.Children.Add(new Node { Name = child, Parent = root });
+                return root;
+            }
+            var comparer = new UniversalPropertyComparer<Node>();
+
+            Assert.Equal(new[] { true, false }, new[] { comparer.Equals(Tree("a"), Tree("a")), comparer.Equals(Tree("a"), Tree("b")) });
+        }
+
         [Theory]
         [InlineData("NetClient", "10.0.0.256")]
         [InlineData("NetClient", "10.0.0")]
