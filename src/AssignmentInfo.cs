@@ -91,7 +91,8 @@ namespace torneTec.PlatformAdapterObjects
                 AssignmentInfo source = assInfo.Clone() as AssignmentInfo;
                 // A source that is not an AssignmentInfo leaves every field at its default and the
                 // property list empty, because this constructor does not call the parameterless
-                // one.
+                // one. An AssignmentInfo source hands on copies of its property list, which the
+                // change handler then keeps in step with later setter changes.
                 if (source != null)
                 {
                     mode = source.Mode;
@@ -116,6 +117,8 @@ namespace torneTec.PlatformAdapterObjects
                     topologyCheck = source.TopologyCheck;
                     // The platform type is not copied here; the callers set it after the copy.
                     aliasName = source.AliasName;
+                    source.Clone(this);
+                    PropertyChanged += AssignmentInfo_PropertyChanged;
                 }  
             }
         }

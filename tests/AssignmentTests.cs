@@ -56,11 +56,17 @@ namespace PlatformAdapterObjects.Tests
         }
 
         [Fact]
-        public void AssignmentInfo_CreatedFromARegisterInfo_HoldsItsValuesInThePropertyList()
+        public void AssignmentInfo_CreatedFromARegisterInfo_OrPutBackByCancel_HoldsItsValuesInThePropertyList()
         {
             AssignmentInfo info = AssignmentInfo.Create(PfmAssignmentMode.Online, hardware.RegisterInfo);
+            platform.AssignFromRegisterInfo(PfmAssignmentMode.Online, hardware.RegisterInfo);
+            EnterWizard(platform).WizardCanceled();
 
-            Assert.Equal(new object[] { (int)PfmAssignmentMode.Online, "4711", "10.0.0.5" }, new[] { "Mode", "SerialNumber", "NetClient" }.Select(name => info.Single(p => p.Name == name).Value));
+            foreach (IAssignmentInfo assignment in new[] { info, platform.AssignmentInfo })
+            {
+                Assert.Equal(new object[] { (int)PfmAssignmentMode.Online, "10.0.0.5" }, new[] { "Mode", "NetClient" }.Select(name => assignment.Single(p => p.Name == name).Value));
+            }
+            Assert.Equal("4711", info.Single(p => p.Name == "SerialNumber").Value);
         }
 
         public class Node
