@@ -1022,6 +1022,10 @@ namespace torneTec.PlatformAdapterObjects
         /// </summary>
         public sealed class UniversalPropertyComparer<T> : IEqualityComparer<T>
         {
+            // The pairs of objects under comparison on this thread, from the outermost call inward.
+            [ThreadStatic]
+            private static List<Tuple<object, object>> pairsInComparison;
+
             public bool Equals(T x, T y)
             {
                 if (x != null && y != null)
@@ -1032,98 +1036,115 @@ namespace torneTec.PlatformAdapterObjects
                     {
                         return false;
                     }
-                    Type myType = typeof(T);
-                    PropertyInfo[] infos = myType.GetProperties();
-                    foreach (PropertyInfo info in infos)
+                    // A pair already under comparison further up counts as equal here, so
+                    // objects that refer back to each other end the recursion.
+                    if (pairsInComparison == null)
                     {
-                        // Indexers are skipped, because they cannot be read without arguments.
-                        if (info.GetIndexParameters().GetLength(0) == 0)
+                        pairsInComparison = new List<Tuple<object, object>>();
+                    }
+                    if (pairsInComparison.Exists(pair => ReferenceEquals(pair.Item1, x) && ReferenceEquals(pair.Item2, y)))
+                    {
+                        return true;
+                    }
+                    pairsInComparison.Add(Tuple.Create<object, object>(x, y));
+                    try
+                    {
+                        Type myType = typeof(T);
+                        PropertyInfo[] infos = myType.GetProperties();
+                        foreach (PropertyInfo info in infos)
                         {
-                            if (info.GetValue(x, null) != null || info.GetValue(y, null) != null)
+                            // Indexers are skipped, because they cannot be read without arguments.
+                            if (info.GetIndexParameters().GetLength(0) == 0)
                             {
-                                // When only y holds null, the comparison goes on with a null y and
-                                // is handled by the branches below.
-                                if (info.GetValue(x, null) == null)
+                                if (info.GetValue(x, null) != null || info.GetValue(y, null) != null)
                                 {
-                                    return false;
-                                }
-                                else
-                                {
-                                    Type propertyType = info.PropertyType;
-
-                                    // Generic properties that are sequences are compared item by
-                                    // item in order, with both counts required to match. Generic
-                                    // properties that are not sequences are skipped.
-                                    if (propertyType.IsGenericType)
+                                    // When only y holds null, the comparison goes on with a null y and
+                                    // is handled by the branches below.
+                                    if (info.GetValue(x, null) == null)
                                     {
-                                        if (!(info.GetValue(x, null) is System.Collections.IEnumerable))
+                                        return false;
+                                    }
+                                    else
+                                    {
+                                        Type propertyType = info.PropertyType;
+
+                                        // Generic properties that are sequences are compared item by
+                                        // item in order, with both counts required to match. Generic
+                                        // properties that are not sequences are skipped.
+                                        if (propertyType.IsGenericType)
                                         {
-                                            continue;
-                                        }
-                                        System.Collections.IEnumerable itemsX = info.GetValue(x, null) as System.Collections.IEnumerable;
-                                        System.Collections.IEnumerable itemsY = info.GetValue(y, null) as System.Collections.IEnumerable;
-                                        System.Collections.IEnumerator iterator = itemsY.GetEnumerator();
-                                        iterator.Reset();
-                                        foreach (object itemX in itemsX)
-                                        {
-                                            if (!iterator.MoveNext())
+                                            if (!(info.GetValue(x, null) is System.Collections.IEnumerable))
+                                            {
+                                                continue;
+                                            }
+                                            System.Collections.IEnumerable itemsX = info.GetValue(x, null) as System.Collections.IEnumerable;
+                                            System.Collections.IEnumerable itemsY = info.GetValue(y, null) as System.Collections.IEnumerable;
+                                            System.Collections.IEnumerator iterator = itemsY.GetEnumerator();
+                                            iterator.Reset();
+                                            foreach (object itemX in itemsX)
+                                            {
+                                                if (!iterator.MoveNext())
+                                                {
+                                                    return false;
+                                                }
+                                                Type genericCompType = itemX.GetType();
+                                                // Each item is compared by a comparer built for its
+                                                // runtime type, so properties of derived types are
+                                                // included.
+                                                Type genericType = typeof(UniversalPropertyComparer<>).MakeGenericType(genericCompType);
+                                                Object genericInstance = Activator.CreateInstance(genericType);
+                                                Type[] genericParameterTypes = new Type[2] { genericCompType, genericCompType };
+                                                MethodInfo compareTo = genericType.GetMethod("Equals", genericParameterTypes);
+                                                object[] genericParameter = new object[2] { itemX, iterator.Current };
+                                                if (!(Boolean)compareTo.Invoke(genericInstance, genericParameter))
+                                                {
+                                                    return false;
+                                                }
+                                            }
+
+                                            // y having items left over means the sequences differ in
+                                            // length.
+                                            if (iterator.MoveNext())
                                             {
                                                 return false;
                                             }
-                                            Type genericCompType = itemX.GetType();
-                                            // Each item is compared by a comparer built for its
-                                            // runtime type, so properties of derived types are
-                                            // included.
-                                            Type genericType = typeof(UniversalPropertyComparer<>).MakeGenericType(genericCompType);
+                                            continue;
+                                        }
+                                        // Reference-typed values are compared by recursion over their
+                                        // own properties.
+                                        if (info.GetValue(x, null).GetType().IsClass || info.GetValue(x, null).GetType().IsInterface)
+                                        {
+                                            Type genericType = typeof(UniversalPropertyComparer<>).MakeGenericType(info.GetValue(x, null).GetType());
                                             Object genericInstance = Activator.CreateInstance(genericType);
-                                            Type[] genericParameterTypes = new Type[2] { genericCompType, genericCompType };
+                                            Type[] genericParameterTypes = new Type[2] { info.GetValue(x, null).GetType(), info.GetValue(x, null).GetType() }; 
                                             MethodInfo compareTo = genericType.GetMethod("Equals", genericParameterTypes);
-                                            object[] genericParameter = new object[2] { itemX, iterator.Current };
+                                            object[] genericParameter = new object[2] { info.GetValue(x, null), info.GetValue(y, null) };
                                             if (!(Boolean)compareTo.Invoke(genericInstance, genericParameter))
                                             {
                                                 return false;
                                             }
                                         }
-
-                                        // y having items left over means the sequences differ in
-                                        // length.
-                                        if (iterator.MoveNext())
+                                        else
                                         {
-                                            return false;
-                                        }
-                                        continue;
-                                    }
-                                    // Reference-typed values are compared by recursion over their
-                                    // own properties. A cycle between objects would recurse
-                                    // without end.
-                                    if (info.GetValue(x, null).GetType().IsClass || info.GetValue(x, null).GetType().IsInterface)
-                                    {
-                                        Type genericType = typeof(UniversalPropertyComparer<>).MakeGenericType(info.GetValue(x, null).GetType());
-                                        Object genericInstance = Activator.CreateInstance(genericType);
-                                        Type[] genericParameterTypes = new Type[2] { info.GetValue(x, null).GetType(), info.GetValue(x, null).GetType() }; 
-                                        MethodInfo compareTo = genericType.GetMethod("Equals", genericParameterTypes);
-                                        object[] genericParameter = new object[2] { info.GetValue(x, null), info.GetValue(y, null) };
-                                        if (!(Boolean)compareTo.Invoke(genericInstance, genericParameter))
-                                        {
-                                            return false;
-                                        }
-                                    }
-                                    else
-                                    {
-                                        // Only primitive and enum values are compared directly.
-                                        // Other value types, such as DateTime or decimal, are not
-                                        // compared here and never cause a mismatch.
-                                        if ((info.GetValue(x, null).GetType().IsPrimitive || info.GetValue(x, null).GetType().IsEnum) &&
-                                            !info.GetValue(x, null).Equals(info.GetValue(y, null)))
-                                        {
-                                            return false;
+                                            // Only primitive and enum values are compared directly.
+                                            // Other value types, such as DateTime or decimal, are not
+                                            // compared here and never cause a mismatch.
+                                            if ((info.GetValue(x, null).GetType().IsPrimitive || info.GetValue(x, null).GetType().IsEnum) &&
+                                                !info.GetValue(x, null).Equals(info.GetValue(y, null)))
+                                            {
+                                                return false;
+                                            }
                                         }
                                     }
                                 }
                             }
                         }
+                        return true;
                     }
-                    return true;
+                    finally
+                    {
+                        pairsInComparison.RemoveAt(pairsInComparison.Count - 1);
+                    }
                 }
                 return false;
             }
