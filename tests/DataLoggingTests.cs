@@ -34,14 +34,20 @@ namespace PlatformAdapterObjects.Tests
 
         private StandInDevice Device => (StandInDevice)platform.SubstituteSingle.ComDevice;
 
+        /// <summary>A logger of one signal, "speed", in each of these rasters.</summary>
+        private static DataLogger Logger(params string[] rasters)
+        {
+            SignalOrigin speed = new SignalOrigin { DisplayName = "speed", VarDescVariable = new VDVariableClass { Name = "speed" } };
+            rasters.ToList().ForEach(raster => speed.AddSignal(new Raster { Name = raster, SamplingPeriod = 0.01 }));
+            DataLogger logger = new DataLogger();
+            logger.OriginList.Add(speed);
+            return logger;
+        }
+
         /// <summary>A logger of one signal in a raster with a start trigger, configured and prepared with a template file, as the host does.</summary>
         private void ConfigureAndPrepare()
         {
-            SignalOrigin speed = new SignalOrigin { DisplayName = "speed", VarDescVariable = new VDVariableClass { Name = "speed" } };
-            speed.AddSignal(new Raster { Name = "10ms", SamplingPeriod = 0.01 });
-            DataLogger logger = new DataLogger();
-            logger.OriginList.Add(speed);
-            platform.ConfigureDataLogger(logger).DataLoggerRasterConfigurations[0].StartTrigger.Enabled = true;
+            platform.ConfigureDataLogger(Logger("10ms")).DataLoggerRasterConfigurations[0].StartTrigger.Enabled = true;
             string template = Path.Combine(folder, "run.MF4");
             File.WriteAllText(template, "template");
             Assert.True(platform.PrepareToActivateDataLogger(template));
@@ -82,15 +88,7 @@ namespace PlatformAdapterObjects.Tests
             ExamplePlatform mp = host.AddPlatform(new ExamplePlatform(), "Mp");
             mp.Create(host.FeatureManager, null);
             host.PutVariableDescription(mp, host.VariablesManagement.CreateVariableDescription("Mp", "DS1401", new[] { "master", "slave", "remote" }, new[] { ("fast", 0.001) }));
-            IDataLoggerTemplateConfiguration Configure(int member, params string[] rasters)
-            {
-                SignalOrigin speed = new SignalOrigin { DisplayName = "speed", VarDescVariable = new VDVariableClass { Name = "speed" } };
-                rasters.ToList().ForEach(raster => speed.AddSignal(new Raster { Name = raster, SamplingPeriod = 0.01 }));
-                DataLogger logger = new DataLogger();
-                logger.OriginList.Add(speed);
-                return mp.Substitutes.ElementAt(member).ConfigureDataLogger(logger);
-            }
-            IDataLoggerTemplateConfiguration[] templates = { Configure(1, "10ms", "20ms"), Configure(2, "10ms") };
+            IDataLoggerTemplateConfiguration[] templates = { mp.Substitutes.ElementAt(1).ConfigureDataLogger(Logger("10ms", "20ms")), mp.Substitutes.ElementAt(2).ConfigureDataLogger(Logger("10ms")) };
             templates[0].DataLoggerRasterConfigurations.ToList().ForEach(r => r.StartTrigger.HardwareTrigger = r.StopTrigger.HardwareTrigger = true);
             templates[1].DataLoggerRasterConfigurations[0].StartTrigger.RemoteTrigger = templates[1].DataLoggerRasterConfigurations[0].StopTrigger.RemoteTrigger = true;
 
